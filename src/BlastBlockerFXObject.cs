@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class BlastBlockerFXObject: AbstractGameSFXObject 
+{
+		
+	private Animation animation;
+	/// <summary>
+	/// A legacy Animation must exist in the children, or PlaySFX and IsSFXPlaying throw.
+	/// </summary>
+	public BlastBlockerFXObject (Transform xform)
+	{
+		animation = xform.GetComponentInChildren<Animation>();
+		SFXObject = xform;
+		this.IsPlayEffectTrigger = false;
+	}
+	
+	public override void PlaySFX ()
+	{
+		this.IsPlayEffectTrigger = true;
+		animation.Play();
+	}
+
+	public override bool IsSFXPlaying ()
+	{
+		return animation.isPlaying;
+	}
+
+}

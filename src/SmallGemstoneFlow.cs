@@ -1,0 +1,18 @@
+using GameScenes.Data.Board;
+using GameScenes.Managers;
+using GameScenes.Utils.Board;
+using UnityEngine;
+
+public class SmallGemstoneFlow : GemstoneFlow
+{
+    /// <summary>
+    /// Overrides only the amount. Validation and the strike itself come from GemstoneFlow.
+    /// </summary>
+    protected override int IncrementValue
+    {
+        get
+        {
+            return 5;
+        }
+    }
+}
