@@ -1,6 +1,5 @@
 using UnityEngine;
 using TALLANOR;
-using Facebook.MiniJSON;
 
 /// <summary>
 /// Popup showing a reward sprite, closed with the OK button.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using JsonFx.Json;
 using System.Text.RegularExpressions;
-using P31RestKit;
 
 /// <summary>
 /// Builds the per-event payloads for every game action and hands them to AnalyticsCenter; it also

@@ -13,9 +13,9 @@ public class BasePopup : MonoBehaviour
 	public bool toShow;
 	
 	private float delayButton=0.1f;
-	[Range (0f,1f)]
+	[UnityEngine.Range (0f,1f)]
 	public float DelayGapBtn = 0.1f;
-	[Range (0f,1f)]
+	[UnityEngine.Range (0f,1f)]
 	public float DelayDesBtn = 0.1f;
 	public List<Element> ToShowList;
 	public List<Element> ToDestroyList;

@@ -1,7 +1,6 @@
 using GameScenes;
 using GameScenes.Data.Board;
 using GameScenes.Data.GameObject.Cubes;
-using GameScenes.Managers;
 using GameScenes.Utils.Board;
 using UnityEngine;
 

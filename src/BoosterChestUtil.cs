@@ -4,7 +4,7 @@ using System.Xml.Schema;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Linq;
-using CYROTO;
+using static CYROTO;
 
 /// <summary>
 /// Static store of per-level chest placement and reward, loaded from BoosterChestData.xml.

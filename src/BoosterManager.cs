@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CYROTO;
+using static CYROTO;
 using UnityEngine;
 
 /// <summary>
@@ -736,7 +736,7 @@ public class BoosterManager : MonoBehaviour
     /// </summary>
     void CheckSceneStateMessage()
     {
-        List<MessageData> MSGLIST = SceneStateManager.GetMessageDataListFromDestination(SceneStateManager.SceneStateType.BoosterActive);
+        List<MessageData> MSGLIST = SceneStateManager.GetMessageDataListFromDestination((int)SceneStateManager.SceneStateType.BoosterActive);
 
         if (MSGLIST != null && MSGLIST.Count > 0)
         {
@@ -751,7 +751,7 @@ public class BoosterManager : MonoBehaviour
                 }
             }
 
-            SceneStateManager.ClearMessageDataFromDestination(SceneStateManager.SceneStateType.BoosterActive);
+            SceneStateManager.ClearMessageDataFromDestination((int)SceneStateManager.SceneStateType.BoosterActive);
         }
     }
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Match3Flow;
+using static Match3Flow;
 using TALLANOR;
 using GameScenes;
 using GameScenes.Utils.Board;

@@ -2,9 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using P31RestKit;
 using UnityEngine;
-using PPLSDK;
+using static PPLSDK;
 using TALLANOR;
 
 public class BriefPopup : SnapCenterPopup
@@ -770,7 +769,7 @@ public class BriefPopup : SnapCenterPopup
 
 	void CheckSceneStateMessage()
 	{
-		List<MessageData> msgList = SceneStateManager.GetMessageDataListFromDestination(SceneStateManager.SceneStateType.BriefingScene);
+		List<MessageData> msgList = SceneStateManager.GetMessageDataListFromDestination((int)SceneStateManager.SceneStateType.BriefingScene);
 		if (msgList != null && msgList.Count > 0)
 		{
 			Utils.LogWarning("BriefPopup.CheckSceneStateMessage() MSG.Count: " + msgList.Count);
@@ -800,7 +799,7 @@ public class BriefPopup : SnapCenterPopup
 			}
 			// Messages are cleared after handling so each is acted on once, even though this runs
 			// every frame.
-			SceneStateManager.ClearMessageDataFromDestination(SceneStateManager.SceneStateType.BriefingScene);
+			SceneStateManager.ClearMessageDataFromDestination((int)SceneStateManager.SceneStateType.BriefingScene);
 		}
 	}
 

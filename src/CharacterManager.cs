@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GameScenes;
-using Inventory;
+using static Inventory;
 
 /// <summary>
 /// Drives the hero's reactions to board events, tracks damage points, and spawns effect trails,

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using PlayerData;
+using static PlayerData;
 using System.Linq;
 
 

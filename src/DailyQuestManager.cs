@@ -1,4 +1,4 @@
-using CYROTO;
+using static CYROTO;
 using Prime31;
 using System;
 using System.Collections.Generic;
@@ -267,17 +267,17 @@ public class DailyQuestManager
         // must use the same build split.
         if(!Debug.isDebugBuild)
         {
-            FileManager.SaveUserFile(CYROTO.CYROTO.AccountId + "/DailyQuestUserData.xml", XMLString, isThreadedQueue, "<quest-data-key>", null);
+            FileManager.SaveUserFile(CYROTO.AccountId + "/DailyQuestUserData.xml", XMLString, isThreadedQueue, "<quest-data-key>", null);
         }
         else
         {
-            FileManager.SaveUserFile(CYROTO.CYROTO.AccountId + "/DailyQuestUserData.xml", XMLString, isThreadedQueue, string.Empty, null);
+            FileManager.SaveUserFile(CYROTO.AccountId + "/DailyQuestUserData.xml", XMLString, isThreadedQueue, string.Empty, null);
         }
     }
 
     public static void LoadDailyQuestStatus()
     {
-        string filePath = CYROTO.CYROTO.AccountId + "/DailyQuestUserData.xml";
+        string filePath = CYROTO.AccountId + "/DailyQuestUserData.xml";
         string XMLString = FileManager.LoadUserFile(filePath);
 
         if (XMLString != String.Empty)

@@ -1,5 +1,4 @@
 using GameScenes;
-using P31RestKit;
 using UnityEngine;
 using UnityEngine.UI;
 

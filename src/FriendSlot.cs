@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using I2.Loc;
-using JsonFx.Collections;
 using UnityEngine;
 
 /// <summary>

@@ -2,10 +2,7 @@ using System;
 using GameScenes;
 using GameScenes.Data.Board;
 using GameScenes.Data.GameObject.Cubes;
-using GameScenes.Managers;
 using GameScenes.Utils.Board;
-using GameScenes.Utils.Data;
-using GameScenes.Utils.Data.GameObject.Cube;
 using UnityEngine;
 
 public class GemstoneFlow : ItemFlowSelectOneTile

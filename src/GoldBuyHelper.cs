@@ -1,6 +1,6 @@
 using System;
-using Analytics;
-using CYROTO;
+using static Analytics;
+using static CYROTO;
 
 public class GoldBuyHelper
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using TALLANOR;
 
-using Purchasing;
 using UnityEngine.UI;
 
 /// <summary>

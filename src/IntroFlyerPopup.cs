@@ -1,4 +1,3 @@
-using PPLAssetBundle;
 using GameScenes;
 using UnityEngine;
 using System.Collections;
@@ -6,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using TALLANOR;
 using PathologicalGames;
-using PPLRestKit;
 
 /// <summary>
 /// Shows the level's goals on a paper, then flies each goal icon to its slot in the game panel and
@@ -79,13 +77,13 @@ public class IntroFlyerPopup : SnapCenterPopup
 
         // Announces the end of the intro before any icon has flown, so listeners must not wait for
         // the flights to finish.
-        PPLData.MessageData m = new PPLData.MessageData()
+        MessageData m = new MessageData()
         {
             To = 4,
             From = 6,
-            EventType = (int)PPLData.MessageEvent.GAME_INTRO_FINISHED
+            EventType = (int)MessageEvent.GAME_INTRO_FINISHED
         };
-        PPLData.SceneManager.inst.PushMessageData(m);
+        SceneManager.inst.PushMessageData(m);
 
         StartCoroutine(SetupFlyingObjective());
     }

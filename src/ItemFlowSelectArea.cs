@@ -2,7 +2,6 @@ using UnityEngine;
 using GameScenes;
 using GameScenes.Utils.Board;
 using GameScenes.Data.Board;
-using GameScenes.Animations;
 using GameScenes.Data;
 using GameScenes.Data.GameObject.Cubes;
 

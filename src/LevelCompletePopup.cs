@@ -1,11 +1,8 @@
-using PPLAssetBundle;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using PPLUserData;
 using PathologicalGames;
 using System;
-using PPLData;
 
 /// <summary>
 /// Plays the win or lose music, then after ShowTime swaps itself for the win or fail popup, unless

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using PPLHelper;
 
 public class LevelSelect : BaseScene
 {
@@ -1672,7 +1671,7 @@ public class LevelSelect : BaseScene
 
     private void CheckSceneStateMessage()
     {
-        List<MessageData> msgDataList = SceneStateManager.GetMessageDataListFromDestination(SceneStateManager.SceneStateType.AdventureScene);
+        List<MessageData> msgDataList = SceneStateManager.GetMessageDataListFromDestination((int)SceneStateManager.SceneStateType.AdventureScene);
         if (msgDataList != null && msgDataList.Count > 0)
         {
             if (stageScene == STAGE_NORMAL && SceneManager.inst.state == SceneManager.ScenceState.Normal)
@@ -1701,7 +1700,7 @@ public class LevelSelect : BaseScene
             }
             // Queued messages are cleared even when they were not acted on because the map was
             // busy.
-            SceneStateManager.ClearMessageDataFromDestination(SceneStateManager.SceneStateType.AdventureScene);
+            SceneStateManager.ClearMessageDataFromDestination((int)SceneStateManager.SceneStateType.AdventureScene);
         }
     }
 

@@ -1,12 +1,6 @@
 using UnityEngine;
 using TALLANOR;
-using PPL.Facebook;
-using PPLUserData;
 using PathologicalGames;
-using PPLDialog;
-using PPLLogin;
-using PPLData;
-using PPLCollectiveSystem;
 
 /// <summary>
 /// Confirms logout and then resets the local player to default guest data before reloading the game

@@ -1,13 +1,7 @@
 using UnityEngine;
 using TALLANOR;
 using System.Collections.Generic;
-using PPLAssetBundle;
-using PPLUserData;
 using PathologicalGames;
-using PPL.Facebook;
-using PPLLogin;
-using PPLData;
-using PPLCollectiveSystem;
 using System.Linq;
 
 /// <summary>
@@ -281,25 +275,25 @@ public class MessageCenterPopup : SnapCenterPopup
 
         if (addGift == true)
         {
-            PPLData.MessageData m = new PPLData.MessageData()
+            MessageData m = new MessageData()
             {
                 To = 5,
                 From = 6,
                 EventType = (int)MessageEvent.INFORM_GIFT_RECEIVED
             };
-            PPLData.SceneManager.inst.PushMessageData(m);
+            SceneManager.inst.PushMessageData(m);
         }
     }
 
     private void closePopup()
     {
-        PPLData.MessageData messageData = new PPLData.MessageData()
+        MessageData messageData = new MessageData()
         {
             To = 5,
             From = 6,
             EventType = (int)MessageEvent.CLOSE_MESSAGE_CENTER
         };
-        PPLData.SceneManager.inst.PushMessageData(messageData);
+        SceneManager.inst.PushMessageData(messageData);
 
         PopupInSceneManager.inst.DespawnPopup(this);
     }

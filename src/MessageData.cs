@@ -5,6 +5,13 @@ using System.Collections.Generic;
 /// </summary>
 public class MessageData
 {
+	// Addresses and events some popups write straight into To and EventType.
+	public static class PassingClassType { public const int LEVEL_SELECT = MessageDefinition.LEVELSELECT_MANAGER; public const int GAME_SCENE = MessageDefinition.GAMESCENE_MANAGER; }
+	// Both bring the player back to the map, whose GUI shows again.
+	public static class GameSceneDataEvent { public const int Quit = MessageDataDef.SHOW_GUI_IN_MAP; public const int GoToHomeScreen = MessageDataDef.SHOW_GUI_IN_MAP; }
+	public enum MessageInfoThread { InGameBoard = MessageDefinition.GAMESCENE_MANAGER }
+	// The board has no moves left after its reshuffles: the game shows the fail popup.
+	public enum EventTypeDef { EndGame = (int)GameSceneEventType.OutOfMoves }
 	
 	public MessageData ()
 	{

@@ -51,4 +51,7 @@ public class MessageDefinition
 
 	public const int TUTORIAL_MANAGER = 38;
 
+	// Events for the game screen. All time bombs have gone off: the level is lost.
+	public enum EventType { GotoInGameDailyChallenge = (int)GameSceneEventType.Lose }
+
 }

@@ -1,9 +1,7 @@
-using PPLAssetBundle;
 using GameScenes;
 using UnityEngine;
 using TALLANOR;
 using PathologicalGames;
-using PPLRestKit;
 
 /// <summary>
 /// Tells the player no moves remain; any press closes it.

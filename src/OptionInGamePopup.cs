@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TALLANOR;
-using PPLSDK;
+using static PPLSDK;
 
 /// <summary>
 /// In-game options sidebar: the close button sits at the origin taken from the first field of the

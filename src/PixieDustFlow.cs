@@ -1,10 +1,8 @@
 using GameScenes;
 using GameScenes.Data.Board;
 using GameScenes.Data.GameObject.Cubes;
-using GameScenes.Managers;
 using GameScenes.Utils;
 using GameScenes.Utils.Board;
-using GameScenes.Utils.Database;
 using UnityEngine;
 
 public class PixieDustFlow : ItemFlowSelectOneTile

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameScenes.Animations;
 using GameScenes.Utils.Board;
 using GameScenes;
 

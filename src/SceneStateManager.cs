@@ -20,6 +20,9 @@ public static class SceneStateManager
         Cancel			= 4,
     }
 
+    // Events on the queue for GamePlayScene: Open asks the game to open the popup of the state in Data[0].
+    public enum EventType { TriggerPopup = (int)SceneEvent.Open }
+
     // Scene State Type.
     public enum SceneStateType
     {

@@ -2,7 +2,6 @@ using System;
 using GameScenes;
 using GameScenes.Data.Board;
 using GameScenes.Data.GameObject.Cubes;
-using GameScenes.Managers;
 using UnityEngine;
 
 public class ShadowDustFlow : ItemFlowSelectOneTile

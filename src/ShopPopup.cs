@@ -4,7 +4,7 @@ using TALLANOR;
 
 using System.Linq;
 
-using PPLSDK;
+using static PPLSDK;
 
 /// <summary>
 /// Permanent-booster shop. Panel order pairs with the booster list by index, and a timer picks

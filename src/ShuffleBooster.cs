@@ -4,7 +4,6 @@ using GameScenes.Data.Board;
 using System.Collections.Generic;
 using System.Collections.Generic;
 using GameScenes.Data.GameObject.Cubes;
-using GameScenes.Common.Utils;
 
 /// <summary>
 /// Shuffles the board in two phases: waits for every moveable cube to leave, then spawns the saved

@@ -4,7 +4,6 @@ using GameScenes.Data.Board;
 using System.Collections.Generic;
 using System.Collections.Generic;
 using GameScenes.Data.GameObject.Cubes;
-using GameScenes.Common.Utils;
 
 /// <summary>
 /// Like ShuffleBooster, but the new layout comes from a shuffle callback as a position-to-cube map

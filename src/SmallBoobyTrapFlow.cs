@@ -1,6 +1,5 @@
 using GameScenes.Data.Board;
 using GameScenes.Data.GameObject.Cubes;
-using GameScenes.Managers;
 using GameScenes.Utils.Board;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using GameScenes.Data.Board;
-using GameScenes.Managers;
 using GameScenes.Utils.Board;
 using UnityEngine;
 

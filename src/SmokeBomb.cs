@@ -2,9 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using GameScenes.Utils.Board;
 using GameScenes.Data.Board;
-using GameScenes.Data.Board.Cubes;
 using GameScenes.Data.GameObject.Cubes;
-using GameScenes.Scoring;
 using GameScenes;
 /// <summary>
 /// Power-up that needs a tile pick and then reuses the board's ShuffleBoard booster. Its effect id

@@ -3,9 +3,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using GameScenes.Utils.Board;
 using GameScenes.Data.Board;
-using GameScenes.Data.Board.Cubes;
 using GameScenes.Data.GameObject.Cubes;
-using GameScenes.Scoring;
 using GameScenes;
 
 public class SmokeBombFlow : ItemFlow

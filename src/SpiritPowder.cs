@@ -1,6 +1,5 @@
 using GameScenes;
 using GameScenes.Data.Board;
-using GameScenes.Data.Board.Cubes;
 using GameScenes.Data.GameObject.Cubes;
 using GameScenes.Utils.Board;
 using UnityEngine;

@@ -263,9 +263,9 @@ public class StarUnlockGatePopup : BasePopup_uGUI
 	void closePopup ()
 	{
 		MessageData messageData = new MessageData ();
-		messageData.To = (uint)Message.Node.Scene;
-		messageData.From = (uint)Message.Node.Controller;
-		messageData.EventType = (uint)Message.EventId.OnRefresh;
+		messageData.To = (int)Message.Node.Scene;
+		messageData.From = (int)Message.Node.Controller;
+		messageData.EventType = (int)Message.EventId.OnRefresh;
 		SceneManager.inst.PushMessageData (messageData);
 
 		PopupManager_uGUI.inst.DespawnPopup ("UnlockChapterGatePopup");

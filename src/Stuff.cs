@@ -1,10 +1,7 @@
 using GameScenes.Data.Board;
 using GameScenes.Data.GameObject.Cubes;
-using GameScenes.Managers;
 using GameScenes.Utils;
 using GameScenes.Utils.Board;
-using GameScenes.Utils.Database;
-using GameScenes.Utils.GameContext.Periods;
 using UnityEngine;
 
 /// <summary>

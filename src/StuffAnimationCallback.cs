@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameScenes.Data.Board.Cubes;
 using UnityEngine;
 
 /// <summary>

@@ -27,9 +27,9 @@ public class SummaryFailPopup : SnapCenterPopup {
 		selectedLevelData = (TALRORALevelData)LevelDataManager.GetSelectedLevelData();
 
 		MessageData messageData = new MessageData();
-		messageData.To = (uint)Message.Node.Board;
-		messageData.From = (uint)Message.Node.Controller;
-		messageData.EventType = (uint)Message.EventId.OnRetry;
+		messageData.To = (int)Message.Node.Board;
+		messageData.From = (int)Message.Node.Controller;
+		messageData.EventType = (int)Message.EventId.OnRetry;
 		// OnRetry is sent to the board as soon as the popup starts, before the player chooses
 		// anything.
 		SceneManager.inst.PushMessageData (messageData);
@@ -213,9 +213,9 @@ public class SummaryFailPopup : SnapCenterPopup {
 		if((buttonQuit != null) && buttonQuit.ProcessInput(pressed, hold, released, ray)){
 			SceneStateManager.IsLoading = false;
 			MessageData messageData = new MessageData();
-			messageData.To = (uint)Message.Node.Board;
-			messageData.From = (uint)Message.Node.Controller;
-			messageData.EventType = (uint)Message.EventId.OnQuit;
+			messageData.To = (int)Message.Node.Board;
+			messageData.From = (int)Message.Node.Controller;
+			messageData.EventType = (int)Message.EventId.OnQuit;
 			SceneManager.inst.PushMessageData(messageData);
 			SceneManager.inst.LoadScene("LevelSelect", true);
 

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using DeviceLocation;
-using P31;
 using UnityEngine;
 
 public class TALRORALevelDataLoaderDelegate

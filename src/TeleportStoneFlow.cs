@@ -1,7 +1,6 @@
 using System;
 using GameScenes;
 using GameScenes.Data.Board;
-using GameScenes.Data.Board.Cubes;
 using GameScenes.Data.GameObject.Cubes;
 using GameScenes.Utils.Board;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using GameScenes;
 using GameScenes.Data.Board;
-using GameScenes.Managers;
 using GameScenes.Utils.Board;
 using UnityEngine;
 

@@ -1,14 +1,10 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Facebook.MiniJSON;
-using P31IAP;
-using P31RestKit;
 using System.Linq;
 using GameScenes.Utils.Board;
 using System;
-using P31;
-using Analytics;
+using static Analytics;
 using UnityEngine.Events;
 
 namespace GameScenes{
@@ -94,6 +90,10 @@ namespace GameScenes{
         public static BoardManager boardManager;
 
         public static GameSceneManager inst;
+
+        // Addresses and events some popups use for the game screen: the info popup has closed, play goes on.
+        public enum SceneState { Null = 0 }
+        public enum EventTypeGame { CloseInforPopup = (int)GameSceneEventType.Resume }
 	
         public TextCtrl GoldTextTop;
 
@@ -704,7 +704,7 @@ namespace GameScenes{
         }
         
         public override bool MessageReciever(MessageData data){
-			if(data.To!= (int)SceneStateManager.SceneStateType.GamePlayScene)
+			if(data.To!= MessageDefinition.GAMESCENE_MANAGER)
 				return false;
 			switch(data.EventType){
                 case (int)GameSceneEventType.Esc:
@@ -950,7 +950,7 @@ namespace GameScenes{
 
         private void EndGame(bool win){
             MessageData msgData = new MessageData();
-            msgData.To = (int)SceneStateManager.SceneStateType.GamePlayScene;
+            msgData.To = MessageDefinition.GAMESCENE_MANAGER;
             msgData.From = (int)SceneStateManager.SceneStateType.GamePlayScene;
             msgData.EventType = (win) ? (int)GameSceneEventType.Win : (int)GameSceneEventType.Lose;
             

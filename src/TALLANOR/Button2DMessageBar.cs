@@ -1,8 +1,6 @@
 using System;
-using I2.Loc;
 using UnityEngine;
-using PPLSDK;
-using OBRAVOMessage;
+using static PPLSDK;
 
 namespace TALLANOR
 {

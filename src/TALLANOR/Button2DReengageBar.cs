@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using I2.Loc;
 using UnityEngine;
-using PPLSDK;
-using OBRAVOMessage;
+using static PPLSDK;
 
 namespace TALLANOR
 {

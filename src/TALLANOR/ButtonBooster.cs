@@ -1,7 +1,6 @@
 using UnityEngine;
 
 
-using PuzzleSchema;
 using GameScenes;
 
 namespace TALLANOR

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Xml;
 using GameScenes.Data.Board;
-using EnumDefs.Character;
-using EnumDefs.GameMode;
 using GameScenes.Utils.GameObject;
 
 namespace GameScenes.Utils.Board

@@ -3,16 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using MathUtils;
 using GameScenes;
 using GameScenes.Data;
-using GameScenes.Components.GameObject.Cubes;
 using GameScenes.Data.Board;
 using GameScenes.Data.Board.Interface;
 using GameScenes.Data.GameObject.Cubes;
-using GameScenes.Data.Board.Win;
-using GameScenes.Data.Board.Lose;
-using GameScenes.Components.Board;
 
 namespace GameScenes.Utils.Board
 {

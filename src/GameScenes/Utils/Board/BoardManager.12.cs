@@ -1,11 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using com.playmaker;
-using com.ootii.Geometry;
 using GameScenes.Data.Board;
 using GameScenes.Data.GameObject.Cubes;
 using GameScenes.Utils.GameObject;
-using EventDelegate = GameScenes.Utils.EventDelegate;
 using GameScenes;
 
 using CubeType = GameScenes.CubeData.CubeType;
@@ -31,7 +28,7 @@ namespace GameScenes.Utils.Board
                 var positionInBoard = shadowMinion.PositionInBoard;
                 var pos = shadowMinion.SceneObject.transform.position;
                 // The FX is placed 35 scaled units below the minion.
-                var sfxTrans = GameScenes.Utils.SFXManager.inst.PlayStuffFX(fxType, pos.x, pos.y - 35 * GameScenes.Data.Main.APP_SCALE, 0);
+                var sfxTrans = GameScenes.Utils.SFXManager.inst.PlayStuffFX(fxType, pos.x, pos.y - 35 * Main.APP_SCALE, 0);
                 GameScenes.Utils.SFXManager.inst.RegisterStuffFXTileData(sfxTrans, fxType, positionInBoard);
                 // A callback is needed so the strike event finds a handler; the minion needs no
                 // action when it fires.

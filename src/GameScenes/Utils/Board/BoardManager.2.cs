@@ -5,8 +5,6 @@ using System.Linq;
 using UnityEngine;
 using GameScenes.Data.Board;
 using GameScenes.Data.GameObject.Cubes;
-using GameScenes.Data.GameObject.Boosters;
-using GameScenes.Utils.Fx;
 
 namespace GameScenes.Utils.Board
 {

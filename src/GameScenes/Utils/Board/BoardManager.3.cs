@@ -8,10 +8,7 @@ using GameScenes.Data.Board;
 using GameScenes.Data.Board.Interface;
 using GameScenes.Data.GameObject;
 using GameScenes.Data.GameObject.Cubes;
-using GameScenes.Data.GameObject.Buildings;
-using GameScenes.Utils.Pool;
 
-using GameScenes.Utils.Sound;
 
 namespace GameScenes.Utils.Board
 {

@@ -7,16 +7,6 @@ using GameScenes.Data;
 using GameScenes.Data.Board;
 using GameScenes.Data.Board.Interface;
 using GameScenes.Data.GameObject.Cubes;
-using GameScenes.Data.GameObject.Cubes.Interface;
-using GameScenes.Data.GameObject.Blockers;
-using GameScenes.Data.GameObject.Blockers.Interface;
-using GameScenes.Data.GameObject.Collectables;
-using GameScenes.Data.GameObject.Collectables.Interface;
-using GameScenes.Data.GameObject.CollectTarget;
-using GameScenes.Data.GameObject.Portals;
-using GameScenes.Data.GameObject.Portals.Interface;
-using GameScenes.Data.ItemPool.interfaces;
-using GameScenes.Data.Tutorial.Events;
 using JsonFx.Json;
 
 namespace GameScenes.Utils.Board

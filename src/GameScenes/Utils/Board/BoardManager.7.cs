@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Linq;
 using JsonFx.Json;
 using System;
-using I2.Loc;
 
 namespace GameScenes.Utils.Board
 {

@@ -5,10 +5,8 @@ using System.Linq;
 using GameScenes.Data.Board;
 using GameScenes.Data.Board.Interface;
 using GameScenes.Data.GameObject.Cubes;
-using GameScenes.Data.GameObject.Cubes.Interface;
 using GameScenes.Data.GameObject.Portal;
 using GameScenes.Utils.GameObject;
-using GameScenes.View.GUI;
 using PathologicalGames;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using HoneyFarm;
 using GameScenes.Data.Board;
 using GameScenes.Data.GameObject.Cubes;
 using GameScenes.Data.Board.Interface;

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
-using com.playmaker;
 
 using GameScenes.Data;
 using GameScenes.Data.Board;
-using EvlenorLib;
 
 namespace GameScenes.Utils.Board
 {

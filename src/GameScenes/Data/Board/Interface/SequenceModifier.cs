@@ -1,4 +1,3 @@
-using SimpleJSON;
 
 namespace GameScenes.Data.Board.Interface
 {
