@@ -2,7 +2,8 @@
 """Rewrites the 'not yet built' list of src/Game.csproj.
 
 Builds src/ with every file in, drops each file that has an error, and builds again until the rest
-compiles. Each dropped file is listed with the names it waits for (from its compiler errors).
+compiles. Each dropped file is listed, in the project and in README.md, with the names it waits for
+(from its compiler errors).
 Run from the repository's top: python3 .ci/trim-build.py (it holds /tmp/trim-build.lock while it runs).
 """
 import collections, fcntl, os, re, subprocess, sys
@@ -61,6 +62,10 @@ def main():
     body = "".join('    <Compile Remove="%s" /><!-- waits for %s -->\n' % (f, why[f].replace("--", "-")) for f in sorted(removed))
     text = re.sub(r"(<!-- BEGIN not yet built -->\n).*?(    <!-- END)", lambda m: m.group(1) + body + m.group(2), text, flags=re.S)
     open(PROJ, "w").write(text)
+    readme = open("README.md").read()
+    rows = "".join("- `src/%s`: waits for %s\n" % (f, why[f]) for f in sorted(removed))
+    readme = re.sub(r"(<!-- BEGIN not yet built -->\n).*?(<!-- END)", lambda m: m.group(1) + rows + m.group(2), readme, flags=re.S)
+    open("README.md", "w").write(readme)
     total = sum(1 for r, _, fs in os.walk("src") for f in fs if f.endswith(".cs") and "/obj" not in r and "/bin" not in r)
     print("%d of %d files build" % (total - len(removed), total))
 

@@ -775,7 +775,7 @@ public class BriefPopup : SnapCenterPopup
 			Utils.LogWarning("BriefPopup.CheckSceneStateMessage() MSG.Count: " + msgList.Count);
 			foreach (MessageData msg in msgList)
 			{
-				if (msg.EventType == (int)MessageEvent.SceneEvent.Close)
+				if (msg.EventType == (int)SceneStateManager.SceneEvent.Close)
 				{
 					Utils.LogWarning("BriefPopup.CheckSceneStateMessage() msg.EventType: SceneEvent.Close");
 					PopupInSceneManager.inst.DespawnPopup(this, false, true);
@@ -786,12 +786,12 @@ public class BriefPopup : SnapCenterPopup
 						Input.multiTouchEnabled = true;
 					}
 				}
-				else if (msg.EventType == (int)MessageEvent.SceneEvent.Open)
+				else if (msg.EventType == (int)SceneStateManager.SceneEvent.Open)
 				{
 					Utils.LogWarning("BriefPopup.CheckSceneStateMessage() msg.EventType: SceneEvent.Open");
 					PopupInSceneManager.inst.SpawnPopup("InfoPopup", string.Empty, null);
 				}
-				else if (msg.EventType == (int)MessageEvent.SceneEvent.GotoScene)
+				else if (msg.EventType == (int)SceneStateManager.SceneEvent.GotoScene)
 				{
 					Utils.LogWarning("BriefPopup.CheckSceneStateMessage() msg.EventType: SceneEvent.GotoScene");
 					SceneManager.inst.LoadScene("LevelSelect", false, true);

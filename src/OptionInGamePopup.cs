@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TALLANOR;
+using static SceneStateManager;
 using static PPLSDK;
 
 /// <summary>

@@ -1,5 +1,6 @@
 using UnityEngine;
 using TALLANOR;
+using static SceneStateManager;
 
 /// <summary>
 /// General options panel. Its quit button and title depend on which scene it opens in.

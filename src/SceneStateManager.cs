@@ -18,6 +18,7 @@ public static class SceneStateManager
         GotoScene		= 2,
         CloseApp		= 3,
         Cancel			= 4,
+        QuitMGSToLevelSelect	= (int)GameSceneEventType.QuitConfirm,
     }
 
     // Events on the queue for GamePlayScene: Open asks the game to open the popup of the state in Data[0].

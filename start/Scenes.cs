@@ -1,0 +1,81 @@
+// The host's scene table: for each scene the root objects that the code looks up by name, the
+// components on them whose classes are in the build, and the few values a blank cannot give.
+using UnityEngine;
+
+namespace Start
+{
+	public static class SceneTable
+	{
+		/// <summary>The scene the host loads first.</summary>
+		public const string First = "SceneManager";
+
+		public static void Register()
+		{
+			Host.Scenes[First] = BootScene;
+			Host.Scenes["WelcomeScreen"] = WelcomeScreen;
+			foreach (int world in Worlds())
+			{
+				int n = world;
+				Host.Scenes["LevelSelect" + n] = () => LevelSelect(n);
+			}
+			Host.Scenes["GameScreen"] = GameScreen;
+		}
+
+		// The worlds of the level data. The level data does not load in this build yet, so only the
+		// first world, which every level pack has, gets its map.
+		static int[] Worlds()
+		{
+			return new[] { 1 };
+		}
+
+		/// <summary>
+		/// The boot scene: "Main" with Main and SceneManager, which keeps itself and everything under
+		/// it across loads; the managers kept across loads and the main camera under it.
+		/// </summary>
+		static void BootScene()
+		{
+			GameObject main = Host.Placeholder("Main", null, typeof(global::Main), typeof(SceneManager));
+
+			// Localization falls back to the first font of its list.
+			Localization localization = Host.Placeholder("Localization", main.transform, typeof(Localization)).GetComponent<Localization>();
+			localization.fontList = new[] { new Font { name = "Font" } };
+			localization.fontSizeMultipliers = new[] { 1f };
+			Host.Placeholder("FSMEventManager", main.transform, typeof(FSMEventManager));
+			PopupManager_uGUI canvasPopups = Host.Placeholder("PopupManager_uGUI", main.transform, typeof(PopupManager_uGUI)).GetComponent<PopupManager_uGUI>();
+			PrefabTable.SetField(canvasPopups, "popupPrefabs", PrefabTable.Prefabs<RectTransform>(PrefabTable.CanvasPopups));
+
+			// World units are screen pixels: the camera shows Screen.height units, looking along +z.
+			GameObject cameraObject = Host.Placeholder("Main Camera", main.transform, typeof(Camera));
+			cameraObject.tag = "MainCamera";
+			Camera camera = cameraObject.GetComponent<Camera>();
+			camera.orthographic = true;
+			camera.orthographicSize = Screen.height / 2f;
+			camera.farClipPlane = 3000f;
+			cameraObject.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, -1000f);
+		}
+
+		static void WelcomeScreen()
+		{
+			Host.Placeholder("WelcomeScreen");
+		}
+
+		/// <summary>
+		/// A world's map: the scene root (the camera follows it) and the roots the map finds by name;
+		/// "Map" is its own root so that it stays put while the camera scrolls.
+		/// </summary>
+		static void LevelSelect(int world)
+		{
+			Host.Placeholder("LevelSelect" + world);
+			Host.Placeholder("Map");
+			Host.Placeholder("AlterEgoMap");
+			Host.Placeholder("MovementPath");
+		}
+
+		static void GameScreen()
+		{
+			GameObject root = Host.Placeholder("GameScreen");
+			Host.Placeholder("GUIManager", root.transform);
+			Host.Placeholder("GameScreenElements", root.transform);
+		}
+	}
+}

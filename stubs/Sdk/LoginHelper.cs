@@ -1,0 +1,46 @@
+// Stand-in for the maker's in-house SDK: LoginHelper, sign-in to a local account (no network).
+using System;
+
+/// <summary>
+/// Signs in at once as the local account (PPLSDK.AccountId), raises the SDK's OnServerLoginEvent and
+/// OnLoginSucessEvent, then answers the caller. Logout returns to guest.
+/// </summary>
+public class LoginHelper
+{
+    static LoginHelper instance;
+
+    public static event Action OnLoginSucessEvent;
+
+    bool loggingIn;
+
+    public static LoginHelper GetInstance()
+    {
+        if (instance == null)
+            instance = new LoginHelper();
+        return instance;
+    }
+
+    public bool IsLoggingIn()
+    {
+        return loggingIn;
+    }
+
+    public void Login(Action<bool> callback)
+    {
+        loggingIn = true;
+        PPLSDK.SocialHelper.Login((success, socialUserId) =>
+        {
+            loggingIn = false;
+            PPLSDK.RaiseServerLogin(success);
+            if (success && OnLoginSucessEvent != null)
+                OnLoginSucessEvent();
+            if (callback != null)
+                callback(success);
+        });
+    }
+
+    public void Logout()
+    {
+        PPLSDK.SocialHelper.Logout();
+    }
+}
