@@ -24,11 +24,11 @@ public class AdventHaloweenRewardPopup : SnapCenterPopup
     /// The sprite name is "Booster_" followed by the enum name. Coin leaves the current sprite as
     /// it is.
     /// </summary>
-    public void SetupSprite(GameScenes.BoosterTypeDef BoosterType)
+    public void SetupSprite(BoosterTypeDef BoosterType)
     {
         string SpriteName = "Booster_" + BoosterType.ToString();
 
-        if (BoosterType != GameScenes.BoosterTypeDef.Coin)
+        if (BoosterType != BoosterTypeDef.Coin)
         {
             booster.ChangeSprite(SpriteName);
         }
@@ -45,16 +45,16 @@ public class AdventHaloweenRewardPopup : SnapCenterPopup
         switch (itemname)
         {
             case "destroy_object":
-                SpriteName = "Booster_" + GameScenes.BoosterTypeDef.DestroyObject;
+                SpriteName = "Booster_" + BoosterTypeDef.DestroyObject;
                 break;
             case "shuffle_board":
-                SpriteName = "Booster_" + GameScenes.BoosterTypeDef.ShuffleBoard;
+                SpriteName = "Booster_" + BoosterTypeDef.ShuffleBoard;
                 break;
             case "no_time_limitation":
-                SpriteName = "Booster_" + GameScenes.BoosterTypeDef.NoTimeLimitation;
+                SpriteName = "Booster_" + BoosterTypeDef.NoTimeLimitation;
                 break;
             case "remove_color_cube":
-                SpriteName = "Booster_" + GameScenes.BoosterTypeDef.RemoveColorCube;
+                SpriteName = "Booster_" + BoosterTypeDef.RemoveColorCube;
                 break;
             default:
                 SpriteName = "gold_popup";

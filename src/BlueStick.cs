@@ -42,7 +42,7 @@ public class BlueStickFlow : ItemFlowSelectRow
         GenericCube             cube        = tileData.GetCubeData(TileLayer.Mid);
 
         // Relies on the CubeType enum listing the plain colours contiguously from Red to Blue.
-        return cube != null && (int)cube.Type >= (int)GameScenes.CubeType.Red && (int)cube.Type <= (int)GameScenes.CubeType.Blue;
+        return cube != null && (int)cube.Type >= (int)CubeType.Amethyst && (int)cube.Type <= (int)CubeType.Topaz;
     }
 
     protected override void onSfxStrikeCallback(STUFF_FX_TYPE boosterType, Vector2 targetPositionInBoard, CubeType cubeType)

@@ -28,7 +28,7 @@ public class BossManager : MonoBehaviour
 	{
 		// Only DefeatBoss levels create a boss. On other levels bossObject and boss stay null, and
 		// every other member would throw.
-		if ( LevelDataManager.GetSelectedLevelData().objective != TALRORALevelData.OBJECTIVE.DefeatBoss )
+		if ( ((TALRORALevelData)LevelDataManager.GetSelectedLevelData()).objective != TALRORALevelData.OBJECTIVE.DefeatBoss )
 			return;
 
 		foreach ( Transform bossPrefab in BossPrefabs )

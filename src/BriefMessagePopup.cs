@@ -44,7 +44,7 @@ public class BriefMessagePopup : BasePopup {
                 // target, otherwise that first target. Example: high score 12000 and target 10000
                 // show "12,000" in the culture's format.
                 string targetScore = score > lv.scoreTarget[0] ? score.ToString("N0", Localization.ci) : lv.scoreTarget[0].ToString("N0", Localization.ci);
-                if (lv.constraint == TALRORALevelData.CONSTRAINT.Moves)                    
+                if (lv.constraint == TALRORALevelData.CONSTRAINT.MoveCount)                    
                     text1.text = Localization.T("InfoMoveScoreBriefing").Replace("{0}", targetScore).ToUpper();
                 else
                     text1.text = Localization.T("InfoTimeScoreBriefing").Replace("{0}", targetScore).ToUpper();

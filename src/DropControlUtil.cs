@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using CubeType = GameScenes.CubeData.CubeType;
 
 /// <summary>
 /// Tracks control cubes (special goal pieces) and decides when they may drop. A type drops once

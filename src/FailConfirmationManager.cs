@@ -102,7 +102,7 @@ public class FailConfirmationManager
         }
         else if(offer.LevelType == FailConfirmationData.LevelType.Mud)
         {
-            if (GameSceneManager.inst.CurrentLevelData.objective != TALRORALevelData.OBJECTIVE.CleanTiles) return false;
+            if (GameSceneManager.inst.CurrentLevelData.objective != TALRORALevelData.OBJECTIVE.DestroyGel) return false;
         }
         else if(offer.LevelType == FailConfirmationData.LevelType.Drop)
         {

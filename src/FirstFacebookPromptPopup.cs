@@ -62,7 +62,7 @@ public class FirstFacebookPromptPopup : SnapCenterPopup
         {
             if(isMessageCenter)
             {
-                PopupInSceneManager.inst.DespawnPopup(this, immediate: false, waitForExecution: false);
+                PopupInSceneManager.inst.DespawnPopup(this, false, false);
             }
             else
             {
@@ -135,7 +135,7 @@ public class FirstFacebookPromptPopup : SnapCenterPopup
 
     private void closeCurrentPopup()
     {
-        PopupInSceneManager.inst.DespawnPopup(this, immediate: false, waitForExecution: false);
+        PopupInSceneManager.inst.DespawnPopup(this, false, false);
     }
 
     private void closeCurrentPopupAndOpenBrieftScene()
@@ -150,14 +150,14 @@ public class FirstFacebookPromptPopup : SnapCenterPopup
 
     private void closeAndOpenMessageCenter()
     {
-        PopupInSceneManager.inst.DespawnPopup(this, immediate: false, waitForExecution: false);
+        PopupInSceneManager.inst.DespawnPopup(this, false, false);
 
         PopupInSceneManager.inst.SpawnPopup (PopupType.MessageCenterPopup, String.Empty);
     }
 
     private void sendLogInToAnalytic()
     {
-        CollectiveManager.SendEventMessage(CollectiveEventDefinition.EventDataType.LifetimeAmountOfFacebookLogin, string.Empty, 1, isOneTime: false);
+        CollectiveManager.SendEventMessage(CollectiveEventDefinition.EventDataType.LifetimeAmountOfFacebookLogin, string.Empty, 1, false);
         CollectiveManager.SaveCollectiveData();
 
         // The count is read only after the login event has been sent and saved, so it includes

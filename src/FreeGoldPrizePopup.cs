@@ -28,7 +28,7 @@ public class FreeGoldPrizePopup : FoldingPopup
         if (ButtonOK != null && ButtonOK.ProcessInput (pressed, hold, released, ray))
         {
             // OK always leads straight on to the shop popup.
-            PopupInSceneManager.inst.DespawnPopup (this, immediate: false, waitForExecution: false);
+            PopupInSceneManager.inst.DespawnPopup (this, false, false);
             PopupInSceneManager.inst.SpawnPopup (PopupType.FakeShopPopup, String.Empty);
             return true;
         }

@@ -142,7 +142,7 @@ public class FriendPanel : Element
 
     private void sendLogInToAnalytic()
     {
-        CollectiveManager.SendEventMessage(CollectiveEventDefinition.EventDataType.LifetimeAmountOfFacebookLogin, string.Empty, 1, isOneTime: false);
+        CollectiveManager.SendEventMessage(CollectiveEventDefinition.EventDataType.LifetimeAmountOfFacebookLogin, string.Empty, 1, false);
         CollectiveManager.SaveCollectiveData();
 
         var totalFBlogIn = CollectiveManager.CountCollectionDataById("CDID0082");

@@ -30,7 +30,7 @@ public class GiveupConfirmPopup : SnapCenterPopup
     {
         if (ButtonNo != null && ButtonNo.ProcessInput(pressed, hold, released, ray))
         {
-            PopupInSceneManager.inst.DespawnPopup (this, immediate: false, waitForExecution: false);
+            PopupInSceneManager.inst.DespawnPopup (this, false, false);
             AudioManager.inst.PlaySound (SfxType.Popup_SummaryPanelLost, 0);
 
             GameSceneManager.inst.Resume();

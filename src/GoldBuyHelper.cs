@@ -84,7 +84,7 @@ public class GoldBuyHelper
 		          , fromScreen);
 	}
 	
-	static public void BuyInGameBooster(BoosterTypeDef boosterType, Action < bool > callback, Analytics.ScreenType fromScreen)
+	static public void BuyInGameBooster(BoosterTypeDef boosterType, Action < bool > callback, Analytics.ScreenType fromScreen = Analytics.ScreenType.PermaShopScreen)
 	{
 		BuyInGameBooster(new BoosterTypeDef[] { boosterType }, callback, fromScreen);
 	}

@@ -103,7 +103,7 @@ public class HeartRefillPopup : SnapCenterPopup
                 if(purchaseSuccessful == true)
                 {
                     userItemController.AddHeart ((uint)heartEmpty);
-                    PopupInSceneManager.inst.DespawnPopup (this, immediate: false, waitForExecution: false);
+                    PopupInSceneManager.inst.DespawnPopup (this, false, false);
                     if (briefPopupCallBack != null)
                     {
                         briefPopupCallBack.Invoke ();
@@ -196,7 +196,7 @@ public class HeartRefillPopup : SnapCenterPopup
     #region privates
     private void closePopup()
     {
-        PopupInSceneManager.inst.DespawnPopup(this, immediate: false, waitForExecution: false);
+        PopupInSceneManager.inst.DespawnPopup(this, false, false);
         // Closing in out-of-hearts mode outside level select returns the player there, since no
         // level can be played.
         if (popupMode == HeartRefillPopupMode.OutOfHeartsMode && SceneManager.inst.currentSceneName.Contains ("LevelSelect") == false)

@@ -24,7 +24,7 @@ public class HowToPlayPopup : SnapCenterPopup
     {
         if (buttonClose != null && buttonClose.ProcessInput(pressed, hold, released, ray))
         {
-            PopupInSceneManager.inst.DespawnPopup(this, immediate: false, waitForExecution: false);
+            PopupInSceneManager.inst.DespawnPopup(this, false, false);
             MessageData messageData = new MessageData()
             {
                 To = MessageData.PassingClassType.LEVEL_SELECT,
@@ -37,7 +37,7 @@ public class HowToPlayPopup : SnapCenterPopup
 
         if (ButtonOk != null && ButtonOk.ProcessInput(pressed, hold, released, ray))
         {
-            PopupInSceneManager.inst.DespawnPopup(this, immediate: false, waitForExecution: false);
+            PopupInSceneManager.inst.DespawnPopup(this, false, false);
             MessageData messageData = new MessageData()
             {
                 To = MessageData.PassingClassType.LEVEL_SELECT,

@@ -829,7 +829,7 @@ public class InventoryPopup : BasePopup_uGUI
 		transform.Find("RootContainer/Sign/SignIconFlip").GetComponent<Image>().sprite = SpriteManager.GetSpriteByKey("InventoryHeader_" + iconName, SpriteManager.Category.Generic);
 	}
 
-	public void SetCounterText(int current, int max, string actionText)
+	public void SetCounterText(int current, int max, string actionText = "")
 	{
 		transform.Find("RootContainer/ContentGrp/Body/TopContainer").gameObject.SetActive(true);
 

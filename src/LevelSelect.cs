@@ -1633,7 +1633,7 @@ public class LevelSelect : BaseScene
                 chest.localRotation = Quaternion.identity;
                 Transform chestNodeTrf = chest.FindChild("Anim/Chest");
                 // A negative x scale mirrors the chest to face left.
-                int direction = data.ChestDirection == BoosterChestUtil.Direction.Right ? 1 : -1;
+                int direction = data.ChestDirection == BoosterChestUtil.BoosterChestDirection.Right ? 1 : -1;
                 chestNodeTrf.localScale = new Vector3(chestNodeTrf.localScale.x * direction, chestNodeTrf.localScale.y, 1f);
                 chestNodeTrf.FindChild("ChestNorm").GetComponent<SpriteRenderer>().color = new Color(data.TintColor.x,data.TintColor.y,data.TintColor.z);
                 

@@ -334,7 +334,7 @@ public class OptionInGamePopup : BasePopup
             failConfirmationPopup = (FailConfirmationPopup)PopupManager_uGUI.inst.SpawnPopup("FailConfirmationPopup");
             failConfirmationPopup.RemoveChoices();
             
-            int boostertype = offer.CheapChoice.SpecialItem;
+            string boostertype = offer.CheapChoice.SpecialItem;
 
             string boosterImagePath = InventoryManager.Instance.GetIconSpriteFromId(boostertype);
             

@@ -40,7 +40,7 @@ public class PanelPermanantBooster : MonoBehaviour {
 		// The sprite key is "Booster_" plus the enum name, for example "Booster_GoldIdol".
 		string _SpriteName = "Booster_" + BoosterType.ToString();
 
-		if(BoosterType != BoosterTypeDef.None) {
+		if(BoosterType != BoosterTypeDef.NoBooster) {
 			BoosterGfx.sprite = SpriteManager.GetSpriteByKey(_SpriteName, SpriteManager.Category.Generic);
 
 			Booster booster = BoosterManager.inst.GetBooster(BoosterType);

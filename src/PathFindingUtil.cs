@@ -97,7 +97,7 @@ public class PathFindingUtil
             {
                 // A wall between the tiles blocks movement even when the neighbouring tile itself
                 // is passable.
-                WallData found =
+                GenericWall found =
                     WallManager.GetWallInBetweenPosition(checkTile.PositionInBoard, checkUpTile.PositionInBoard);
                 if (found != null)
                 {
@@ -123,7 +123,7 @@ public class PathFindingUtil
             }
             else
             {
-                WallData found =
+                GenericWall found =
                     WallManager.GetWallInBetweenPosition(checkTile.PositionInBoard, checkDownTile.PositionInBoard);
                 if (found != null)
                 {
@@ -148,7 +148,7 @@ public class PathFindingUtil
             }
             else
             {
-                WallData found =
+                GenericWall found =
                     WallManager.GetWallInBetweenPosition(checkTile.PositionInBoard, checkLeftTile.PositionInBoard);
                 if (found != null)
                 {
@@ -175,7 +175,7 @@ public class PathFindingUtil
             }
             else
             {
-                WallData found =
+                GenericWall found =
                     WallManager.GetWallInBetweenPosition(checkTile.PositionInBoard, checkRightTile.PositionInBoard);
                 if (found != null)
                 {

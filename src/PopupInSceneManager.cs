@@ -67,6 +67,9 @@ public struct PopupType
     public static string AdventIntroPopup = "AdventIntroTextPopup";
     public static string AdventIntroInAdventurePopup = "AdventIntroduction";
 
+    public static string UnlockChapterGatePopup = "UnlockChapterGatePopup";
+    public static string DailyAchievementPopup = "DailyAchievementPopup";
+
 }
 
 /// <summary>

@@ -116,7 +116,7 @@ public class ShopPopup : SnapCenterPopup
             }
             else
             {
-                booster.PlayInitialAnimation();
+                booster.PlayInitialAnimation(false);
             }
         }
     }

@@ -44,11 +44,11 @@ public class SmokeBomb :GenericStuff<SmokeBombFlow>{
             return 2;
         }
     }
-    public override GameScenes.BoosterTypeDef BoosterType
+    public override BoosterTypeDef BoosterType
     {
         get
         {
-            return GameScenes.BoosterTypeDef.SmokeBomb;
+            return BoosterTypeDef.SmokeBomb;
         }
     }
 }

@@ -41,11 +41,11 @@ public class SpiritPowder: GenericStuff<SpiritPowderFlow>{
         }
     }
 
-    public override GameScenes.BoosterTypeDef BoosterType
+    public override BoosterTypeDef BoosterType
     {
         get
         {
-            return GameScenes.BoosterTypeDef.SpiritPowder;
+            return BoosterTypeDef.SpiritPowder;
         }
     }
 }

@@ -47,11 +47,11 @@ public class StonePowder: GenericStuff<StonePowderFlow>{
         }
     }
 
-    public override GameScenes.BoosterTypeDef BoosterType
+    public override BoosterTypeDef BoosterType
     {
         get
         {
-            return GameScenes.BoosterTypeDef.StonePowder;
+            return BoosterTypeDef.StonePowder;
         }
     }
 }

@@ -47,11 +47,11 @@ public class SmallGrenade: GenericStuff<SmallGrenadeFlow>{
         }
     }
 
-    public override GameScenes.BoosterTypeDef BoosterType
+    public override BoosterTypeDef BoosterType
     {
         get
         {
-            return GameScenes.BoosterTypeDef.SmallGrenade;
+            return BoosterTypeDef.SmallGrenade;
         }
     }
 }

@@ -47,11 +47,11 @@ public class Snack: GenericStuff<SnackFlow>{
         }
     }
 
-    public override GameScenes.BoosterTypeDef BoosterType
+    public override BoosterTypeDef BoosterType
     {
         get
         {
-            return GameScenes.BoosterTypeDef.Snack;
+            return BoosterTypeDef.Snack;
         }
     }
 

@@ -11,6 +11,7 @@ public class TALRORALevelData : LevelData
         DestroyCube,
         DefeatBoss,
         Multiple,
+        DestroyAmount,
     }
 
     public enum CONSTRAINT

@@ -48,11 +48,11 @@ public class TeleportStone: GenericStuff<TeleportStoneFlow>{
         }
     }
 
-    public override GameScenes.BoosterTypeDef BoosterType
+    public override BoosterTypeDef BoosterType
     {
         get
         {
-            return GameScenes.BoosterTypeDef.TeleportStone;
+            return BoosterTypeDef.TeleportStone;
         }
     }
 

@@ -142,6 +142,7 @@ public enum BoosterTypeDef
 	/// EmergencyBattery follows the last Conclusion at 68.
 	/// </summary>
 	EmergencyBattery = 68,
+	Coin = 69,
 }
 
 /// <summary>

@@ -628,7 +628,7 @@ namespace GameScenes{
                     // On right-angle levels, a path is cancelled on release only if it is empty or
                     // longer than moveLimitationConfig. Other paths are left for the board to
                     // resolve.
-                    if (CurrentLevelData.moveLimitation == TALRORALevelData.LIMITATION.RIGHT_ANGLE) {
+                    if (CurrentLevelData.moveLimitation == TALRORALevelData.LIMITATION_CONSTRAINT.TileLimitation) {
                         if (boardManager.PathList.Count > CurrentLevelData.moveLimitationConfig || boardManager.PathList.Count == 0)
                             boardManager.ReleaseDragMouse(false);
                     }
@@ -659,7 +659,7 @@ namespace GameScenes{
 				// A frame with no press, hold or release clears any leftover drag, with the same
 				// right-angle exception as release.
 				if(!pressed && !released && !hold ){
-                    if (CurrentLevelData.moveLimitation == TALRORALevelData.LIMITATION.RIGHT_ANGLE) {
+                    if (CurrentLevelData.moveLimitation == TALRORALevelData.LIMITATION_CONSTRAINT.TileLimitation) {
                         if (boardManager.PathList.Count > CurrentLevelData.moveLimitationConfig || boardManager.PathList.Count == 0) {
                             boardManager.ReleaseDragMouse(false);
                             pressedTile = false;
@@ -802,7 +802,7 @@ namespace GameScenes{
 
                     GameSceneCurrentState = GameSceneState.Lose;
 
-                    string constraintType = CurrentLevelData.constraint == TALRORALevelData.CONSTRAINT.Move ? "Move" : "Time";
+                    string constraintType = CurrentLevelData.constraint == TALRORALevelData.CONSTRAINT.MoveCount ? "Move" : "Time";
 
                     AnalyticsHelper.getInstance().LevelFailed(CurrentLevelData.id,boardManager.Score,boardManager.GetPercentageOfCompletion(),
                                                                 LevelStatUtil.GetCountValue(LevelStatUtil.CountType.HorizontalBombUsp),
@@ -900,7 +900,7 @@ namespace GameScenes{
         private void AddMoreConstrain(bool isPermanantBooster = false) {
             int addAmmount = 0;
 
-            if (CurrentLevelData.constraint == TALRORALevelData.CONSTRAINT.Move) {
+            if (CurrentLevelData.constraint == TALRORALevelData.CONSTRAINT.MoveCount) {
                 if(isPermanantBooster) {
                     addAmmount = 2;
                 } else {
@@ -914,7 +914,7 @@ namespace GameScenes{
             
             boardManager.GameConstraint += addAmmount;
 
-            if (CurrentLevelData.constraint == TALRORALevelData.CONSTRAINT.Move) {
+            if (CurrentLevelData.constraint == TALRORALevelData.CONSTRAINT.MoveCount) {
                 boardManager.SetupNewConstraintForBoss(addAmmount);
             }
 
@@ -927,8 +927,8 @@ namespace GameScenes{
             Inventory.Item convertedItem = InventoryManager.Instance.CreateItemFromType(confirmPopup.SelectedItem1);
             // 5 moves are added unless the chosen item is a snack, which carries its own count.
             int movesToAdd = 5;
-            if (convertedItem.flow is SnackFlow) {
-                movesToAdd = ((SnackFlow)convertedItem.flow).MovesToAdd;
+            if (convertedItem is ItemWithFlow && ((ItemWithFlow)convertedItem).flow is SnackFlow) {
+                movesToAdd = ((SnackFlow)((ItemWithFlow)convertedItem).flow).MovesToAdd;
             }
 
             CurrentBoardManager.AddMoveWithItem(movesToAdd);
@@ -969,7 +969,7 @@ namespace GameScenes{
                 return boardManager.Score >= CurrentLevelData.scoreTarget[0];
             }
 
-			if(CurrentLevelData.objective == TALRORALevelData.OBJECTIVE.DestroyMud) {
+			if(CurrentLevelData.objective == TALRORALevelData.OBJECTIVE.DestroyGel) {
 				return boardManager.JellyCount <= 0;
 			}
 			
@@ -1028,7 +1028,7 @@ namespace GameScenes{
             GoalObjectiveData jellyGoalObjectiveData;
 
             switch (CurrentLevelData.objective) {
-                case TALRORALevelData.OBJECTIVE.DestroyMud:
+                case TALRORALevelData.OBJECTIVE.DestroyGel:
                     jellyGoalObjectiveData = new GoalObjectiveData();
                     jellyGoalObjectiveData.ObjectiveType = new List<CubeType>();
                     jellyGoalObjectiveData.ObjectiveType.Add(CubeType.TargetTile1);

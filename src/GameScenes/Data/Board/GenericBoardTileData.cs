@@ -21,7 +21,7 @@ namespace GameScenes.Data.Board
         {
             // One mask slot per layer, indexed by casting TileLayer to int, so TileLayer.Max is
             // the array length.
-            LayerTileMaskData = new Transform[(int)TileLayer.Max];
+            LayerTileMaskData = new Transform[(int)TileLayer.Bottom + 1];
             IsRandomActiveIdleEnabled = false;
         }
 
@@ -86,7 +86,7 @@ namespace GameScenes.Data.Board
         /// </summary>
         public void SetMainStateToAllObjectInTile(ObjectState mainState, MonoBehaviour parentScene)
         {
-            AbstractGameObject gameObject = Cubes[(int)TileLayer.Object] as AbstractGameObject;
+            AbstractGameObject gameObject = Cubes[(int)TileLayer.Mid] as AbstractGameObject;
             if(gameObject != null)
             {
                gameObject.SetGameobjectMainState(mainState, parentScene);

@@ -13,7 +13,7 @@ namespace GameScenes.Data.Board
     {
         public NormalBoardTile ()
         {
-            Cubes = new BaseCube[(int)TileLayer.Max];
+            Cubes = new BaseCube[(int)TileLayer.Bottom + 1];
             IsRandomActiveIdleEnabled = false;
         }
         
@@ -32,12 +32,12 @@ namespace GameScenes.Data.Board
         {
             // The object layer animates idle only when enabled, present, and not covered by a cube
             // on the Cube layer.
-            if (Cubes == null || !IsRandomActiveIdleEnabled || Cubes[(int)TileLayer.Cube] != null || Cubes[(int)TileLayer.Object] == null)
+            if (Cubes == null || !IsRandomActiveIdleEnabled || Cubes[(int)TileLayer.Top] != null || Cubes[(int)TileLayer.Mid] == null)
             {
                 return;
             }
             
-            GenericCube objectOnCube = (GenericCube)Cubes[(int)TileLayer.Object];
+            GenericCube objectOnCube = (GenericCube)Cubes[(int)TileLayer.Mid];
             objectOnCube.Update();
         }
     }

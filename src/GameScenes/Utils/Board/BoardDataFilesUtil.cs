@@ -221,7 +221,7 @@ namespace GameScenes.Utils.Board
 
                     CubeType cubeType = (CubeType)i;
 
-                    string symbol = EnumDefs.GameMode.BoardSymbolUtil.GetSymbolFromObjectname(cubeType.ToString());
+                    string symbol = BoardSymbolUtil.GetSymbolFromObjectname(cubeType.ToString());
                     randomCubeChance.Symbol = symbol;
                     randomCubeChance.Type = i;
                     randomCubeChance.GenerateChance = 1;
@@ -264,7 +264,7 @@ namespace GameScenes.Utils.Board
 
                     CubeType cubeType = (CubeType)i;
 
-                    string symbol = EnumDefs.GameMode.BoardSymbolUtil.GetSymbolFromObjectname(cubeType.ToString());
+                    string symbol = BoardSymbolUtil.GetSymbolFromObjectname(cubeType.ToString());
 
                     dropCubeChance.Symbol = symbol;
                     dropCubeChance.Type = i;

@@ -66,7 +66,7 @@ namespace GameScenes.Utils.Board
 		{
 			foreach (GenericCube cube in cubePlayingList)
 			{
-				GameObject spriteGameObject = (GameObject)cube.SceneObject.FindChild("Sprite").gameObject;
+				UnityEngine.GameObject spriteGameObject = (UnityEngine.GameObject)cube.SceneObject.FindChild("Sprite").gameObject;
 				// A cube whose sprite animation is still playing stays in the list and is checked
 				// again on the next call.
 				if (spriteGameObject == null || spriteGameObject.animation == null || spriteGameObject.animation.isPlaying)
@@ -703,7 +703,7 @@ namespace GameScenes.Utils.Board
 			{
 				return;
 			}
-			Transform parent = GameObject.Find("1_BoardTile").transform;
+			Transform parent = UnityEngine.GameObject.Find("1_BoardTile").transform;
 			if (parent != null)
 			{
 				boardData.SetParentGlobalPositionAndScaleToTileData(parent.position.x, parent.position.y , parent.transform.lossyScale.x);
@@ -714,7 +714,7 @@ namespace GameScenes.Utils.Board
 		{
 			Vector3 globalPosition = position;
 			
-			Transform parent = GameObject.Find("GUIManager").transform;
+			Transform parent = UnityEngine.GameObject.Find("GUIManager").transform;
 			if (parent == null)
 			{
 				return globalPosition;
@@ -783,7 +783,7 @@ namespace GameScenes.Utils.Board
 		{
 			if(moveCube.Type == CubeType.StandardBlocker1)
 			{
-				foreach (LevelTargetData data in GameSceneManager.inst.CurrentLevelData.targetType)
+				foreach (TALRORALevelData.TARGET_TYPE data in GameSceneManager.inst.CurrentLevelData.targetType)
 				{
 					CubeType type = convertTargetTypeToCubeType(data);
 					if(type == CubeType.StandardBlocker1)
@@ -803,7 +803,7 @@ namespace GameScenes.Utils.Board
 		}
 		
 		
-		private void SetupFlyingToObjectivePanel(GenericBoardTileData currentTile, GenericCube moveCube, int goalIndex, TileLayer layer)
+		private void SetupFlyingToObjectivePanel(GenericBoardTileData currentTile, GenericCube moveCube, int goalIndex, TileLayer layer = TileLayer.Mid)
 		{
 			GenericCube topCube = currentTile.GetCubeData(TileLayer.Top);
 			// Cubes under a cage never fly to the panel.

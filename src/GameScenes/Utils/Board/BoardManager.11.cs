@@ -321,8 +321,8 @@ namespace GameScenes.Utils.Board
                 {
                     // Only target types between TargetTile and TargetTile7 in enum order are
                     // counted; this relies on the enum keeping those members contiguous.
-                    if (GameSceneManager.inst.CurrentLevelData.targetType[i] >= TALRORALevelData.TARGET_TYPE.TargetTile &&
-                        GameSceneManager.inst.CurrentLevelData.targetType[i] <= TALRORALevelData.TARGET_TYPE.TargetTile7)
+                    if (GameSceneManager.inst.CurrentLevelData.targetType[i] >= TALRORALevelData.TARGET_TYPE.TargetTile1 &&
+                        GameSceneManager.inst.CurrentLevelData.targetType[i] <= TALRORALevelData.TARGET_TYPE.TargetTile1)
                     {
                         // Goes negative if a target was over-collected, which reduces the total.
                         var num = GameSceneManager.inst.CurrentLevelData.targetNumber[i] - GameTarget[i];
@@ -806,15 +806,15 @@ namespace GameScenes.Utils.Board
             // Items are only usable with no active booster or item in the WindForecast or Match3
             // state.
             return BoosterManager.inst.CurrentActiveIngameBooster == null
-                   && (this.gameFlow.CurrentState.Id == (int)FlowState.WindForecast
-                       || this.gameFlow.CurrentState.Id == (int)FlowState.Match3)
+                   && (this.gameFlow.CurrentState.Id == (int)Match3Flow.GameState.DragAndSlide
+                       || this.gameFlow.CurrentState.Id == (int)Match3Flow.GameState.WaitForUserInput)
                    && this.activeItem == null
                    && this.currentBooster == null;
         }
 
         public bool TryActivateItem(Inventory.Item item)
         {
-            if (this.gameFlow.CurrentState.Id == (int)FlowState.Match3)
+            if (this.gameFlow.CurrentState.Id == (int)Match3Flow.GameState.WaitForUserInput)
             {
                 // Any drag in progress is released before the checks, so it is dropped even if
                 // activation then fails.

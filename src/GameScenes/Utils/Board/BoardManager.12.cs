@@ -5,7 +5,6 @@ using GameScenes.Data.GameObject.Cubes;
 using GameScenes.Utils.GameObject;
 using GameScenes;
 
-using CubeType = GameScenes.CubeData.CubeType;
 
 namespace GameScenes.Utils.Board
 {
@@ -28,11 +27,11 @@ namespace GameScenes.Utils.Board
                 var positionInBoard = shadowMinion.PositionInBoard;
                 var pos = shadowMinion.SceneObject.transform.position;
                 // The FX is placed 35 scaled units below the minion.
-                var sfxTrans = GameScenes.Utils.SFXManager.inst.PlayStuffFX(fxType, pos.x, pos.y - 35 * Main.APP_SCALE, 0);
-                GameScenes.Utils.SFXManager.inst.RegisterStuffFXTileData(sfxTrans, fxType, positionInBoard);
+                var sfxTrans = SFXManager.inst.PlayStuffFX(fxType, pos.x, pos.y - 35 * Main.APP_SCALE, 0);
+                SFXManager.inst.RegisterStuffFXTileData(sfxTrans, fxType, positionInBoard);
                 // A callback is needed so the strike event finds a handler; the minion needs no
                 // action when it fires.
-                GameScenes.Utils.SFXManager.inst.SetupOnStuffFxStrikeCallBack(onSfxStrikeDummyCallback);
+                SFXManager.inst.SetupOnStuffFxStrikeCallBack(onSfxStrikeDummyCallback);
                 obj.PutMinionToSleep();
             }
         }
@@ -48,7 +47,7 @@ namespace GameScenes.Utils.Board
         public bool TryStunShadowMinion(NormalBoardTile boardTile, TileLayer layer)
         {
             var obj = boardTile.GetCubeData(layer);
-            if (obj != null && obj.Type == GameScenes.CubeData.CubeType.CreepingBlocker)
+            if (obj != null && obj.Type == CubeType.CreepingBlocker)
             {
                 var cubeObj = obj.SceneObject.GetComponent<EaterShadowMinionBehaviour>();
                 // Assumes every CreepingBlocker carries EaterShadowMinionBehaviour; if it does
@@ -66,7 +65,7 @@ namespace GameScenes.Utils.Board
         /// <param name="boosterType"></param>
         /// <param name="targetPositionInBoard"></param>
         /// <param name="cubeType"></param>
-        private void onSfxStrikeDummyCallback(STUFF_FX_TYPE boosterType, UnityEngine.Vector2 targetPositionInBoard, GameScenes.CubeData.CubeType cubeType)
+        private void onSfxStrikeDummyCallback(STUFF_FX_TYPE boosterType, UnityEngine.Vector2 targetPositionInBoard, CubeType cubeType)
         {
         }
 
@@ -190,7 +189,7 @@ namespace GameScenes.Utils.Board
             }
             CubeManager.inst.DeSpawnCube(cube);
         }
-        public int CountCubeInBoard(GameScenes.CubeData.CubeType cubeType)
+        public int CountCubeInBoard(CubeType cubeType)
         {
             int count = 0;
             foreach (GameTile<GenericBoardTileData> gameBoardRow in gameBoard.AllTilesByRow())
@@ -209,16 +208,16 @@ namespace GameScenes.Utils.Board
         }
 
 
-        public int CountRemainingObjective(GameScenes.CubeData.CubeType cubeType)
+        public int CountRemainingObjective(CubeType cubeType)
         {
             // Both target tile types return the shared JellyCount.
-            if(cubeType == GameScenes.CubeData.CubeType.TargetTile1 || cubeType == GameScenes.CubeData.CubeType.TargetTile2)
+            if(cubeType == CubeType.TargetTile1 || cubeType == CubeType.TargetTile2)
             {
                 return JellyCount;
             }
 
             // The cube type name must also be a TARGET_TYPE member, or Enum.Parse throws.
-            var targetType = (GameScenes.Data.TALRORALevelData.TARGET_TYPE)System.Enum.Parse(typeof(GameScenes.Data.TALRORALevelData.TARGET_TYPE), cubeType.ToString());
+            var targetType = (TALRORALevelData.TARGET_TYPE)System.Enum.Parse(typeof(TALRORALevelData.TARGET_TYPE), cubeType.ToString());
             for(int i =0;i< GameSceneManager.inst.CurrentLevelData.targetNumber.Count;i++)
             {
                 if (GameSceneManager.inst.CurrentLevelData.targetType[i] != targetType)

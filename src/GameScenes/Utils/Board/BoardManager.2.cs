@@ -377,7 +377,7 @@ namespace GameScenes.Utils.Board
 			// is being enumerated.
 			var patternListToRemove = new List<CombinePatternData> ();
 			foreach (var pattern in _bombPatternList) {
-				if (pattern.BombType >= CubeType.Bomb_01 && pattern.BombType <= CubeType.Bomb_07) {
+				if (pattern.BombType >= CubeType.ChargedAmethyst && pattern.BombType <= CubeType.ChargedTopaz) {
 					generateBombToTile (pattern);
 					patternListToRemove.Add (pattern);
 					result = true;

@@ -623,7 +623,7 @@ namespace GameScenes.Utils.Board
 						// The destroy-obstacle booster targets only mid cubes in the Ice..IceGift
 						// range of the CubeType order, or any tile with a top cube. Reordering
 						// that enum changes the target set.
-						if ((lastMidCube != null && (int)lastMidCube.Type >= (int)CubeType.Ice && (int)lastMidCube.Type <= (int)CubeType.IceGift) 
+						if ((lastMidCube != null && (int)lastMidCube.Type >= (int)CubeType.StandardBlocker1 && (int)lastMidCube.Type <= (int)CubeType.CreepingBlocker) 
 							|| topCube != null)
 						{
 							PathList.Add(tile);

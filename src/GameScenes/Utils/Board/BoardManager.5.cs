@@ -189,7 +189,7 @@ namespace GameScenes.Utils.Board {
         #region INPUT BEHAVIORS
 
         public void SwapDragTile(
-            GenericBoardTileData currentTile, GenericBoardTileData newBoardTile, bool isAddNewTile) {
+            GenericBoardTileData currentTile, GenericBoardTileData newBoardTile, bool isAddNewTile = true) {
             _lastHoldTileData = null;
             // The first call of a drag only picks up the piece. It lifts the cube out of its tile
             // and remembers where it came from. A tile with an empty middle layer starts no drag.
@@ -394,7 +394,7 @@ namespace GameScenes.Utils.Board {
             }
         }
 
-        public bool CheckIsCubeCombineInBoardExist(bool isIgnoreResult) {
+        public bool CheckIsCubeCombineInBoardExist(bool isIgnoreResult = false) {
             List<CombineCubeData> CombineCubes = new List<CombineCubeData>();
             bool isCombinationFound = false;
 

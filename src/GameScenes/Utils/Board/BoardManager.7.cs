@@ -15,7 +15,7 @@ namespace GameScenes.Utils.Board
         /// nothing to explode. currentCubeType of -1 makes the same-colour bomb take its colour
         /// from GetSurroundCubeType instead. currentCombine may be null.
         /// </summary>
-        private void CheckTileBombSequence(GameScenes.Data.Board.NormalBoardTile tile, int currentCubeType, List<CombinationData> currentCombine)
+        private void CheckTileBombSequence(GameScenes.Data.Board.NormalBoardTile tile, int currentCubeType, List<CombinationData> currentCombine = null)
         {
             // A tile can hold a tile bomb and a charge cube on the Mid layer at once. Which of the
             // two is present decides which branch below is taken.

@@ -261,7 +261,7 @@ namespace GameScenes.Utils.Board
 
 		private void generateBoardFingerIndicator()
 		{
-			Transform transform = GameObject.Find("7_FingerIndicator").transform;
+			Transform transform = UnityEngine.GameObject.Find("7_FingerIndicator").transform;
 
 			// The pool is parented and scaled only on first use. Later calls reuse it.
 			if (fingerPool == null)
@@ -278,7 +278,7 @@ namespace GameScenes.Utils.Board
 		private void GenerateBoardTranformInScene()
 		{
 			var vector3_1 = new Vector3(0.625f, 0.625f, 1f);
-			Transform transform1 = GameObject.Find("1_BoardTile").transform;
+			Transform transform1 = UnityEngine.GameObject.Find("1_BoardTile").transform;
 
 			if (tilePool == null)
 			{
@@ -412,9 +412,9 @@ namespace GameScenes.Utils.Board
 		{
 			Debug.Log("GenerateAllCubeTranformInScene");
 			UnityEngine.Random.seed = DateTime.Now.Second;
-			Transform transform1 = GameObject.Find("3_Cubes").transform;
-			Transform transform2 = GameObject.Find("4_Bombs").transform;
-			Transform transform3 = GameObject.Find("6_Consequence").transform;
+			Transform transform1 = UnityEngine.GameObject.Find("3_Cubes").transform;
+			Transform transform2 = UnityEngine.GameObject.Find("4_Bombs").transform;
+			Transform transform3 = UnityEngine.GameObject.Find("6_Consequence").transform;
 			isInitCube = true;
 			transform2.localScale = new Vector3(shareScale, shareScale, 1f);
 			transform1.localScale = new Vector3(shareScale, shareScale, 1f);
@@ -442,7 +442,7 @@ namespace GameScenes.Utils.Board
 			}
 		}
 
-		private bool ProcessTargetCube(CubeType type, int value)
+		private bool ProcessTargetCube(CubeType type, int value = 1)
 		{
 			if (CubeManager.IsChargeCube(type))
 				type = CubeManager.ConvertChargeCubeToNormal(type);

@@ -1,0 +1,131 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using GameScenes.Data.Board;
+using GameScenes.Data.GameObject.Cubes;
+
+/// <summary>
+/// The creeping blocker: once the board has settled after a move it jumps on a plain or charged cube
+/// next to it and eats it. A blast stuns it and sleeping powder puts it to sleep; either way it
+/// skips eating until the next move wakes it.
+/// An attack runs: wind-up, jump (IsJumping; the board moves it to the target), eat (IsWaitingToEat
+/// ends), landing (Land, IsLanded) and done (IsAttackingDone).
+/// </summary>
+public class EaterShadowMinionBehaviour : ShadowMinionBehaviour
+{
+	private const float JUMP_DELAY = 0.3f;
+	// As long as the board takes to move the eater onto its target.
+	private const float JUMP_TIME = 0.5f;
+	private const float LAND_TIME = 0.3f;
+
+	private GenericBoardTileData boardTile;
+	private Func<Vector2, int, List<Vector2>> getSurroundPositionAtDistance;
+	private bool isStunned;
+	private bool isJumping;
+	private bool isAttackingDone = true;
+
+	public bool IsWaitingToEat { get; private set; }
+	public bool IsLanded { get; private set; }
+
+	public void PutMinionToStun()
+	{
+		isStunned = true;
+		SetTrigger("stun");
+	}
+
+	public override void WakeUpMinion()
+	{
+		base.WakeUpMinion();
+		if (isStunned)
+		{
+			isStunned = false;
+			SetTrigger("wakeup");
+		}
+	}
+
+	public bool IsSleeping()
+	{
+		return isSleeping || isStunned;
+	}
+
+	public void SetupBoardTile(GenericBoardTileData tile)
+	{
+		boardTile = tile;
+	}
+
+	public void SetupShadowMinionCallback(Func<Vector2, int, List<Vector2>> getSurroundPositions)
+	{
+		getSurroundPositionAtDistance = getSurroundPositions;
+	}
+
+	/// <summary>
+	/// The tiles beside the eater's tile (not diagonal), in random order. Nothing unless this object
+	/// is the creeping blocker of the tile it was given.
+	/// </summary>
+	public IEnumerable<Vector2> GetEatingTargetTile()
+	{
+		if (boardTile == null || getSurroundPositionAtDistance == null)
+		{
+			yield break;
+		}
+
+		GenericCube cube = boardTile.GetCubeData(TileLayer.Mid);
+		if (cube == null || cube.Type != CubeType.CreepingBlocker || cube.SceneObject != transform)
+		{
+			yield break;
+		}
+
+		Vector2 centre = boardTile.PositionInBoard;
+		List<Vector2> targets = getSurroundPositionAtDistance(centre, 1).FindAll(p => Mathf.Abs(p.x - centre.x) + Mathf.Abs(p.y - centre.y) == 1f);
+		while (targets.Count > 0)
+		{
+			int index = UnityEngine.Random.Range(0, targets.Count);
+			Vector2 target = targets[index];
+			targets.RemoveAt(index);
+			yield return target;
+		}
+	}
+
+	public void Attack()
+	{
+		IsWaitingToEat = true;
+		IsLanded = false;
+		isJumping = false;
+		isAttackingDone = false;
+		SetTrigger("attack");
+		StartCoroutine(jump());
+	}
+
+	private IEnumerator jump()
+	{
+		yield return new WaitForSeconds(JUMP_DELAY);
+		isJumping = true;
+		yield return new WaitForSeconds(JUMP_TIME);
+		IsWaitingToEat = false;
+	}
+
+	public bool IsJumping()
+	{
+		return isJumping;
+	}
+
+	public void Land()
+	{
+		IsLanded = true;
+		isJumping = false;
+		SetTrigger("land");
+		StartCoroutine(finishAttack());
+	}
+
+	private IEnumerator finishAttack()
+	{
+		yield return new WaitForSeconds(LAND_TIME);
+		isAttackingDone = true;
+	}
+
+	public bool IsAttackingDone()
+	{
+		return isAttackingDone;
+	}
+}
