@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Collections.Generic;
 using Soomla.Store;
 using UnityEngine;
 
@@ -41,13 +43,24 @@ public class Main : MonoBehaviour
 		HolidayEventtRewardManager = new HolidayEventRewardManager();
 	}
 
-	void Start()
+	// A coroutine: the managers kept across loads set their instances in their own Awake and Start,
+	// which have all run by the next frame.
+	IEnumerator Start()
 	{
 		Debug.Log("Main: start-up, screen " + Screen.width + "x" + Screen.height + ", APP_SCALE " + APP_SCALE + (IS_TABLET ? ", tablet" : ""));
+		yield return null;
 
 		SceneStateManager.Init();
+		NorneRel.Data.DataCenter.Inst.Initialize();
+		CollectiveManager.Init();
+		DailyQuestManager.Init();
+		SequenceManager.Init();
 		GateStarManager.Init();
+		BoosterChestUtil.LoadData();
 		SelectedBoosterUtil.LoadData();
+		LocalNotificationUtility.Init();
+		BoosterManager.inst.Init();
+		InventoryManager.Instance.Init();
 
 		// Events go to the social SDK's bridge; a development build also prints them. The Flurry and
 		// InMobi bridges need the maker's API keys, which the project does not have.
@@ -67,6 +80,18 @@ public class Main : MonoBehaviour
 			storeAssets = new JWCStoreAssetsAndroid();
 		}
 		GoldMarket.inst.Initialize(storeAssets, null);
+
+		// The ad trackers report the gold packs by product id; the maker's AppsFlyer key is not here.
+		Dictionary<string, string> packNames = new Dictionary<string, string>();
+		Dictionary<string, float> packPrices = new Dictionary<string, float>();
+		foreach (VirtualCurrencyPack pack in storeAssets.GetCurrencyPacks())
+		{
+			MarketItem item = ((PurchaseWithMarket)pack.PurchaseType).MarketItem;
+			packNames[item.ProductId] = pack.Name;
+			packPrices[item.ProductId] = (float)item.Price;
+		}
+		AdsEventCenter.GetInstance().AddTracker(new FacebookAdsEventTracker());
+		AdsEventCenter.GetInstance().AddTracker(new AppsFlyerAdsEventTracker(string.Empty, packNames, packPrices));
 
 		SceneManager.inst.LoadScene("LevelSelect");
 	}

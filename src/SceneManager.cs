@@ -127,11 +127,10 @@ public class SceneManager : MonoBehaviour
 		}
 	}
 
-	// The map of the world the player has reached. Player progress is not in the build yet, so that is
-	// the first world.
+	// The map of the world the player has reached.
 	private int lastUnlockedWorldId()
 	{
-		return 1;
+		return UserProgressHandler.GetInstance().Controller.GetLastUnlocedkWorldId();
 	}
 
 	public void SetCurrentScene(GameObject scene)

@@ -3,15 +3,63 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 
 namespace Start
 {
 	public static class PrefabTable
 	{
-		/// <summary>Prefabs of the canvas popups (PopupManager_uGUI.popupPrefabs).</summary>
+		/// <summary>Prefabs of the scene popups (PopupInSceneManager.popupPrefabs), by the names callers spawn.</summary>
+		public static readonly Dictionary<string, Type> ScenePopups = new Dictionary<string, Type>
+		{
+			{ PopupType.BriefPopup, typeof(BriefPopup) },
+			{ PopupType.WinPopup, typeof(SummaryWinPopup) },
+			{ PopupType.FailPopup, typeof(SummaryFailPopup) },
+			{ PopupType.DebugPopup, typeof(DebugPopup) },
+			{ PopupType.GoldShopPopup, typeof(BuyGoldPopup) },
+			{ PopupType.OptionPopup, typeof(OptionPopup) },
+			{ PopupType.IntroFlyerPopup, typeof(IntroFlyerPopup) },
+			{ PopupType.ErrorPopup, typeof(ErrorPopup) },
+			{ "ErrorPopup", typeof(ErrorPopup) },
+			{ PopupType.ComingSoonPopup, typeof(ComingSoonPopup) },
+			{ PopupType.DebriefPopup, typeof(LevelCompletePopup) },
+			{ PopupType.HowToPlayPopup, typeof(HowToPlayPopup) },
+			{ PopupType.BonusPopup, typeof(BonusMessagePopup) },
+			{ PopupType.LogoutPopup, typeof(LogoutPopup) },
+			{ PopupType.GiveupConfirmPopup, typeof(GiveupConfirmPopup) },
+			{ PopupType.HeartRefillPopup, typeof(HeartRefillPopup) },
+			{ PopupType.FirstFacebookPromptPopup, typeof(FirstFacebookPromptPopup) },
+			{ PopupType.MessageCenterPopup, typeof(MessageCenterPopup) },
+			{ PopupType.WorldTransitionPopup, typeof(WorldTransitionPopup) },
+			{ PopupType.BoosterInformationPopUp, typeof(BoosterInformationPopup) },
+			{ PopupType.RateUsPopup, typeof(RateUsPopup) },
+			{ PopupType.ShopPupop, typeof(ShopPopup) },
+			{ PopupType.ShopConfirmPopup, typeof(ShopSuccessPopup) },
+			{ PopupType.FreeGoldPrizePopup, typeof(FreeGoldPrizePopup) },
+			{ PopupType.NoCombinationFlyerPopup, typeof(NoCombinationFlyerPopup) },
+			{ PopupType.StarterBundlePopup, typeof(StarterPackagePopup) },
+			{ PopupType.AdventHaloweenRewardPopup, typeof(AdventHaloweenRewardPopup) },
+			{ PopupType.AdventIntroPopup, typeof(AdventIntroPopup) },
+		};
+
+		/// <summary>Prefabs of the canvas popups (PopupManager_uGUI.popupPrefabs), by the names callers spawn.</summary>
 		public static readonly Dictionary<string, Type> CanvasPopups = new Dictionary<string, Type>
 		{
+			{ PopupType.BoosterChestPopup, typeof(BoosterChestPopup) },
+			{ "ConsumeConfirmationPopup", typeof(ConsumeConfirmationPopup) },
+			{ "DropRequirePopup", typeof(DropRequirePopup) },
+			{ "FailConfirmationPopup", typeof(FailConfirmationPopup) },
+			{ "GizmoMeltingPopup", typeof(GizmoMeltingPopup) },
+			{ "InventoryDropPopup", typeof(InventoryDropPopup) },
+			{ "InventoryFullPopup", typeof(InventoryFullPopup) },
+			{ "InventoryPopup", typeof(InventoryPopup) },
+			{ "InventoryPurchasePopup", typeof(InventoryPurchasePopup) },
+			{ "StickOutOfRangePopup", typeof(StickOutRangePopup) },
+			{ "StuffDescriptionPopup", typeof(StuffDescriptionPopup) },
+			{ PopupType.UnlockChapterGatePopup, typeof(StarUnlockGatePopup) },
+			{ "UseSnackPopup", typeof(UseSnackPopup) },
+			{ PopupType.DailyAchievementPopup, typeof(DailyAchievementPopup) },
 		};
 
 		/// <summary>
@@ -25,6 +73,24 @@ namespace Start
 		}
 
 		/// <summary>
+		/// The graph of a canvas popup's "PopupState" machine (BasePopup_uGUI sends it ActivatePopup and
+		/// DeactivatePopup): shown, it blocks the input below it; hidden, it stops blocking and is
+		/// switched off, and stays in the manager's stack to be shown again.
+		/// </summary>
+		public static void AddPopupState(GameObject popup)
+		{
+			PlayMakerFSM fsm = popup.GetComponent<PlayMakerFSM>();
+			fsm.FsmName = "PopupState";
+			fsm.AddState("Hidden")
+				.AddState("Shown", new RegisterBlockingInput())
+				.AddState("Closing", new SendMessage("UnregisterBlockingInput"), new ActivateGameObject(false))
+				.AddTransition("Hidden", "ActivatePopup", "Shown")
+				.AddTransition("Shown", "DeactivatePopup", "Closing")
+				.AddTransition("Closing", "ActivatePopup", "Shown")
+				.SetStartState("Hidden");
+		}
+
+		/// <summary>
 		/// One prefab placeholder per entry, carrying its class; canvas popups get a RectTransform.
 		/// </summary>
 		public static T[] Prefabs<T>(Dictionary<string, Type> table) where T : Transform
@@ -35,6 +101,10 @@ namespace Start
 				GameObject prefab = typeof(T) == typeof(RectTransform)
 					? Host.Prefab(entry.Key, typeof(RectTransform), entry.Value)
 					: Host.Prefab(entry.Key, entry.Value);
+				if (typeof(T) == typeof(RectTransform))
+				{
+					AddPopupState(prefab);
+				}
 				prefabs.Add((T)prefab.transform);
 			}
 			return prefabs.ToArray();

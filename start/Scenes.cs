@@ -41,6 +41,13 @@ namespace Start
 			localization.fontList = new[] { new Font { name = "Font" } };
 			localization.fontSizeMultipliers = new[] { 1f };
 			Host.Placeholder("FSMEventManager", main.transform, typeof(FSMEventManager));
+			Host.Placeholder("SequenceManager", main.transform, typeof(SequenceManager));
+			Host.Placeholder("BoosterManager", main.transform, typeof(BoosterManager));
+			Host.Placeholder("InventoryManager", main.transform, typeof(InventoryManager));
+			Host.Placeholder("AudioManager", main.transform, typeof(AudioManager));
+			Host.Placeholder("SFXManager", main.transform, typeof(SFXManager));
+			PopupInSceneManager scenePopups = Host.Placeholder("PopupInSceneManager", main.transform, typeof(PopupInSceneManager)).GetComponent<PopupInSceneManager>();
+			scenePopups.popupPrefabs = PrefabTable.Prefabs<Transform>(PrefabTable.ScenePopups);
 			PopupManager_uGUI canvasPopups = Host.Placeholder("PopupManager_uGUI", main.transform, typeof(PopupManager_uGUI)).GetComponent<PopupManager_uGUI>();
 			PrefabTable.SetField(canvasPopups, "popupPrefabs", PrefabTable.Prefabs<RectTransform>(PrefabTable.CanvasPopups));
 
