@@ -1,5 +1,7 @@
 // The host's scene table: for each scene the root objects that the code looks up by name, the
 // components on them whose classes are in the build, and the few values a blank cannot give.
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Start
@@ -21,11 +23,10 @@ namespace Start
 			Host.Scenes["GameScreen"] = GameScreen;
 		}
 
-		// The worlds of the level data. The level data does not load in this build yet, so only the
-		// first world, which every level pack has, gets its map.
-		static int[] Worlds()
+		// The worlds of the level data's chapters.
+		static IEnumerable<int> Worlds()
 		{
-			return new[] { 1 };
+			return LevelDataManager.adventureData.Select(chapter => chapter.WorldId).Distinct();
 		}
 
 		/// <summary>
@@ -72,8 +73,27 @@ namespace Start
 		/// </summary>
 		static void LevelSelect(int world)
 		{
-			Host.Placeholder("LevelSelect" + world);
-			Host.Placeholder("Map");
+			global::LevelSelect levelSelect = Host.Placeholder("LevelSelect" + world, null, typeof(global::LevelSelect)).GetComponent<global::LevelSelect>();
+			// The map glides to a stop after a drag, and the marker walks between nodes in two seconds.
+			levelSelect.MoveFriction = 0.5f;
+			levelSelect.IndicatorMovingTime = 2f;
+
+			// The nodes of the world's chapters, "Map/Chapter<j>/Level<id>", in play order up the map.
+			GameObject map = Host.Placeholder("Map");
+			float y = 100f;
+			foreach (int chapterId in LevelDataManager.GetChapterIdsByWorldId(world))
+			{
+				Transform chapter = Host.Placeholder("Chapter" + chapterId, map.transform).transform;
+				foreach (int id in LevelDataManager.NodeIds.Where(id => LevelDataManager.GetChapterNo(id) == chapterId))
+				{
+					GameObject node = Host.Placeholder("Level" + id, chapter, typeof(TALLANOR.ButtonWithStar));
+					node.transform.localPosition = new Vector3(id % 2 == 0 ? 120f : -120f, y, 0f);
+					y += 150f;
+				}
+			}
+			MapFrame frame = Host.Placeholder("MapFrame", map.transform, typeof(MapFrame)).GetComponent<MapFrame>();
+			frame.transform.localPosition = new Vector3(0f, y / 2f, 0f);
+			frame.Height = y + 200f;
 			Host.Placeholder("AlterEgoMap");
 			Host.Placeholder("MovementPath");
 		}

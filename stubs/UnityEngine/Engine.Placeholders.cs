@@ -140,12 +140,18 @@ namespace UnityEngine {
                     } else if (IsList(ft)) {
                         f.SetValue(target, Activator.CreateInstance(ft));
                     } else if (ft == typeof(GameObject)) {
-                        GameObject child = MakeChild(host.transform, f.Name, false);
+                        GameObject child = IsPrefabField(f) ? MakePlaceholder(f.Name, null, true, null) : MakeChild(host.transform, f.Name, false);
                         made.Add(child);
                         f.SetValue(target, child);
                     } else if (typeof(Component).IsAssignableFrom(ft)) {
                         Type concrete = typeof(Transform).IsAssignableFrom(ft) ? ft : ConcreteFor(ft);
                         if (concrete == null || filling.Contains(concrete) || filling.Count >= MaxFillDepth) continue;
+                        if (IsPrefabField(f)) {
+                            // A prefab reference is an asset: a blank prefab, outside the scene.
+                            GameObject prefab = MakePlaceholder(f.Name, null, true, concrete == typeof(Transform) ? null : new[] { concrete });
+                            f.SetValue(target, typeof(Transform).IsAssignableFrom(ft) ? prefab.transform : prefab.GetComponent(concrete));
+                            continue;
+                        }
                         GameObject child = MakeChild(host.transform, f.Name, concrete == typeof(RectTransform));
                         made.Add(child);
                         f.SetValue(target, typeof(Transform).IsAssignableFrom(ft) ? child.transform : AddComponent(child, concrete, false));
@@ -164,6 +170,11 @@ namespace UnityEngine {
             } finally {
                 filling.RemoveAt(filling.Count - 1);
             }
+        }
+
+        /// <summary>A field that names a prefab ("...Prefab", as Unity projects name them) refers to an asset, not to scene content.</summary>
+        static bool IsPrefabField(FieldInfo f) {
+            return f.Name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>A blank asset (sprite, texture, clip, font, material, ...) of that type, or null if it cannot be made.</summary>
