@@ -63,6 +63,12 @@ namespace Start
 		};
 
 		/// <summary>
+		/// The few values of a prefab that a blank cannot give (arrays that code indexes and the like), by
+		/// prefab name; MapContent and PlayContent fill it.
+		/// </summary>
+		public static readonly Dictionary<string, Action<GameObject>> Content = new Dictionary<string, Action<GameObject>>();
+
+		/// <summary>
 		/// Sets a serialised field (public or [SerializeField]) of a scene component, as loading the
 		/// scene would.
 		/// </summary>
@@ -104,6 +110,11 @@ namespace Start
 				if (typeof(T) == typeof(RectTransform))
 				{
 					AddPopupState(prefab);
+				}
+				Action<GameObject> fill;
+				if (Content.TryGetValue(entry.Key, out fill))
+				{
+					fill(prefab);
 				}
 				prefabs.Add((T)prefab.transform);
 			}

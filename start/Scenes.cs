@@ -13,6 +13,8 @@ namespace Start
 
 		public static void Register()
 		{
+			MapContent.Register();
+			PlayContent.Register();
 			Host.Scenes[First] = BootScene;
 			Host.Scenes["WelcomeScreen"] = WelcomeScreen;
 			foreach (int world in Worlds())
