@@ -4,12 +4,15 @@
 /// </summary>
 public class Match3Flow : GameFlow
 {
+	// The board also reads the ids as numbers: it takes a release only in states 2 and 3
+	// (WaitForUserInput, ProcessInput). DragAndSlide is its other name for ProcessInput, the state
+	// of a drag on the board, in which the drag's path grows.
 	public enum GameState
 	{
-		InitializeBoard,
-		WaitForUserInput,
-		ProcessInput,
-		DragAndSlide,
+		InitializeBoard = 1,
+		WaitForUserInput = 2,
+		ProcessInput = 3,
+		DragAndSlide = ProcessInput,
 		ResolveBooster,
 		UsingBooster,
 		ResolveCombination,

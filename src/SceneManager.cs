@@ -21,8 +21,16 @@ public class SceneManager : MonoBehaviour
 
 	public static SceneManager inst;
 
+	// The longest time a load waits for the scene's popups to close.
+	private const float FadeOutTime = 1.5f;
+
 	// A second layer that the debug popup shows or hides.
 	public GameObject pass2;
+
+	// The loading overlay: a load shows it over the scenes and removes it once the new scene has
+	// started; it goes when its remove animation has played. Without a prefab no overlay is shown.
+	public JungleMiniLoader miniLoaderPrefab;
+	private JungleMiniLoader miniLoader;
 
 	public ScenceState state { get; private set; }
 
@@ -93,6 +101,24 @@ public class SceneManager : MonoBehaviour
 			yield return new WaitForSeconds(delay);
 		}
 
+		if (miniLoader == null && miniLoaderPrefab != null)
+		{
+			miniLoader = (JungleMiniLoader)Instantiate(miniLoaderPrefab);
+			DontDestroyOnLoad(miniLoader.gameObject);
+		}
+
+		// The loading overlay fades in over the scene first, and the scene's popups (they go with the
+		// scene) close meanwhile, for at most FadeOutTime.
+		if (PopupInSceneManager.inst != null && !PopupInSceneManager.inst.IsClean())
+		{
+			PopupInSceneManager.inst.DespawnAllPopup();
+		}
+		float fadeEnd = Time.time + FadeOutTime;
+		while (PopupInSceneManager.inst != null && !PopupInSceneManager.inst.IsClean() && Time.time < fadeEnd)
+		{
+			yield return null;
+		}
+
 		// The level loads at the end of a frame; the new scene's objects have had their Start when
 		// this goes on in a later frame. An unknown name is logged and leaves the scene as it is.
 		Application.LoadLevel(sceneName);
@@ -124,6 +150,20 @@ public class SceneManager : MonoBehaviour
 		if (scene != null)
 		{
 			scene.Init();
+		}
+
+		if (miniLoader != null)
+		{
+			miniLoader.ChangeState(JungleMiniLoader.MiniloaderState.Removing);
+			while (miniLoader != null && !miniLoader.IsReadyToBeDestroyed())
+			{
+				yield return null;
+			}
+			if (miniLoader != null)
+			{
+				Destroy(miniLoader.gameObject);
+			}
+			miniLoader = null;
 		}
 	}
 

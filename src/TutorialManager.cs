@@ -285,6 +285,14 @@ public class TutorialManager : MonoBehaviour
 				{
 					animator.SetBool(animationPhase.StateName, true);
 				}
+				return;
+			}
+
+			// A phase that waits for a move on the board needs the game running: only then does the
+			// board take input and resolve the move.
+			if (!(currentPhase is InstructionPhase) && GameSceneManager.inst != null && !GameSceneManager.IsRunning)
+			{
+				GameSceneManager.inst.Resume();
 			}
 			return;
 		}

@@ -1,10 +1,111 @@
 // The host's content for the game screen and the popups of a level: the values of scene objects and prefabs that a blank cannot give.
+using System.Linq;
+using System.Xml.Linq;
+using GameScenes;
+using GameScenes.Utils.Board;
+using HutongGames.PlayMaker.Actions;
+using UnityEngine;
+
 namespace Start
 {
 	public static class PlayContent
 	{
 		public static void Register()
 		{
+			// The goals stay on the intro's paper for a while; the last icon to land ends it sooner.
+			PrefabTable.Content[PopupType.IntroFlyerPopup] = go => go.GetComponent<IntroFlyerPopup>().DelayPopupDestroy = 3f;
+			// The win popup's reward sequence: the rewards just earned are shown, then the buttons.
+			PrefabTable.Content[PopupType.WinPopup] = go => go.GetComponent<PlayMakerFSM>()
+				.AddState("Idle")
+				.AddState("RewardSequence", new SendMessage("PlayMakerSetReadyToShowButton"))
+				.AddTransition("Idle", "StartRewardSequence", "RewardSequence")
+				.SetStartState("Idle");
+		}
+
+		/// <summary>The values of the game screen's objects that a blank cannot give.</summary>
+		public static void GameScreen(GameObject root)
+		{
+			// One background per name the level data uses, as the level's backgroundName picks it.
+			GameSceneManager scene = root.GetComponent<GameSceneManager>();
+			scene.BackgroundPrefabs = LevelDataManager.levelDataPack.Select(level => level.backgroundName).Distinct()
+				.Select(name => Host.Prefab(name, typeof(ExpandBG)).transform).ToArray();
+
+			// The tutorials' guides, one per picture (SpriteType) and per named guide (Prefab/Name)
+			// of the tutorial data.
+			XDocument tutorials = XDocument.Parse(FileManager.LoadAppFile("TutorialData.xml"));
+			root.transform.Find("TutorialManager").GetComponent<TutorialManager>().tutorialPrefabs = tutorials.Descendants("SpriteType")
+				.Concat(tutorials.Descendants("Prefab").Elements("Name")).Select(e => e.Value.Trim()).Distinct()
+				.Select(name => Host.Prefab(name, typeof(Animator)).transform).ToArray();
+
+			HUD(root.transform.Find("GUIManager").GetComponent<GUIManager>());
+			Board(root.transform.Find("GameScreenElements").GetComponent<BoardManager>());
+		}
+
+		// The HUD: the goal panels' places for one to four goals, the item bar's slots (the stick,
+		// then as many consumables as the level rewards can unlock), the item description bar.
+		static void HUD(GUIManager gui)
+		{
+			PrefabTable.SetField(gui, "Objective1Pos", new[] { new Vector2(0f, -34f) });
+			PrefabTable.SetField(gui, "Objective2Pos", new[] { new Vector2(-38f, -34f), new Vector2(38f, -34f) });
+			PrefabTable.SetField(gui, "Objective3Pos", new[] { new Vector2(-76f, -34f), new Vector2(0f, -34f), new Vector2(76f, -34f) });
+			PrefabTable.SetField(gui, "Objective4Pos", new[] { new Vector2(-114f, -34f), new Vector2(-38f, -34f), new Vector2(38f, -34f), new Vector2(114f, -34f) });
+
+			Host.Placeholder("Anim", gui.stuffDescription, typeof(Animation));
+
+			Transform itemGroup = gui.transform.Find("BottomGUI/Anim/ItemGrp");
+			for (int i = 0; i < 4; i++)
+			{
+				GameObject slot = Host.Placeholder("Slot" + i, itemGroup, typeof(TALLANOR.Button2D), typeof(BoxCollider2D));
+				slot.transform.localPosition = new Vector3(-150f + 100f * i, 60f, 0f);
+				slot.GetComponent<BoxCollider2D>().size = new Vector2(90f, 90f);
+			}
+		}
+
+		// The board's prefabs: the tiles (normal, objective, mask), the portals (in, out), the
+		// path line, the hint finger; the bosses; the cubes.
+		static void Board(BoardManager board)
+		{
+			// A tile's art is 128 pixels wide, drawn at 0.625 (a tile's 80 units); the board hit
+			// tests a touch against the tile's collider.
+			board.TilePrefab = new[]
+			{
+				Tile(Host.Prefab("Tile", typeof(SpriteRenderer), typeof(BorderTileRender), typeof(BoxCollider))),
+				Tile(Host.Prefab("ObjectiveTile", typeof(SpriteRenderer), typeof(BorderTileRender), typeof(BoxCollider))),
+				Host.Prefab("TileMask", typeof(SpriteRenderer)).transform,
+			};
+			board.PortalPrefab = new[]
+			{
+				Host.Prefab("PortalIn", typeof(SpriteRenderer)).transform,
+				Host.Prefab("PortalOut", typeof(SpriteRenderer)).transform,
+			};
+			board.LinePrefab = Host.Prefab("Line", typeof(SpriteRenderer)).transform;
+			board.LineAnchorPrefab = Host.Prefab("LineAnchor", typeof(SpriteRenderer)).transform;
+			board.ConsequencePrefab = Host.Prefab("Consequence", typeof(SpriteRenderer)).transform;
+			board.FingerIndicator = Host.Prefab("FingerIndicator", typeof(Animator)).transform;
+
+			// One boss per boss level: it attacks every third turn, dropping a blocker on the board.
+			board.GetComponent<BossManager>().BossPrefabs = LevelDataManager.levelDataPack
+				.Where(level => ((TALRORALevelData)level).objective == TALRORALevelData.OBJECTIVE.DefeatBoss)
+				.Select(level => Boss(level.id)).ToArray();
+
+			CubeManager cubes = board.transform.Find("3_Cubes").GetComponent<CubeManager>();
+			cubes.defaultCubePrefab = Host.Prefab("Cube", typeof(SpriteRenderer), typeof(Animator)).transform;
+		}
+
+		static Transform Boss(int levelId)
+		{
+			BossBhv boss = Host.Prefab("Boss" + levelId, typeof(BossBhv)).GetComponent<BossBhv>();
+			boss.LevelId = levelId;
+			boss.BossScale = 1f;
+			boss.AttackFrequency = 3;
+			boss.Obstacles = new[] { CubeType.StandardBlocker1 };
+			return boss.transform;
+		}
+
+		static Transform Tile(GameObject tile)
+		{
+			tile.GetComponent<BoxCollider>().size = new Vector3(128f, 128f, 1f);
+			return tile.transform;
 		}
 	}
 }

@@ -13,6 +13,7 @@ namespace Start
 
 		public static void Register()
 		{
+			Animators.Register();
 			MapContent.Register();
 			PlayContent.Register();
 			Host.Scenes[First] = BootScene;
@@ -38,6 +39,8 @@ namespace Start
 		static void BootScene()
 		{
 			GameObject main = Host.Placeholder("Main", null, typeof(global::Main), typeof(SceneManager));
+			// The loading overlay that SceneManager shows during a load.
+			main.GetComponent<SceneManager>().miniLoaderPrefab = Host.Prefab("JungleMiniLoader", typeof(JungleMiniLoader)).GetComponent<JungleMiniLoader>();
 
 			// Localization falls back to the first font of its list.
 			Localization localization = Host.Placeholder("Localization", main.transform, typeof(Localization)).GetComponent<Localization>();
@@ -49,8 +52,7 @@ namespace Start
 			Host.Placeholder("InventoryManager", main.transform, typeof(InventoryManager));
 			Host.Placeholder("AudioManager", main.transform, typeof(AudioManager));
 			Host.Placeholder("SFXManager", main.transform, typeof(SFXManager));
-			PopupInSceneManager scenePopups = Host.Placeholder("PopupInSceneManager", main.transform, typeof(PopupInSceneManager)).GetComponent<PopupInSceneManager>();
-			scenePopups.popupPrefabs = PrefabTable.Prefabs<Transform>(PrefabTable.ScenePopups);
+			scenePopupPrefabs = PrefabTable.Prefabs<Transform>(PrefabTable.ScenePopups);
 			PopupManager_uGUI canvasPopups = Host.Placeholder("PopupManager_uGUI", main.transform, typeof(PopupManager_uGUI)).GetComponent<PopupManager_uGUI>();
 			PrefabTable.SetField(canvasPopups, "popupPrefabs", PrefabTable.Prefabs<RectTransform>(PrefabTable.CanvasPopups));
 
@@ -64,8 +66,22 @@ namespace Start
 			cameraObject.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, -1000f);
 		}
 
+		// The scene popups' prefabs, made once at boot.
+		static Transform[] scenePopupPrefabs;
+
+		/// <summary>
+		/// Each scene has its own PopupInSceneManager, a root made first, so that it updates before the
+		/// scene's scripts: a popup spawned in a frame has started before the manager looks at it. The
+		/// popups hang under the scene's root and go with it, and so do the manager's list and spawn record.
+		/// </summary>
+		static void ScenePopups()
+		{
+			Host.Placeholder("PopupInSceneManager", null, typeof(PopupInSceneManager)).GetComponent<PopupInSceneManager>().popupPrefabs = scenePopupPrefabs;
+		}
+
 		static void WelcomeScreen()
 		{
+			ScenePopups();
 			Host.Placeholder("WelcomeScreen");
 		}
 
@@ -75,10 +91,15 @@ namespace Start
 		/// </summary>
 		static void LevelSelect(int world)
 		{
+			ScenePopups();
 			global::LevelSelect levelSelect = Host.Placeholder("LevelSelect" + world, null, typeof(global::LevelSelect)).GetComponent<global::LevelSelect>();
 			// The map glides to a stop after a drag, and the marker walks between nodes in two seconds.
 			levelSelect.MoveFriction = 0.5f;
 			levelSelect.IndicatorMovingTime = 2f;
+			// The option button folds out the side bar: sound, music and how to play (and debug in a
+			// development build).
+			LevelSelectGUI gui = levelSelect.MapGUI;
+			gui.sideBarBtns = new List<TALLANOR.Button2D> { gui.BtnSound, gui.BtnMusic, gui.BtnHow };
 
 			// The nodes of the world's chapters, "Map/Chapter<j>/Level<id>", in play order up the map.
 			GameObject map = Host.Placeholder("Map");
@@ -100,11 +121,26 @@ namespace Start
 			Host.Placeholder("MovementPath");
 		}
 
+		/// <summary>
+		/// The game screen: GameSceneManager on the scene root, the HUD ("GUIManager") and the board's
+		/// elements ("GameScreenElements": board, character, boss) under it; PlayContent gives the values.
+		/// </summary>
 		static void GameScreen()
 		{
-			GameObject root = Host.Placeholder("GameScreen");
-			Host.Placeholder("GUIManager", root.transform);
-			Host.Placeholder("GameScreenElements", root.transform);
+			ScenePopups();
+			GameObject root = Host.Placeholder("GameScreen", null, typeof(GameScenes.GameSceneManager));
+			Host.Placeholder("GUIManager", root.transform, typeof(GUIManager));
+			Transform elements = Host.Placeholder("GameScreenElements", root.transform, typeof(GameScenes.Utils.Board.BoardManager), typeof(CharacterManager), typeof(BossManager)).transform;
+			// The board's layers, which the board finds by name: tiles, line path, cubes, bombs,
+			// consequences, the hint finger.
+			Host.Placeholder("1_BoardTile", elements);
+			Host.Placeholder("05_LinePath", elements);
+			Host.Placeholder("3_Cubes", elements, typeof(CubeManager));
+			Host.Placeholder("4_Bombs", elements);
+			Host.Placeholder("6_Consequence", elements);
+			Host.Placeholder("7_FingerIndicator", elements);
+			Host.Placeholder("TutorialManager", root.transform, typeof(TutorialManager));
+			PlayContent.GameScreen(root);
 		}
 	}
 }

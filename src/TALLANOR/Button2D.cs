@@ -54,7 +54,6 @@ namespace TALLANOR
 		{
 			base.Initialize();
 			isHidden = false;
-			setPressed(false);
 		}
 
 		public virtual bool ProcessInput(bool pressed, bool hold, bool released, Ray ray)
@@ -101,7 +100,12 @@ namespace TALLANOR
 		public void EnableButton(bool enable)
 		{
 			_disabled = !enable;
-			setPressed(false);
+			// A press in progress is dropped only by disabling: popups enable and show their
+			// buttons again on each press (SummaryWinPopup.showButton), and the press must survive.
+			if (!enable)
+			{
+				setPressed(false);
+			}
 
 			findAnimator();
 			if (anim != null)

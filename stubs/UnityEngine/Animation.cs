@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): Animator (Mecanim) and the legacy Animation, with their states and clips.
 // No curves are evaluated: a component remembers what was played and when, and answers from game time.
+// An Animator with a controller (RuntimeAnimatorController) also follows the controller's state graph.
 using System;
 using System.Collections.Generic;
 
@@ -25,6 +26,117 @@ namespace UnityEngine
         {
             get { return clipLength; }
             internal set { clipLength = value; }
+        }
+    }
+
+    /// <summary>
+    /// The state graph of an Animator. Unity's editor makes it as an asset; here the host builds it in
+    /// code: states with a clip length on a layer (the first state of a layer is where it starts),
+    /// transitions on a trigger, a bool or an int parameter (from a state or from any state), and
+    /// transitions taken when a state's clip ends. A transition lasts its duration (the animator is in
+    /// transition and still reports the state it leaves); the state entered starts at once.
+    /// </summary>
+    public class RuntimeAnimatorController : Object
+    {
+        /// <summary>As the "from" of a transition: from any state of the target's layer.</summary>
+        public const string AnyState = "Any State";
+
+        internal enum Condition { Trigger, Bool, Int, ClipEnd }
+
+        internal class State
+        {
+            public string name;
+            public float length;
+            public int layer;
+        }
+
+        internal class Transition
+        {
+            public string from;
+            public string to;
+            public Condition condition;
+            public string parameter;
+            public bool boolValue;
+            public int intValue;
+            public float duration;
+        }
+
+        internal readonly List<State> states = new List<State>();
+        internal readonly List<Transition> transitions = new List<Transition>();
+
+        public RuntimeAnimatorController() { }
+        public RuntimeAnimatorController(string name) { this.name = name; }
+
+        public RuntimeAnimatorController AddState(string state, float length, int layer = 0)
+        {
+            states.Add(new State { name = state, length = length, layer = layer });
+            return this;
+        }
+
+        /// <summary>On a trigger.</summary>
+        public RuntimeAnimatorController AddTransition(string from, string trigger, string to, float duration = 0f)
+        {
+            return Add(new Transition { from = from, to = to, condition = Condition.Trigger, parameter = trigger, duration = duration });
+        }
+
+        /// <summary>When a bool parameter has that value.</summary>
+        public RuntimeAnimatorController AddTransition(string from, string parameter, bool value, string to, float duration = 0f)
+        {
+            return Add(new Transition { from = from, to = to, condition = Condition.Bool, parameter = parameter, boolValue = value, duration = duration });
+        }
+
+        /// <summary>When an int parameter has that value.</summary>
+        public RuntimeAnimatorController AddTransition(string from, string parameter, int value, string to, float duration = 0f)
+        {
+            return Add(new Transition { from = from, to = to, condition = Condition.Int, parameter = parameter, intValue = value, duration = duration });
+        }
+
+        /// <summary>When the clip of "from" ends.</summary>
+        public RuntimeAnimatorController AddClipEnd(string from, string to, float duration = 0f)
+        {
+            return Add(new Transition { from = from, to = to, condition = Condition.ClipEnd, duration = duration });
+        }
+
+        /// <summary>A chain of states on one layer, each going on to the next when its clip ends.</summary>
+        public RuntimeAnimatorController AddChain(float length, params string[] chain)
+        {
+            for (int i = 0; i < chain.Length; i++)
+            {
+                if (FindState(chain[i], -1) == null)
+                    AddState(chain[i], length);
+                if (i > 0)
+                    AddClipEnd(chain[i - 1], chain[i]);
+            }
+            return this;
+        }
+
+        RuntimeAnimatorController Add(Transition t)
+        {
+            transitions.Add(t);
+            return this;
+        }
+
+        /// <summary>A state by its name or "Layer.Name"; on that layer, or on any with -1.</summary>
+        internal State FindState(string name, int layer)
+        {
+            string shortName = Animator.ShortName(name);
+            return states.Find(s => (layer < 0 || s.layer == layer) && s.name == shortName);
+        }
+
+        internal State DefaultState(int layer)
+        {
+            return states.Find(s => s.layer == layer);
+        }
+
+        internal int LayerCount
+        {
+            get
+            {
+                int count = 1;
+                foreach (State s in states)
+                    count = Math.Max(count, s.layer + 1);
+                return count;
+            }
         }
     }
 
@@ -54,6 +166,9 @@ namespace UnityEngine
             public string state;
             public float startTime;
             public float transitionEnd;
+            // With a controller: the state left, reported until the transition ends.
+            public string from;
+            public float fromStart;
         }
 
         readonly Dictionary<int, Layer> layers = new Dictionary<int, Layer>();
@@ -63,7 +178,64 @@ namespace UnityEngine
         // Every name hashed or used, so that calls by hash find the name.
         static readonly Dictionary<int, string> hashNames = new Dictionary<int, string>();
 
+        RuntimeAnimatorController controller;
+        bool controllerAsked;
+        float enabledAt = float.NaN;
+        float lastParameterTime;
+
+        /// <summary>
+        /// Set by the host: the controller of an Animator on placeholder content (scene or prefab blanks
+        /// carry none), asked once, when the Animator is first used (by then a pooled clone has its parent).
+        /// </summary>
+        public static Func<Animator, RuntimeAnimatorController> PlaceholderController;
+
         public float speed { get; set; } = 1f;
+
+        /// <summary>Setting it starts the graph again from each layer's first state.</summary>
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get { return Controller; }
+            set
+            {
+                controllerAsked = true;
+                controller = value;
+                layers.Clear();
+                enabledAt = Time.time;
+            }
+        }
+
+        RuntimeAnimatorController Controller
+        {
+            get
+            {
+                if (!controllerAsked && controller == null && gameObject != null && gameObject.placeholder && PlaceholderController != null)
+                {
+                    controllerAsked = true;
+                    controller = PlaceholderController(this);
+                }
+                return controller;
+            }
+        }
+
+        // As Unity does, an Animator that is switched on starts its graph again; one with no controller
+        // (a clone of an unused prefab, say) asks for one again at its next use.
+        void OnEnable()
+        {
+            enabledAt = Time.time;
+            if (controller != null)
+                layers.Clear();
+            else
+                controllerAsked = false;
+        }
+
+        void OnDisable()
+        {
+            if (controller == null)
+                return;
+            bools.Clear();
+            floats.Clear();
+            ints.Clear();
+        }
 
         public static int StringToHash(string name)
         {
@@ -109,41 +281,75 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
+            Advance(layerIndex);
             Layer l = GetLayer(layerIndex);
-            float length = AnimationClip.DefaultLength;
+            string state = l.state;
+            float start = l.startTime;
+            if (Controller != null && l.from != null && Time.time < l.transitionEnd)
+            {
+                state = l.from;
+                start = l.fromStart;
+            }
             return new AnimatorStateInfo
             {
-                stateName = l.state,
-                stateLength = length,
-                stateTime = Math.Max(0f, (Time.time - l.startTime) * speed)
+                stateName = state,
+                stateLength = LengthOf(state),
+                stateTime = Math.Max(0f, (Time.time - start) * speed)
             };
         }
 
-        /// <summary>A cross-fade lasts its duration (in seconds) of game time.</summary>
+        /// <summary>A cross-fade, or a controller's transition, lasts its duration (in seconds) of game time.</summary>
         public bool IsInTransition(int layerIndex)
         {
+            Advance(layerIndex);
             return Time.time < GetLayer(layerIndex).transitionEnd;
         }
 
-        public void SetTrigger(string name) { Remember(name); bools[name] = true; }
-        public void ResetTrigger(string name) { Remember(name); bools[name] = false; }
+        public void SetTrigger(string name) { SetParameter(name, () => bools[name] = true); }
+        public void ResetTrigger(string name) { SetParameter(name, () => bools[name] = false); }
 
-        public void SetBool(string name, bool value) { Remember(name); bools[name] = value; }
+        public void SetBool(string name, bool value) { SetParameter(name, () => bools[name] = value); }
         public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
 
         public void SetFloat(string name, float value) { Remember(name); floats[name] = value; }
         public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
 
-        public void SetInteger(string name, int value) { Remember(name); ints[name] = value; }
+        public void SetInteger(string name, int value) { SetParameter(name, () => ints[name] = value); }
         public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
+
+        /// <summary>With a controller, the graph is brought up to now, then takes what the new value allows.</summary>
+        void SetParameter(string name, Action set)
+        {
+            Remember(name);
+            if (Controller == null)
+            {
+                set();
+                return;
+            }
+            AdvanceAll();
+            set();
+            lastParameterTime = Time.time;
+            AdvanceAll();
+        }
 
         void Enter(string stateName, int layer, float normalizedTime, float transitionDuration)
         {
             Remember(stateName);
-            int index = layer < 0 ? 0 : layer;
+            RuntimeAnimatorController c = Controller;
+            RuntimeAnimatorController.State known = c == null ? null : c.FindState(stateName, layer);
+            int index = layer >= 0 ? layer : known != null ? known.layer : 0;
+            if (c != null)
+                Advance(index);
             Layer l = GetLayer(index);
+            if (c != null)
+            {
+                l.from = transitionDuration > 0f ? l.state : null;
+                l.fromStart = l.startTime;
+                if (known != null)
+                    stateName = known.name;
+            }
             l.state = stateName;
-            float offset = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * AnimationClip.DefaultLength;
+            float offset = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * LengthOf(stateName);
             l.startTime = Time.time - offset / (speed > 0f ? speed : 1f);
             l.transitionEnd = transitionDuration > 0f ? Time.time + transitionDuration : float.NegativeInfinity;
             layers[index] = l;
@@ -155,9 +361,99 @@ namespace UnityEngine
             if (!layers.TryGetValue(index, out l))
             {
                 l = new Layer { startTime = Time.time, transitionEnd = float.NegativeInfinity };
+                RuntimeAnimatorController c = Controller;
+                RuntimeAnimatorController.State first = c == null ? null : c.DefaultState(index);
+                if (first != null)
+                {
+                    l.state = first.name;
+                    if (!float.IsNaN(enabledAt))
+                        l.startTime = Math.Min(enabledAt, Time.time);
+                }
                 layers[index] = l;
             }
             return l;
+        }
+
+        float LengthOf(string state)
+        {
+            RuntimeAnimatorController c = Controller;
+            RuntimeAnimatorController.State s = c == null || state == null ? null : c.FindState(state, -1);
+            return s != null ? s.length : AnimationClip.DefaultLength;
+        }
+
+        void AdvanceAll()
+        {
+            int count = Controller.LayerCount;
+            for (int i = 0; i < count; i++)
+                Advance(i);
+        }
+
+        /// <summary>
+        /// Takes the controller's transitions that are due up to now: once the transition into the
+        /// current state is over, one whose parameter condition holds (a trigger is used up), else the
+        /// one at the end of the state's clip.
+        /// </summary>
+        void Advance(int index)
+        {
+            RuntimeAnimatorController c = Controller;
+            if (c == null)
+                return;
+            Layer l = GetLayer(index);
+            float now = Time.time;
+            for (int guard = 0; guard < 1000; guard++)
+            {
+                float settled = Math.Max(l.startTime, l.transitionEnd);
+                if (settled > now)
+                    break;
+                float at;
+                RuntimeAnimatorController.Transition t = c.transitions.Find(x => x.condition != RuntimeAnimatorController.Condition.ClipEnd
+                    && Leaves(c, x, l.state, index) && Holds(x));
+                if (t != null)
+                {
+                    at = Math.Max(settled, Math.Min(lastParameterTime, now));
+                    if (t.condition == RuntimeAnimatorController.Condition.Trigger)
+                        bools[t.parameter] = false;
+                }
+                else
+                {
+                    t = c.transitions.Find(x => x.condition == RuntimeAnimatorController.Condition.ClipEnd && Leaves(c, x, l.state, index));
+                    if (t == null || speed <= 0f)
+                        break;
+                    at = Math.Max(settled, l.startTime + LengthOf(l.state) / speed);
+                    if (at > now)
+                        break;
+                }
+                l.from = t.duration > 0f ? l.state : null;
+                l.fromStart = l.startTime;
+                l.state = t.to;
+                l.startTime = at;
+                l.transitionEnd = t.duration > 0f ? at + t.duration : float.NegativeInfinity;
+            }
+            layers[index] = l;
+        }
+
+        static bool Leaves(RuntimeAnimatorController c, RuntimeAnimatorController.Transition t, string state, int index)
+        {
+            if (t.from == RuntimeAnimatorController.AnyState)
+            {
+                RuntimeAnimatorController.State to = c.FindState(t.to, index);
+                return to != null && !SameState(state, t.to);
+            }
+            return state != null && SameState(state, t.from) && c.FindState(t.from, index) != null;
+        }
+
+        bool Holds(RuntimeAnimatorController.Transition t)
+        {
+            switch (t.condition)
+            {
+                case RuntimeAnimatorController.Condition.Trigger:
+                    return GetBool(t.parameter);
+                case RuntimeAnimatorController.Condition.Bool:
+                    return GetBool(t.parameter) == t.boolValue;
+                case RuntimeAnimatorController.Condition.Int:
+                    return GetInteger(t.parameter) == t.intValue;
+            }
+            return false;
         }
 
         void Remember(string name)

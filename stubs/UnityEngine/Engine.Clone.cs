@@ -45,6 +45,7 @@ namespace UnityEngine {
             go.layer = source.layer;
             go.tag = source.tag;
             go.placeholder = source.placeholder;
+            go.listed = source.listed;
             map[source] = go;
             map[source.transform] = go.transform;
             go.transform.CopyLocalFrom(source.transform);

@@ -16,6 +16,7 @@ namespace UnityEngine {
             try {
                 go = new GameObject(name, parent is RectTransform);
                 go.placeholder = true;
+                go.listed = components != null && components.Any(IsGameScript);
                 go.prefabAsset = prefab && parent == null;
                 if (parent != null) go.transform.SetParent(parent, false);
                 foreach (Type t in components ?? Type.EmptyTypes)
@@ -52,8 +53,14 @@ namespace UnityEngine {
             return t;
         }
 
-        /// <summary>GetComponent on a placeholder that lacks the component: a blank one is added (null for interfaces and abstract game types).</summary>
+        /// <summary>
+        /// GetComponent on a placeholder that lacks the component: a blank one is added (null for interfaces and abstract game types).
+        /// An object whose scripts the host named (a scene root or prefab of its tables, and their clones) answers for the
+        /// game's other scripts only with what it has, as a made prefab would: "is this popup a tutorial one?" must not
+        /// turn every popup into one.
+        /// </summary>
         internal static Component AutoAdd(GameObject go, Type type) {
+            if (go.listed && IsGameScript(type)) return null;
             Type concrete = ConcreteFor(type);
             return concrete == null ? null : AddComponent(go, concrete, true);
         }
@@ -75,6 +82,11 @@ namespace UnityEngine {
             if (type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
             if (type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
             return type;
+        }
+
+        /// <summary>A script of the game's own code: neither the engine's nor a plug-in's (both live in this assembly).</summary>
+        static bool IsGameScript(Type t) {
+            return t.Assembly != typeof(Component).Assembly;
         }
 
         internal static bool IsEngineType(Type t) {

@@ -10,6 +10,7 @@ namespace UnityEngine {
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true;
         internal bool placeholder;     // blank content of a scene or prefab (see Engine.Placeholders)
+        internal bool listed;          // a placeholder whose scripts the host named: it has no others
         internal bool prefabAsset;     // a prefab asset root: not in the scene
         internal bool keepOnLoad;      // DontDestroyOnLoad
         string objectTag = "Untagged";

@@ -25,6 +25,11 @@ public sealed class TestGame : IDisposable
 	{
 		Host.PersistentDataPath = DataPath;
 		Host.Reset();
+		// What a new process would not carry over from the last run in memory.
+		UserItemHandler.GetInstance().Controller.IsJustPassLevel = false;
+		LevelDataManager.ClearSelectedLevleData();
+		LevelSelect.approachMapType = LevelSelect.ApproachMapType.None;
+		Main.IsGoToBriefPopupExist = false;
 		Start.Program.Boot();
 		Host.Run(1f);
 	}

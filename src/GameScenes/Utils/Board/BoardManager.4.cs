@@ -289,10 +289,10 @@ namespace GameScenes.Utils.Board
 
 		private bool canCheckForEndGame()
 		{
-			// The end game may be checked either while waiting for input, or during refill once
-			// the objective is already cleared.
+			// The end game may be checked either while waiting for input, or during refill or the
+			// end sequence (which stays in ResolveCombination) once the objective is already cleared.
 			return (gameFlow.CurrentState.Id == (int)Match3Flow.GameState.WaitForUserInput) ||
-				((gameFlow.CurrentState.Id == (int)Match3Flow.GameState.RefillBoard) && ObjectiveCleared());
+				((gameFlow.CurrentState.Id == (int)Match3Flow.GameState.RefillBoard || gameFlow.CurrentState.Id == (int)Match3Flow.GameState.ResolveCombination) && ObjectiveCleared());
 		}
 		
 		/// <summary>

@@ -243,7 +243,7 @@ namespace GameScenes.Utils.Board
 					num++;
 			}
 
-			if (GameSceneManager.inst.CurrentLevelData.objective == TALRORALevelData.OBJECTIVE.DropToBottom || GameSceneManager.inst.CurrentLevelData.objective == TALRORALevelData.OBJECTIVE.Multiple)
+			if (GameSceneManager.inst.CurrentLevelData.objective == TALRORALevelData.OBJECTIVE.DestroyGel || GameSceneManager.inst.CurrentLevelData.objective == TALRORALevelData.OBJECTIVE.DropToBottom || GameSceneManager.inst.CurrentLevelData.objective == TALRORALevelData.OBJECTIVE.Multiple)
 			{
 				// FreeJellyCount is subtracted and the result is clamped to 0. JellyMaxCount is
 				// raised to the raw count only when JellyCount goes above it.
@@ -722,20 +722,20 @@ namespace GameScenes.Utils.Board
 				while (character.IsPlayingWinAnimation())
 					yield return new WaitForSeconds(0.2f);
 
-				posX = rand.Next(0, 9);
-				posY = rand.Next(0, 9);
+				posX = rand.Next(0, boardData.TileList[0].Count);
+				posY = rand.Next(0, boardData.TileList.Count);
 
-				// Tile coordinates are drawn from 0 to 8 on both axes. A tile qualifies only if it
-				// is a normal tile with a Mid cube, no Top cube, no TileBomb, a Mid type not above
-				// 6, and it was not already picked in this run, so no tile gets two bombs.
+				// Tile coordinates are drawn within the board's columns and rows. A tile qualifies
+				// only if it is a normal tile with a Mid cube, no Top cube, no TileBomb, a Mid type not
+				// above 6, and it was not already picked in this run, so no tile gets two bombs.
 				var tryingCount = 0;
 				while (!(boardData.TileList[posY][posX] is NormalBoardTile) || boardData.TileList[posY][posX].GetCubeData(TileLayer.Mid) == null ||
 				       boardData.TileList[posY][posX].GetCubeData(TileLayer.Top) != null || ((int)boardData.TileList[posY][posX].GetCubeData(TileLayer.Mid).Type > 6 ||
 				                                                                             boardData.TileList[posY][posX].GetCubeData(TileLayer.TileBomb) != null ||
 				                                                                             spawnPosTargetInBoard.Exists(pos => pos.x == posX && pos.y == posY)))
 				{
-					posX = rand.Next(0, 9);
-					posY = rand.Next(0, 9);
+					posX = rand.Next(0, boardData.TileList[0].Count);
+					posY = rand.Next(0, boardData.TileList.Count);
 					tryingCount++;
 					// After 500 failed draws the remaining moves are dropped by setting
 					// GameConstraint to 0. The counter is then 501, so the check below skips this

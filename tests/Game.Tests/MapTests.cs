@@ -1,0 +1,466 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The level map and the popups opened from it, driven as a player would: taps on named objects,
+/// drags and keys through the start program's commands.
+/// </summary>
+public class MapTests
+{
+	static void Command(string line)
+	{
+		Assert.True(Start.Commands.Run(line));
+	}
+
+	static T Shown<T>() where T : Object
+	{
+		return Object.FindObjectOfType<T>();
+	}
+
+	/// <summary>A tap that only this object answers, as the start program's click does for a canvas object.</summary>
+	static void Tap(GameObject target)
+	{
+		Host.Press(Vector2.zero, target);
+		Host.Release(Vector2.zero);
+		while (Host.InputPending)
+		{
+			Host.Step();
+		}
+		Host.Step();
+	}
+
+	/// <summary>
+	/// Opens the shop tab from the map's buy button, picks the third item (a 10-gold one) and confirms;
+	/// answers the name the item panel showed.
+	/// </summary>
+	static string BuyThirdShopItem()
+	{
+		Command("click LevelSelect1/MapGUI/BtnBuy");
+		Host.Run(0.5f);
+		InventoryPopup inventory = Shown<InventoryPopup>();
+		Assert.NotNull(inventory);
+
+		Transform slot = inventory.transform.Find("InventorySpawner").GetChild(2);
+		Tap(slot.Find("Container/Toggle").gameObject);
+		string name = inventory.transform.Find("RootContainer/ContentGrp/Header/DescriptionGrp/Container/Title").GetComponent<UnityEngine.UI.Text>().text;
+		Tap(inventory.transform.Find("RootContainer/ButtonGrp/Buy").gameObject);
+		Host.Run(0.5f);
+
+		InventoryPurchasePopup confirm = Shown<InventoryPurchasePopup>();
+		Assert.NotNull(confirm);
+		Tap(confirm.transform.Find("RootContainer/Main/ButtonContainer/BuyButton/Button").gameObject);
+		Host.Run(0.5f);
+		return name;
+	}
+
+	static int Owned(string name)
+	{
+		return InventoryManager.Instance.PlayerInventory.ConsumableItems().Count(item => item.Name == name);
+	}
+
+	[Fact]
+	public void ABriefsGizmoSlotOpensTheGizmosTabWhereATapUnequipsTheGizmo()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// A gizmo given to the player goes into the free equip slot.
+			InventoryManager.Instance.GiveDailyAchievementRewards("Snack", "Quest");
+			Inventory.Item snack = InventoryManager.Instance.PlayerInventory.ConsumableItems().Single();
+			Assert.True(snack.IsEquipped);
+			Command("click Map/Chapter1/Level1");
+			Host.Run(2.5f);
+			Transform slotImage = Shown<BriefPopup>().transform.Find("Anim/Content/ItemSelectionGrp/ItemSlot1/Anim/Sprite/Image");
+			Assert.True(slotImage.gameObject.activeSelf);
+
+			Command("click LevelSelect1/BriefPopup(Clone)/Anim/Content/ItemSelectionGrp/ItemSlot1");
+			Host.Run(0.5f);
+			InventoryPopup inventory = Shown<InventoryPopup>();
+			Assert.NotNull(inventory);
+			Assert.True(snack.IsEquipped);
+			Tap(inventory.transform.Find("InventorySpawner").GetChild(0).Find("Container/Toggle").gameObject);
+			Assert.False(snack.IsEquipped);
+
+			Command("click Main/PopupManager_uGUI/canvas/InventoryPopup(Clone)/RootContainer/ButtonClose");
+			Host.Run(0.5f);
+			Assert.Null(Shown<InventoryPopup>());
+			Assert.False(slotImage.gameObject.activeSelf);
+		}
+	}
+
+	/// <summary>
+	/// With the map reached past the seventh level (the level-unlocked equip slots open), opens the
+	/// first level's brief and buys its last item slot, the one sold for gold.
+	/// </summary>
+	static void BuyTheBriefsGoldSlot(TestGame game, int gold)
+	{
+		UserProgressHandler.GetInstance().Controller.UnlockAllLevelToLevelId(8);
+		game.Restart();
+		PPLSDK.GoldStore.GiveGold(gold);
+		Host.Run(2f);
+		if (PopupManager_uGUI.inst.IsBlockingPopupActive())
+		{
+			Tap(Shown<DailyAchievementPopup>().transform.Find("CloseButton").gameObject);
+		}
+		Assert.False(InventoryManager.Instance.IsEquipSlotUnlocked(3));
+
+		Command("click Map/Chapter1/Level1");
+		Host.Run(2.5f);
+		Command("click LevelSelect1/BriefPopup(Clone)/Anim/Content/ItemSelectionGrp/ItemSlot4");
+		Host.Run(0.5f);
+		InventoryPurchasePopup confirm = Shown<InventoryPurchasePopup>();
+		Assert.NotNull(confirm);
+		Tap(confirm.transform.Find("RootContainer/Main/ButtonContainer/BuyButton/Button").gameObject);
+		Host.Run(0.5f);
+	}
+
+	[Fact]
+	public void TheBriefsLastItemSlotIsSoldForGold()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			BuyTheBriefsGoldSlot(game, 50);
+			Assert.True(InventoryManager.Instance.IsEquipSlotUnlocked(3));
+			Assert.Equal(10, PPLSDK.GoldStore.GetGoldLeft());
+		}
+	}
+
+	[Fact]
+	public void TheBriefsLastItemSlotStaysLockedWithoutGold()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			BuyTheBriefsGoldSlot(game, 10);
+			Assert.False(InventoryManager.Instance.IsEquipSlotUnlocked(3));
+			Assert.Equal(10, PPLSDK.GoldStore.GetGoldLeft());
+			Assert.NotNull(Shown<BuyGoldPopup>());
+		}
+	}
+
+	[Fact]
+	public void TheShopTabSellsAnItemForGold()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			PPLSDK.GoldStore.GiveGold(50);
+			string item = BuyThirdShopItem();
+			Assert.Equal(40, PPLSDK.GoldStore.GetGoldLeft());
+			Assert.Equal(1, Owned(item));
+		}
+	}
+
+	[Fact]
+	public void TheShopTabRefusesAnItemWithoutGoldAndOffersTheGoldShop()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			string item = BuyThirdShopItem();
+			Assert.Equal(0, PPLSDK.GoldStore.GetGoldLeft());
+			Assert.Equal(0, Owned(item));
+			Assert.NotNull(Shown<BuyGoldPopup>());
+		}
+	}
+
+	[Fact]
+	public void TheDailyPanelOpensOnItsTabPaysAReachedAchievementAndFolds()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// Quests open after the fifth node; one lost level reaches the first achievement's goal.
+			UserProgressHandler.GetInstance().Controller.UnlockAllLevelToLevelId(9);
+			CollectiveManager.SendEventMessage(CollectiveEventDefinition.EventDataType.TotalTimeFailed, "1", 1, false);
+			CollectiveManager.SaveCollectiveData();
+			Host.Step();
+			game.Restart();
+			Host.Run(2f);
+			DailyAchievementPopup daily = Shown<DailyAchievementPopup>();
+			Assert.NotNull(daily);
+			if (PopupManager_uGUI.inst.IsBlockingPopupActive())
+			{
+				// Opened by itself on the first visit of the day.
+				Tap(daily.transform.Find("CloseButton").gameObject);
+			}
+			Assert.False(PopupManager_uGUI.inst.IsBlockingPopupActive());
+
+			Tap(daily.transform.Find("AchieveTab").gameObject);
+			Assert.True(PopupManager_uGUI.inst.IsBlockingPopupActive());
+			DailyAchievementSlot reached = daily.GetComponentsInChildren<DailyAchievementSlot>().First(slot => slot.GetId() == "ACID0002");
+			Assert.True(reached.IsReadyToClaimReward());
+
+			int snacks = InventoryManager.Instance.PlayerInventory.ConsumableItems().Count(item => item.Id == "Snack");
+			Tap(reached.transform.Find("Container/ButtonGrp").gameObject);
+			Assert.Equal(snacks + 1, InventoryManager.Instance.PlayerInventory.ConsumableItems().Count(item => item.Id == "Snack"));
+			Assert.False(reached.IsReadyToClaimReward());
+
+			Tap(daily.transform.Find("CloseButton").gameObject);
+			Assert.False(PopupManager_uGUI.inst.IsBlockingPopupActive());
+		}
+	}
+
+	[Fact]
+	public void MapShowsTheNodesStarsAndThePlayersMarker()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Assert.Equal("LevelSelect1", SceneManager.inst.currentSceneName);
+			Assert.False(GameObject.Find("Map/Chapter1/Level1").GetComponent<TALLANOR.ButtonWithStar>().disabled);
+			Assert.True(GameObject.Find("Map/Chapter1/Level2").GetComponent<TALLANOR.ButtonWithStar>().disabled);
+
+			// The first level won with two stars, as the win popup records it.
+			CollectiveManager.SetLevelStar(1, 2);
+			UserProgressHandler.GetInstance().Controller.UnlockNextLevel(1);
+			InventoryManager.Instance.SetDirty();
+			Host.Step();
+			game.Restart();
+
+			Transform first = GameObject.Find("Map/Chapter1/Level1").transform;
+			Transform second = GameObject.Find("Map/Chapter1/Level2").transform;
+			Assert.False(second.GetComponent<TALLANOR.ButtonWithStar>().disabled);
+			Assert.True(first.Find("Anim/Stars/Star2").gameObject.activeSelf);
+			Assert.False(first.Find("Anim/Stars/Star3").gameObject.activeSelf);
+			Assert.Equal("2", Object.FindObjectOfType<LevelSelectGUI>().TxtStarCount.Text);
+			Transform marker = GameObject.Find("Map").transform.Find("UserIndPrefab(Clone)");
+			Assert.Equal(second.localPosition.x, marker.localPosition.x);
+			Assert.Equal(second.localPosition.y, marker.localPosition.y);
+		}
+	}
+
+	[Fact]
+	public void TappingANodeOpensItsBriefAndPlayLoadsTheGameScreen()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// The avatar walks to the node first (it stands on the level selected last), then the brief opens.
+			Command("click Map/Chapter1/Level1");
+			Host.Run(2.5f);
+			BriefPopup brief = Shown<BriefPopup>();
+			Assert.NotNull(brief);
+			Assert.Equal("LEVEL 1", brief.titleText.Text);
+			Assert.Equal(SceneStateManager.SceneStateType.BriefingScene, SceneStateManager.CurrentScene);
+
+			Command("click LevelSelect1/BriefPopup(Clone)/buttonPlay");
+			Host.Run(2f);
+			Assert.Equal("GameScreen", SceneManager.inst.currentSceneName);
+			Assert.Equal(1, LevelDataManager.GetSelectedLevelData().id);
+			Assert.Equal(1, UserProgressHandler.GetInstance().Controller.GetLevelPlayCount(1));
+		}
+	}
+
+	[Fact]
+	public void ClosingTheBriefReturnsToTheMap()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// The close button shows from the third level on (DisplayAssetSequenceData).
+			UserProgressHandler.GetInstance().Controller.UnlockNextLevel(1);
+			UserProgressHandler.GetInstance().Controller.UnlockNextLevel(2);
+			game.Restart();
+
+			// The avatar walks from the third node to the second, then the brief opens.
+			Command("click Map/Chapter1/Level2");
+			Host.Run(2.5f);
+			Assert.Equal("LEVEL 2", Shown<BriefPopup>().titleText.Text);
+
+			Command("click LevelSelect1/BriefPopup(Clone)/buttonClose");
+			Host.Run(1.5f);
+			Assert.Null(Shown<BriefPopup>());
+			Assert.Equal("LevelSelect1", SceneManager.inst.currentSceneName);
+			Assert.Equal(SceneStateManager.SceneStateType.AdventureScene, SceneStateManager.CurrentScene);
+		}
+	}
+
+	[Fact]
+	public void ALockedNodeOpensNoBrief()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Command("click Map/Chapter1/Level2");
+			Host.Run(2.5f);
+			Assert.Null(Shown<BriefPopup>());
+		}
+	}
+
+	[Fact]
+	public void DraggingScrollsTheMap()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			float before = SceneManager.inst.currentScene.transform.position.y;
+			Command("drag 320 700 320 650 320 600 320 550 320 500");
+			Host.Run(0.5f);
+			Assert.True(SceneManager.inst.currentScene.transform.position.y > before);
+		}
+	}
+
+	[Fact]
+	public void AGoldPackBoughtFromTheMapAnswersUnpaid()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			int gold = PPLSDK.GoldStore.GetGoldLeft();
+			Command("click LevelSelect1/MapGUI/BtnGold");
+			Host.Run(0.5f);
+			Assert.NotNull(Shown<BuyGoldPopup>());
+
+			Command("click LevelSelect1/BuyGoldPopup(Clone)/Anim/Packs/Pack1");
+			Host.Run(0.5f);
+			Assert.Equal(gold, PPLSDK.GoldStore.GetGoldLeft());
+
+			Command("click LevelSelect1/BuyGoldPopup(Clone)/buttonClose");
+			Host.Run(1.5f);
+			Assert.Null(Shown<BuyGoldPopup>());
+		}
+	}
+
+	[Fact]
+	public void HowToPlayOpensFromTheSideBarAndCloses()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// The side bar is folded until the option button opens it.
+			Command("click LevelSelect1/MapGUI/BtnHow");
+			Host.Run(0.5f);
+			Assert.Null(Shown<HowToPlayPopup>());
+			Command("click LevelSelect1/MapGUI/BtnOption");
+			Host.Run(0.5f);
+			Command("click LevelSelect1/MapGUI/BtnHow");
+			Host.Run(0.5f);
+			Assert.NotNull(Shown<HowToPlayPopup>());
+
+			Command("click LevelSelect1/How2PlayPopup(Clone)/ButtonOk");
+			Host.Run(1.5f);
+			Assert.Null(Shown<HowToPlayPopup>());
+		}
+	}
+
+	[Fact]
+	public void MessagesOfAGuestAskToConnectFirst()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Command("click LevelSelect1/MapGUI/BtnMail");
+			Host.Run(0.5f);
+			Assert.Null(Shown<MessageCenterPopup>());
+			Assert.NotNull(Shown<FirstFacebookPromptPopup>());
+		}
+	}
+
+	[Fact]
+	public void AfterSigningInMessagesOpenAnEmptyMessageCenter()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Command("click LevelSelect1/MapGUI/BtnFacebook");
+			Host.Run(2f);
+			Assert.True(CYROTO.IsLoggedInWithValidSession);
+
+			Command("click LevelSelect1/MapGUI/BtnMail");
+			Host.Run(0.5f);
+			MessageCenterPopup messages = Shown<MessageCenterPopup>();
+			Assert.NotNull(messages);
+			Assert.Empty(messages.GetComponentsInChildren<TALLANOR.Button2DMessageBar>());
+		}
+	}
+
+	[Fact]
+	public void AfterAWinTheMapRevealsTheNextNodeAndOpensItsChest()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			UserProgressHandler.GetInstance().Controller.UnlockNextLevel(1);
+			game.Restart();
+
+			// What winning the second level leaves behind, then the win popup's Next.
+			CollectiveManager.SetLevelStar(2, 3);
+			UserItemHandler.GetInstance().Controller.IsJustPassLevel = true;
+			UserProgressHandler.GetInstance().Controller.UnlockNextLevel(2);
+			SceneManager.inst.LoadScene("LevelSelect");
+			Host.Run(6f);
+
+			Assert.False(UserItemHandler.GetInstance().Controller.IsJustPassLevel);
+			Assert.False(GameObject.Find("Map/Chapter1/Level3").GetComponent<TALLANOR.ButtonWithStar>().disabled);
+			// The third node has a chest (BoosterChestData.xml): it opens and shows its reward.
+			BoosterChestPopup chest = Shown<BoosterChestPopup>();
+			Assert.NotNull(chest);
+			Assert.True(PopupManager_uGUI.inst.IsBlockingPopupActive());
+
+			Tap(chest.transform.Find("RootContainer/Main/ButtonContainer/ButtonCheck").gameObject);
+			Host.Run(1.5f);
+
+			// Then the item that came new with the win is described.
+			StuffDescriptionPopup described = Object.FindObjectsOfType<StuffDescriptionPopup>().Single(popup => popup.popupActive);
+			Tap(described.transform.Find("RootContainer/Main/ButtonContainer/ButtonCheck").gameObject);
+			Host.Run(1.5f);
+			Assert.False(PopupManager_uGUI.inst.IsBlockingPopupActive());
+		}
+	}
+
+	/// <summary>
+	/// Boots with the map reached up to the first chapter's gate and the first four levels won with
+	/// the given stars each, folds the daily panel if it opened, taps the gate and then its stars button.
+	/// </summary>
+	static void TapTheGatesStarsButton(TestGame game, int starsPerLevel)
+	{
+		UserProgressHandler.GetInstance().Controller.UnlockAllLevelToLevelId(10001);
+		for (int level = 1; level <= 4; level++)
+		{
+			CollectiveManager.SetLevelStar(level, starsPerLevel);
+		}
+		InventoryManager.Instance.SetDirty();
+		Host.Step();
+		game.Restart();
+		Host.Run(2f);
+		if (PopupManager_uGUI.inst.IsBlockingPopupActive())
+		{
+			Tap(Shown<DailyAchievementPopup>().transform.Find("CloseButton").gameObject);
+		}
+
+		Command("click Map/Chapter1/Level10001");
+		Host.Run(3f);
+		StarUnlockGatePopup gate = Shown<StarUnlockGatePopup>();
+		Assert.NotNull(gate);
+		Tap(gate.transform.Find("StarsButton").gameObject);
+		Host.Run(6f);
+	}
+
+	[Fact]
+	public void EnoughStarsOpenTheChapterGate()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// The gate asks for 8 stars (GateStarData.json).
+			TapTheGatesStarsButton(game, 2);
+			Assert.True(UserProgressHandler.GetInstance().Controller.CanPassGate(10001));
+			Assert.Equal(5, UserProgressHandler.GetInstance().Controller.GetLastUnlockedNodeId());
+			Assert.Null(Shown<StarUnlockGatePopup>());
+		}
+	}
+
+	[Fact]
+	public void TooFewStarsLeaveTheChapterGateShut()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			TapTheGatesStarsButton(game, 1);
+			Assert.False(UserProgressHandler.GetInstance().Controller.CanPassGate(10001));
+			Assert.Equal(10001, UserProgressHandler.GetInstance().Controller.GetLastUnlockedNodeId());
+			Assert.NotNull(Shown<StarUnlockGatePopup>());
+		}
+	}
+
+	[Fact]
+	public void TheBackKeyOnTheMapAsksToExit()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Command("key Escape");
+			Host.Run(0.2f);
+			Assert.Equal("Do you want to exit the game?", EtceteraAndroid.ShownAlert.Message);
+
+			EtceteraAndroid.PressAlertButton("Cancel");
+			Host.Run(0.2f);
+			Assert.False(Host.QuitRequested);
+			Assert.Equal("LevelSelect1", SceneManager.inst.currentSceneName);
+		}
+	}
+}

@@ -1,0 +1,364 @@
+using System;
+using System.Collections.Generic;
+using GameScenes;
+using GameScenes.Data.Board;
+using GameScenes.Data.GameObject.Cubes;
+using GameScenes.Utils.Board;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A level on the game screen, from the brief's Play to its end, driven as a player would: drags of
+/// a cube from one tile to the next in screen pixels, taps, and the end popups' buttons.
+/// </summary>
+public class PlayTests
+{
+	static BoardManager Board
+	{
+		get { return GameSceneManager.boardManager; }
+	}
+
+	static void Command(string line)
+	{
+		Assert.True(Start.Commands.Run(line));
+	}
+
+	static T Shown<T>() where T : UnityEngine.Object
+	{
+		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	/// <summary>Enters the level as the brief's Play does (the level selected, one more play), past its intro.</summary>
+	static void Enter(int level)
+	{
+		Host.Run(1f);
+		LevelDataManager.SelectLevelById(level);
+		SceneManager.inst.LoadScene(0, "GameScreen", false, true);
+		UserProgressHandler.GetInstance().Controller.IncreaseLevelPlayCount(level);
+		Host.Run(5f);
+		Assert.Equal("GameScreen", SceneManager.inst.currentSceneName);
+		Assert.True(GameSceneManager.IsRunning);
+	}
+
+	static string CubeAt(List<List<GenericBoardTileData>> tiles, int x, int y)
+	{
+		if (y < 0 || y >= tiles.Count || x < 0 || x >= tiles[y].Count)
+		{
+			return null;
+		}
+		GenericCube cube = tiles[y][x].GetCubeData(TileLayer.Mid);
+		return cube != null && cube.IsNormalCube() ? cube.Type.ToString() : null;
+	}
+
+	/// <summary>
+	/// Two neighbouring tiles whose cubes, swapped, make a line of three or more (or, with
+	/// match false, make none); null when the board has no such pair. Lines of the level's goal
+	/// cubes still wanted come first.
+	/// </summary>
+	static Vector2[] FindSwap(bool match)
+	{
+		return match ? FindSwap(true, StillWanted) ?? FindSwap(true, cube => true) : FindSwap(false, cube => true);
+	}
+
+	static bool StillWanted(string cube)
+	{
+		TALRORALevelData level = GameSceneManager.inst.CurrentLevelData;
+		for (int i = 0; i < level.targetType.Count && i < GameSceneManager.GameTarget.Count; i++)
+		{
+			if (level.targetType[i].ToString() == cube && GameSceneManager.GameTarget[i] < level.targetNumber[i])
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	static Vector2[] FindSwap(bool match, Func<string, bool> lineOf)
+	{
+		List<List<GenericBoardTileData>> tiles = Board.GetCurrentBoardData().TileList;
+		for (int y = 0; y < tiles.Count; y++)
+		{
+			for (int x = 0; x < tiles[y].Count; x++)
+			{
+				foreach (Vector2 step in new[] { new Vector2(1, 0), new Vector2(0, 1) })
+				{
+					int x2 = x + (int)step.x, y2 = y + (int)step.y;
+					string a = CubeAt(tiles, x, y), b = CubeAt(tiles, x2, y2);
+					if (a == null || b == null || a == b)
+					{
+						continue;
+					}
+					Func<int, int, string> swapped = (px, py) => px == x && py == y ? b : px == x2 && py == y2 ? a : CubeAt(tiles, px, py);
+					bool makesLine = false;
+					foreach (Vector2 p in new[] { new Vector2(x, y), new Vector2(x2, y2) })
+					{
+						int px = (int)p.x, py = (int)p.y;
+						string c = swapped(px, py);
+						int across = 1, down = 1;
+						for (int k = px - 1; swapped(k, py) == c; k--) across++;
+						for (int k = px + 1; swapped(k, py) == c; k++) across++;
+						for (int k = py - 1; swapped(px, k) == c; k--) down++;
+						for (int k = py + 1; swapped(px, k) == c; k++) down++;
+						makesLine |= (across >= 3 || down >= 3) && lineOf(c);
+					}
+					if (makesLine == match)
+					{
+						return new[] { new Vector2(x, y), new Vector2(x2, y2) };
+					}
+				}
+			}
+		}
+		return null;
+	}
+
+	/// <summary>The screen point of a tile of the board.</summary>
+	static Vector2 Screen(Vector2 tile)
+	{
+		Transform t = Board.GetCurrentBoardData().TileList[(int)tile.y][(int)tile.x].TileSceneObject;
+		return Camera.main.WorldToScreenPoint(t.position);
+	}
+
+	/// <summary>Drags the cube of one tile onto the next, as the start program's drag does, then lets the board settle.</summary>
+	static void Drag(Vector2 from, Vector2 to)
+	{
+		Vector2 a = Screen(from), b = Screen(to);
+		Command(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", a.x, a.y, b.x, b.y));
+		Settle();
+	}
+
+	/// <summary>Runs frames until the board waits for the player again or the game stops.</summary>
+	static void Settle()
+	{
+		Host.Run(0.5f);
+		float end = Time.time + 15f;
+		while (Time.time < end && GameSceneManager.IsRunning && Board.GetCurrentGameState() != Match3Flow.GameState.WaitForUserInput)
+		{
+			Host.Step();
+		}
+	}
+
+	/// <summary>Makes moves (matching or not) until the game stops, then lets the end run.</summary>
+	static void PlayToTheEnd(bool match)
+	{
+		for (int i = 0; i < 40 && GameSceneManager.IsRunning; i++)
+		{
+			Vector2[] swap = FindSwap(match) ?? FindSwap(!match);
+			Drag(swap[0], swap[1]);
+		}
+		Assert.False(GameSceneManager.IsRunning);
+		Host.Run(8f);
+	}
+
+	static string HudText(string path)
+	{
+		return GUIManager.inst.transform.Find("TopGUI/Anim/" + path).GetComponent<TextCtrl>().Text;
+	}
+
+	[Fact]
+	public void FirstPlayFromTheBriefGuidesTheFirstMove()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Command("wait 3");
+			Command("click Map/Chapter1/Level1");
+			Command("wait 3");
+			Command("click LevelSelect1/BriefPopup(Clone)/buttonPlay");
+			Command("wait 8");
+
+			Assert.Equal("GameScreen", SceneManager.inst.currentSceneName);
+			Assert.Null(Shown<IntroFlyerPopup>());
+			Assert.True(TutorialManager.inst.IsOn());
+			Assert.Equal("15", HudText("RightPanel/MoveDisplay/Anim/Text"));
+
+			// A tap closes the welcome picture; the hand shows the move from tile (3, 2) down to (3, 3).
+			Command("tap 320 480");
+			Assert.NotNull(TutorialManager.inst.transform.Find("Hand"));
+			Drag(new Vector2(3, 2), new Vector2(3, 3));
+			Assert.Equal(14f, GameSceneManager.GameConstraint);
+
+			Command("tap 320 480");
+			Assert.False(TutorialManager.inst.IsOn());
+			Assert.True(GameSceneManager.IsRunning);
+			Assert.Equal(GameSceneState.Play, GameSceneManager.inst.GameSceneCurrentState);
+		}
+	}
+
+	[Fact]
+	public void ADragThatLinesUpThreeScoresAndSpendsAMove()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Enter(9);
+			Vector2[] swap = FindSwap(true);
+			Drag(swap[0], swap[1]);
+
+			Assert.True(GameSceneManager.Score > 0);
+			Assert.Equal(14f, GameSceneManager.GameConstraint);
+			Command("wait 0.1");
+			Assert.Equal("14", HudText("RightPanel/MoveDisplay/Anim/Text"));
+			Assert.Equal(GameSceneManager.Score.ToString("N0", Localization.ci), HudText("RightPanel/ScoreDisplay/ScoreText"));
+		}
+	}
+
+	[Fact]
+	public void ADragThatMatchesNothingStillSpendsAMove()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Enter(9);
+			Vector2[] swap = FindSwap(false);
+			List<List<GenericBoardTileData>> tiles = Board.GetCurrentBoardData().TileList;
+			string picked = CubeAt(tiles, (int)swap[0].x, (int)swap[0].y);
+			Drag(swap[0], swap[1]);
+
+			Assert.Equal(0, GameSceneManager.Score);
+			Assert.Equal(14f, GameSceneManager.GameConstraint);
+			Assert.Equal(picked, CubeAt(tiles, (int)swap[1].x, (int)swap[1].y));
+		}
+	}
+
+	[Fact]
+	public void GoalCubesCountDownOnTheHud()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Enter(2);
+			Assert.Equal("10", HudText("MidPanel/ObjectiveDisplay/Objective1/Anim/Text"));
+			Assert.Equal("10", HudText("MidPanel/ObjectiveDisplay/Objective2/Anim/Text"));
+			for (int i = 0; i < 10 && GameSceneManager.GameTarget[0] + GameSceneManager.GameTarget[1] == 0; i++)
+			{
+				Vector2[] swap = FindSwap(true);
+				Drag(swap[0], swap[1]);
+			}
+
+			// The HUD counts a cube when it has flown to the goal panel.
+			Command("wait 2");
+			Assert.True(GameSceneManager.GameTarget[0] + GameSceneManager.GameTarget[1] > 0);
+			for (int i = 0; i < 2; i++)
+			{
+				int left = Math.Max(0, 10 - GameSceneManager.GameTarget[i]);
+				Assert.Equal(left.ToString(), HudText("MidPanel/ObjectiveDisplay/Objective" + (i + 1) + "/Anim/Text"));
+			}
+		}
+	}
+
+	[Fact]
+	public void MudLevelsCountTheirMudUntilItIsCleared()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Enter(3);
+			Command("wait 1");
+
+			Assert.Equal(9, GameSceneManager.JellyCount);
+			Assert.Equal("9", HudText("MidPanel/ObjectiveDisplay/Objective1/Anim/Text"));
+			Assert.True(GameSceneManager.IsRunning);
+			Assert.Equal(GameSceneState.Play, GameSceneManager.inst.GameSceneCurrentState);
+		}
+	}
+
+	[Fact]
+	public void TheClockOfATimedLevelRunsOnlyWhileTheBoardMoves()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Enter(4);
+			Command("wait 3");
+			Assert.Equal(60f, GameSceneManager.GameConstraint);
+
+			Vector2[] swap = FindSwap(true);
+			Drag(swap[0], swap[1]);
+			float left = GameSceneManager.GameConstraint;
+			Assert.True(left < 60f);
+			Command("wait 3");
+			Assert.Equal(left, GameSceneManager.GameConstraint);
+		}
+	}
+
+	[Fact]
+	public void WinningTheFurthestLevelSavesItsStarsGivesItsRewardAndUnlocksTheNextNode()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			UserProgressController progress = UserProgressHandler.GetInstance().Controller;
+			progress.UnlockNextLevel(1);
+			Enter(2);
+			PlayToTheEnd(true);
+
+			Assert.Equal(GameSceneState.Win, GameSceneManager.inst.GameSceneCurrentState);
+			Assert.NotNull(Shown<SummaryWinPopup>());
+			int stars = CollectiveManager.GetLevelStar(2);
+			Assert.InRange(stars, 1, 3);
+			Assert.Equal(GameSceneManager.Score, progress.GetLevelHighScore(2));
+			Assert.Equal(3, progress.GetLastUnlockedNodeId(false));
+			Assert.Equal(3, new UserProgressController().GetLastUnlockedNodeId(false));
+
+			// The one-star reward is new to the player: it is given, and shown once the stars are in.
+			Assert.Contains(InventoryManager.Instance.PlayerInventory.ConsumableItems(), item => item.Id == "StonePowder");
+			StuffDescriptionPopup shown = Shown<StuffDescriptionPopup>();
+			Assert.NotNull(shown);
+			Assert.True(shown.gameObject.activeInHierarchy);
+			Assert.True(UserItemHandler.GetInstance().Controller.IsJustPassLevel);
+		}
+	}
+
+	[Fact]
+	public void NextOnTheWinPopupGoesBackToTheMap()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// Level 9 gives no reward, so nothing else is shown over the win popup.
+			Enter(9);
+			PlayToTheEnd(true);
+			Assert.NotNull(Shown<SummaryWinPopup>());
+
+			Command("click GameScreen/WinPopup(Clone)/buttonNext");
+			Command("wait 3");
+
+			Assert.Equal("LevelSelect1", SceneManager.inst.currentSceneName);
+			Assert.True(Shown<GameSceneManager>() == null);
+		}
+	}
+
+	[Fact]
+	public void RunningOutOfMovesOffersMoreThenShowsTheFailPopup()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Enter(9);
+			PlayToTheEnd(false);
+
+			Assert.False(GameSceneManager.IsRunning);
+			FailConfirmationPopup offer = Shown<FailConfirmationPopup>();
+			Assert.NotNull(offer);
+			Assert.True(offer.gameObject.activeInHierarchy);
+			Assert.Null(Shown<SummaryFailPopup>());
+
+			Command("click Main/PopupManager_uGUI/canvas/FailConfirmationPopup(Clone)/closeButton");
+			Command("wait 1");
+			Assert.NotNull(Shown<SummaryFailPopup>());
+			Assert.Equal(1, UserProgressHandler.GetInstance().Controller.GetLastUnlockedNodeId(false));
+			Assert.Equal(0, CollectiveManager.GetLevelStar(9));
+		}
+	}
+
+	[Fact]
+	public void AnOfferWithoutTheGoldIsRefused()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Enter(9);
+			PlayToTheEnd(false);
+			FailConfirmationPopup offer = Shown<FailConfirmationPopup>();
+			Assert.NotNull(offer);
+			Transform choice = offer.transform.Find("ChoiceSpawner").GetChild(0);
+
+			Command("click Main/PopupManager_uGUI/canvas/FailConfirmationPopup(Clone)/ChoiceSpawner/" + choice.name);
+			Command("wait 1");
+
+			Assert.Equal(0, PPLSDK.GoldStore.GetGoldLeft());
+			Assert.Equal(0f, GameSceneManager.GameConstraint);
+			Assert.False(GameSceneManager.IsRunning);
+		}
+	}
+}
