@@ -161,11 +161,11 @@ public class AlterEgoPath : MonoBehaviour
 			}
 			map = found.transform;
 		}
-		return findChild(map, node);
+		return FindNode(map, node);
 	}
 
-	// Searches what exists below parent, depth first.
-	private static Transform findChild(Transform parent, string name)
+	// Searches what exists below parent, depth first (the map's nodes, also for UserIndPath).
+	internal static Transform FindNode(Transform parent, string name)
 	{
 		for (int i = 0; i < parent.childCount; i++)
 		{
@@ -175,7 +175,7 @@ public class AlterEgoPath : MonoBehaviour
 				return child;
 			}
 
-			Transform found = findChild(child, name);
+			Transform found = FindNode(child, name);
 			if (found != null)
 			{
 				return found;

@@ -16,8 +16,8 @@ public class UserIndPath : MonoBehaviour
 	public void Move(string from, string to, float time)
 	{
 		Transform map = transform.parent;
-		Transform start = map != null ? findChild(map, from) : null;
-		Transform end = map != null ? findChild(map, to) : null;
+		Transform start = map != null ? AlterEgoPath.FindNode(map, from) : null;
+		Transform end = map != null ? AlterEgoPath.FindNode(map, to) : null;
 		if (start == null || end == null)
 		{
 			return;
@@ -59,25 +59,5 @@ public class UserIndPath : MonoBehaviour
 	private void placeOn(Vector3 position)
 	{
 		transform.position = new Vector3(position.x, position.y, transform.position.z);
-	}
-
-	// Searches what exists below parent, depth first.
-	private static Transform findChild(Transform parent, string name)
-	{
-		for (int i = 0; i < parent.childCount; i++)
-		{
-			Transform child = parent.GetChild(i);
-			if (child.name == name)
-			{
-				return child;
-			}
-
-			Transform found = findChild(child, name);
-			if (found != null)
-			{
-				return found;
-			}
-		}
-		return null;
 	}
 }
