@@ -1,4 +1,3 @@
-using HutongGames.PlayMaker.Actions;
 using PathologicalGames;
 using UnityEngine;
 using Xunit;
@@ -6,22 +5,18 @@ using Xunit;
 public class PopupAndPoolTests
 {
 	[Fact]
-	public void ShownCanvasPopupBlocksInputAndIsReused()
+	public void ShownCanvasPopupBlocksInputUntilClosedAndIsReused()
 	{
 		using (TestGame.Boot())
 		{
-			GameObject prefab = Host.Prefab("TestPopup", typeof(RectTransform), typeof(BasePopup_uGUI));
-			PlayMakerFSM fsm = prefab.GetComponent<PlayMakerFSM>();
-			fsm.FsmName = "PopupState";
-			fsm.AddState("Hidden").AddState("Shown", new RegisterBlockingInput())
-				.AddTransition("Hidden", "ActivatePopup", "Shown").SetStartState("Hidden");
-			Start.PrefabTable.SetField(PopupManager_uGUI.inst, "popupPrefabs", new[] { (RectTransform)prefab.transform });
-
-			BasePopup_uGUI popup = PopupManager_uGUI.inst.SpawnPopup("TestPopup");
+			BasePopup_uGUI popup = PopupManager_uGUI.inst.SpawnPopup("InventoryFullPopup");
 			Host.Step();
-
 			Assert.True(PopupManager_uGUI.inst.IsBlockingPopupActive());
-			Assert.Same(popup, PopupManager_uGUI.inst.SpawnPopup("TestPopup"));
+
+			popup.Deactivate();
+			Host.Step();
+			Assert.False(PopupManager_uGUI.inst.IsBlockingPopupActive());
+			Assert.Same(popup, PopupManager_uGUI.inst.SpawnPopup("InventoryFullPopup"));
 			Assert.Null(PopupManager_uGUI.inst.SpawnPopup("NoSuchPopup"));
 		}
 	}
