@@ -6,16 +6,17 @@ public class Match3Flow : GameFlow
 {
 	// The board also reads the ids as numbers: it takes a release only in states 2 and 3
 	// (WaitForUserInput, ProcessInput). DragAndSlide is its other name for ProcessInput, the state
-	// of a drag on the board, in which the drag's path grows.
+	// of a drag on the board, in which the drag's path grows. UsingBooster is its other name for
+	// ResolveBooster, the state in which an active item waits for its tile and resolves.
 	public enum GameState
 	{
 		InitializeBoard = 1,
 		WaitForUserInput = 2,
 		ProcessInput = 3,
 		DragAndSlide = ProcessInput,
-		ResolveBooster,
-		UsingBooster,
-		ResolveCombination,
+		ResolveBooster = 4,
+		UsingBooster = ResolveBooster,
+		ResolveCombination = 6,
 		RefillBoard
 	}
 

@@ -137,9 +137,15 @@ namespace Start
 		/// <summary>
 		/// A boss (BossBhv): idles in "idle1"; "ReadyAttack" then "Attack", "Damaged" and the play-outs
 		/// return to it; "Win" rests in "victory"; the code cross-fades to "Defeated" and "idle_sort".
+		/// A level's start cross-fades it to "Entering_Boss_sort", where it waits for "Entering", whose
+		/// clip brings it on to "idle1".
 		/// </summary>
 		public static readonly RuntimeAnimatorController Boss = new RuntimeAnimatorController("Boss")
 			.AddState("idle1", 2f)
+			.AddState("Entering_Boss_sort", 1f)
+			.AddState("Entering", 1f)
+			.AddTransition("Entering_Boss_sort", "Entering", "Entering", 0.1f)
+			.AddClipEnd("Entering", "idle1", 0.1f)
 			.AddState("ReadyAttack", 1f)
 			.AddState("Attack", 1f)
 			.AddState("Damaged", 0.5f)

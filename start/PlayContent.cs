@@ -20,6 +20,11 @@ namespace Start
 				.AddState("RewardSequence", new SendMessage("PlayMakerSetReadyToShowButton"))
 				.AddTransition("Idle", "StartRewardSequence", "RewardSequence")
 				.SetStartState("Idle");
+			// The snack offer after a lost level: one button per snack, mini, regular and big, as
+			// the popup indexes them.
+			PrefabTable.Content["UseSnackPopup"] = go => go.GetComponent<UseSnackPopup>().buttons = new[] { "MiniSnack", "Snack", "BigSnack" }
+				.Select(name => Host.Placeholder(name, go.transform.Find("RootContainer/Choices"), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>())
+				.ToArray();
 		}
 
 		/// <summary>The values of the game screen's objects that a blank cannot give.</summary>

@@ -1,0 +1,413 @@
+using System;
+using System.Collections.Generic;
+using GameScenes;
+using GameScenes.Data.Board;
+using GameScenes.Data.GameObject.Cubes;
+using GameScenes.Utils.Board;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The rest of a level's jobs, driven as a player would: the boss level, the items equipped for a
+/// level and used from the item bar.
+/// </summary>
+public class ItemTests
+{
+	static BoardManager Board
+	{
+		get { return GameSceneManager.boardManager; }
+	}
+
+	static void Command(string line)
+	{
+		Assert.True(Start.Commands.Run(line));
+	}
+
+	static T Shown<T>() where T : UnityEngine.Object
+	{
+		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	/// <summary>Enters the level as the brief's Play does, past its intro.</summary>
+	static void Enter(int level)
+	{
+		Host.Run(1f);
+		LevelDataManager.SelectLevelById(level);
+		SceneManager.inst.LoadScene(0, "GameScreen", false, true);
+		UserProgressHandler.GetInstance().Controller.IncreaseLevelPlayCount(level);
+		// A boss level's cubes and boss make their entrance before play opens.
+		Host.Run(5f);
+		for (float end = Time.time + 5f; Time.time < end && !GameSceneManager.IsRunning; )
+		{
+			Host.Step();
+		}
+		Assert.Equal("GameScreen", SceneManager.inst.currentSceneName);
+		Assert.True(GameSceneManager.IsRunning);
+	}
+
+	static string CubeAt(List<List<GenericBoardTileData>> tiles, int x, int y)
+	{
+		if (y < 0 || y >= tiles.Count || x < 0 || x >= tiles[y].Count)
+		{
+			return null;
+		}
+		GenericCube cube = tiles[y][x].GetCubeData(TileLayer.Mid);
+		return cube != null && cube.IsNormalCube() ? cube.Type.ToString() : null;
+	}
+
+	/// <summary>
+	/// Two neighbouring tiles whose cubes, swapped, make a line of three or more of cubes that lineOf
+	/// takes (or, with match false, make no line); null when the board has no such pair.
+	/// </summary>
+	static Vector2[] FindSwap(bool match, Func<string, bool> lineOf)
+	{
+		List<List<GenericBoardTileData>> tiles = Board.GetCurrentBoardData().TileList;
+		for (int y = 0; y < tiles.Count; y++)
+		{
+			for (int x = 0; x < tiles[y].Count; x++)
+			{
+				foreach (Vector2 step in new[] { new Vector2(1, 0), new Vector2(0, 1) })
+				{
+					int x2 = x + (int)step.x, y2 = y + (int)step.y;
+					string a = CubeAt(tiles, x, y), b = CubeAt(tiles, x2, y2);
+					if (a == null || b == null || a == b)
+					{
+						continue;
+					}
+					Func<int, int, string> swapped = (px, py) => px == x && py == y ? b : px == x2 && py == y2 ? a : CubeAt(tiles, px, py);
+					bool makesLine = false;
+					foreach (Vector2 p in new[] { new Vector2(x, y), new Vector2(x2, y2) })
+					{
+						int px = (int)p.x, py = (int)p.y;
+						string c = swapped(px, py);
+						int across = 1, down = 1;
+						for (int k = px - 1; swapped(k, py) == c; k--) across++;
+						for (int k = px + 1; swapped(k, py) == c; k++) across++;
+						for (int k = py - 1; swapped(px, k) == c; k--) down++;
+						for (int k = py + 1; swapped(px, k) == c; k++) down++;
+						makesLine |= (across >= 3 || down >= 3) && (!match || lineOf(c));
+					}
+					if (makesLine == match)
+					{
+						return new[] { new Vector2(x, y), new Vector2(x2, y2) };
+					}
+				}
+			}
+		}
+		return null;
+	}
+
+	static bool Wanted(string cube)
+	{
+		return GameSceneManager.inst.CurrentLevelData.targetType.Exists(t => t.ToString() == cube);
+	}
+
+	/// <summary>The screen point of a tile of the board.</summary>
+	static Vector2 Screen(Vector2 tile)
+	{
+		Transform t = Board.GetCurrentBoardData().TileList[(int)tile.y][(int)tile.x].TileSceneObject;
+		return Camera.main.WorldToScreenPoint(t.position);
+	}
+
+	static void Tap(Vector2 tile)
+	{
+		Vector2 at = Screen(tile);
+		Command(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", at.x, at.y));
+	}
+
+	static void Drag(Vector2 from, Vector2 to)
+	{
+		Vector2 a = Screen(from), b = Screen(to);
+		Command(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", a.x, a.y, b.x, b.y));
+		Settle();
+	}
+
+	/// <summary>Runs frames until the board waits for the player again or the game stops.</summary>
+	static void Settle()
+	{
+		Host.Run(0.5f);
+		float end = Time.time + 15f;
+		while (Time.time < end && GameSceneManager.IsRunning && Board.GetCurrentGameState() != Match3Flow.GameState.WaitForUserInput)
+		{
+			Host.Step();
+		}
+	}
+
+	/// <summary>The blockers the boss has dropped on the board.</summary>
+	static int Blockers()
+	{
+		int count = 0;
+		foreach (List<GenericBoardTileData> row in Board.GetCurrentBoardData().TileList)
+		{
+			foreach (GenericBoardTileData tile in row)
+			{
+				GenericCube cube = tile.GetCubeData(TileLayer.Mid);
+				count += cube != null && cube.Type == CubeType.StandardBlocker1 ? 1 : 0;
+			}
+		}
+		return count;
+	}
+
+	static BossBhv Boss
+	{
+		get { return CubeManager.inst.GetComponentInChildren<BossBhv>(); }
+	}
+
+	/// <summary>Puts a new item of that class in the player's inventory, equipped, as the brief's slots leave it.</summary>
+	static void Equip(string type)
+	{
+		Inventory.Item item = InventoryManager.Instance.CreateItemFromType(type);
+		item.IsEquipped = true;
+		InventoryManager.Instance.AddItemToInventory(item);
+	}
+
+	const string Slots = "GameScreen/GUIManager/BottomGUI/Anim/ItemGrp/";
+	const string ConsumeConfirmation = "Main/PopupManager_uGUI/canvas/ConsumeConfirmationPopup(Clone)/RootContainer/Main/ButtonContainer/";
+
+	[Fact]
+	public void TheBossAttacksAndIsBeatenByItsCubes()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Enter(8);
+			Assert.Equal(TALRORALevelData.OBJECTIVE.DefeatBoss, GameSceneManager.inst.CurrentLevelData.objective);
+			Assert.Equal(0, Blockers());
+			Assert.Equal("100 %", Boss.GetComponentInChildren<TextMesh>().text);
+
+			int attacked = 0;
+			for (int i = 0; i < 30 && GameSceneManager.IsRunning; i++)
+			{
+				Vector2[] swap = FindSwap(true, Wanted) ?? FindSwap(true, c => true);
+				Drag(swap[0], swap[1]);
+				attacked = Math.Max(attacked, Blockers());
+			}
+
+			Assert.True(attacked > 0);
+			Assert.Equal(GameSceneState.Win, GameSceneManager.inst.GameSceneCurrentState);
+			Assert.Equal("0 %", Boss.GetComponentInChildren<TextMesh>().text);
+			Host.Run(8f);
+			Assert.NotNull(Shown<SummaryWinPopup>());
+			Assert.InRange(CollectiveManager.GetLevelStar(8), 1, 3);
+		}
+	}
+
+	[Fact]
+	public void WhenTheMovesRunOutTheBossWins()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Enter(8);
+			for (int i = 0; i < 40 && GameSceneManager.IsRunning; i++)
+			{
+				Vector2[] swap = FindSwap(false, null) ?? FindSwap(true, c => !Wanted(c));
+				Drag(swap[0], swap[1]);
+			}
+			Host.Run(3f);
+
+			Assert.Equal(0f, GameSceneManager.GameConstraint);
+			Assert.NotEqual(GameSceneState.Win, GameSceneManager.inst.GameSceneCurrentState);
+			Assert.True(Boss.transform.Find("Anim").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("victory"));
+			Assert.NotNull(Shown<FailConfirmationPopup>());
+		}
+	}
+
+	[Fact]
+	public void ASnackFromTheItemBarAddsAMove()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Equip("MiniSnack");
+			Enter(9);
+			Assert.Equal(15f, GameSceneManager.GameConstraint);
+
+			Command("click " + Slots + "Slot1");
+			Command("wait 1");
+			Command("click " + ConsumeConfirmation + "ConfirmButton/Button");
+			Command("wait 3");
+
+			Assert.Equal(16f, GameSceneManager.GameConstraint);
+			Assert.DoesNotContain(InventoryManager.Instance.PlayerInventory.ConsumableItems(), item => item is MiniSnack);
+			Assert.Equal(Match3Flow.GameState.WaitForUserInput, Board.GetCurrentGameState());
+		}
+	}
+
+	[Fact]
+	public void ASnackWhoseUseIsCancelledStaysAndAddsNothing()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Equip("MiniSnack");
+			Enter(9);
+
+			Command("click " + Slots + "Slot1");
+			Command("wait 1");
+			Command("click " + ConsumeConfirmation + "CancelButton/Button");
+			Command("wait 2");
+
+			Assert.Equal(15f, GameSceneManager.GameConstraint);
+			Assert.Contains(InventoryManager.Instance.PlayerInventory.ConsumableItems(), item => item is MiniSnack);
+			Assert.Equal(Match3Flow.GameState.WaitForUserInput, Board.GetCurrentGameState());
+		}
+	}
+
+	[Fact]
+	public void AStickSpendsItsChargesOnTheTileTapped()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Equip("GreenStick");
+			Enter(9);
+			Assert.Equal(10, InventoryManager.Instance.MainBatteryCharges);
+
+			Command("click " + Slots + "Slot0");
+			Command("wait 1");
+			Assert.True(Board.IsUsingItem());
+			Tap(new Vector2(3, 3));
+			Settle();
+
+			Assert.False(Board.IsUsingItem());
+			Assert.Equal(8, InventoryManager.Instance.MainBatteryCharges);
+			Assert.True(GameSceneManager.Score > 0);
+			Assert.Equal(15f, GameSceneManager.GameConstraint);
+			Assert.Equal(Match3Flow.GameState.WaitForUserInput, Board.GetCurrentGameState());
+		}
+	}
+
+	[Fact]
+	public void AStickWithoutTheChargesOffersTheEmergencyBattery()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Equip("GreenStick");
+			InventoryManager.Instance.DischargeMainBattery(9);
+			Enter(9);
+
+			Command("click " + Slots + "Slot0");
+			Command("wait 1");
+
+			Assert.False(Board.IsUsingItem());
+			Assert.Equal(1, InventoryManager.Instance.MainBatteryCharges);
+			FailConfirmationPopup offer = Shown<FailConfirmationPopup>();
+			Assert.NotNull(offer);
+			Assert.True(offer.gameObject.activeInHierarchy);
+			Assert.False(GameSceneManager.IsRunning);
+		}
+	}
+
+	[Fact]
+	public void SleepingPowderMakesTheBossSkipOneAttack()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Equip("SleepingPowder");
+			Enter(8);
+
+			Command("click " + Slots + "Slot1");
+			Command("wait 1");
+			Tap(new Vector2(3, 3));
+			Settle();
+			Assert.True(Boss.IsSkipNextAttack());
+			Assert.DoesNotContain(InventoryManager.Instance.PlayerInventory.ConsumableItems(), item => item is SleepingPowder);
+
+			// The third turn's attack is skipped; the sixth's lands.
+			for (int i = 0; i < 3; i++)
+			{
+				Vector2[] swap = FindSwap(false, null);
+				Drag(swap[0], swap[1]);
+			}
+			Assert.Equal(27f, GameSceneManager.GameConstraint);
+			Assert.False(Boss.IsSkipNextAttack());
+			Assert.Equal(0, Blockers());
+			for (int i = 0; i < 3; i++)
+			{
+				Vector2[] swap = FindSwap(false, null);
+				Drag(swap[0], swap[1]);
+			}
+			Host.Run(2f);
+			Assert.True(Blockers() > 0);
+		}
+	}
+
+	[Fact]
+	public void ASmokeBombShufflesTheBoardWithTheShuffleBooster()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Equip("SmokeBomb");
+			Enter(9);
+			List<List<GenericBoardTileData>> tiles = Board.GetCurrentBoardData().TileList;
+			Func<string> layout = () =>
+			{
+				var cubes = new List<string>();
+				for (int y = 0; y < tiles.Count; y++)
+					for (int x = 0; x < tiles[y].Count; x++)
+						cubes.Add(CubeAt(tiles, x, y));
+				return string.Join(",", cubes);
+			};
+			string before = layout();
+
+			Command("click " + Slots + "Slot1");
+			Command("wait 1");
+			Tap(new Vector2(3, 3));
+			for (float end = Time.time + 10f; Time.time < end && Board.IsUsingItem(); )
+			{
+				Host.Step();
+			}
+			Settle();
+
+			Assert.False(Board.IsUsingItem());
+			Assert.NotEqual(before, layout());
+			Assert.Equal(15f, GameSceneManager.GameConstraint);
+			Assert.DoesNotContain(InventoryManager.Instance.PlayerInventory.ConsumableItems(), item => item is SmokeBomb);
+			Assert.Equal(Match3Flow.GameState.WaitForUserInput, Board.GetCurrentGameState());
+		}
+	}
+
+	[Fact]
+	public void OutOfMovesWithASnackEquippedOffersTheSnackInsteadOfThePaidOffer()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Equip("MiniSnack");
+			Enter(9);
+			for (int i = 0; i < 40 && GameSceneManager.IsRunning; i++)
+			{
+				Vector2[] swap = FindSwap(false, null) ?? FindSwap(true, c => true);
+				Drag(swap[0], swap[1]);
+			}
+			Host.Run(3f);
+
+			Assert.Equal(0f, GameSceneManager.GameConstraint);
+			Assert.Equal(GameSceneState.Lose, GameSceneManager.inst.GameSceneCurrentState);
+			UseSnackPopup offer = Shown<UseSnackPopup>();
+			Assert.NotNull(offer);
+			Assert.True(offer.buttons[0].gameObject.activeSelf);
+			Assert.False(offer.buttons[1].gameObject.activeSelf);
+			Assert.Null(Shown<FailConfirmationPopup>());
+		}
+	}
+
+	[Fact]
+	public void TheSnackOfferedAfterALossAddsItsMoveAndPlayGoesOn()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Equip("MiniSnack");
+			Enter(2);
+			for (int i = 0; i < 40 && GameSceneManager.IsRunning; i++)
+			{
+				Vector2[] swap = FindSwap(false, null) ?? FindSwap(true, c => !Wanted(c));
+				Drag(swap[0], swap[1]);
+			}
+			Host.Run(3f);
+			Assert.NotNull(Shown<UseSnackPopup>());
+
+			Command("click Main/PopupManager_uGUI/canvas/UseSnackPopup(Clone)/RootContainer/Choices/MiniSnack");
+			Command("wait 3");
+
+			Assert.Equal(1f, GameSceneManager.GameConstraint);
+			Assert.True(GameSceneManager.IsRunning);
+			Assert.DoesNotContain(InventoryManager.Instance.PlayerInventory.ConsumableItems(), item => item is MiniSnack);
+		}
+	}
+}
