@@ -6,6 +6,7 @@ using GameScenes.Data.GameObject.Cubes;
 using GameScenes.Utils.Board;
 using UnityEngine;
 using Xunit;
+using static TestBoard;
 
 /// <summary>
 /// The rest of a level's jobs, driven as a player would: the boss level, the items equipped for a
@@ -13,124 +14,9 @@ using Xunit;
 /// </summary>
 public class ItemTests
 {
-	static BoardManager Board
-	{
-		get { return GameSceneManager.boardManager; }
-	}
-
-	static void Command(string line)
-	{
-		Assert.True(Start.Commands.Run(line));
-	}
-
-	static T Shown<T>() where T : UnityEngine.Object
-	{
-		return UnityEngine.Object.FindObjectOfType<T>();
-	}
-
-	/// <summary>Enters the level as the brief's Play does, past its intro.</summary>
-	static void Enter(int level)
-	{
-		Host.Run(1f);
-		LevelDataManager.SelectLevelById(level);
-		SceneManager.inst.LoadScene(0, "GameScreen", false, true);
-		UserProgressHandler.GetInstance().Controller.IncreaseLevelPlayCount(level);
-		// A boss level's cubes and boss make their entrance before play opens.
-		Host.Run(5f);
-		for (float end = Time.time + 5f; Time.time < end && !GameSceneManager.IsRunning; )
-		{
-			Host.Step();
-		}
-		Assert.Equal("GameScreen", SceneManager.inst.currentSceneName);
-		Assert.True(GameSceneManager.IsRunning);
-	}
-
-	static string CubeAt(List<List<GenericBoardTileData>> tiles, int x, int y)
-	{
-		if (y < 0 || y >= tiles.Count || x < 0 || x >= tiles[y].Count)
-		{
-			return null;
-		}
-		GenericCube cube = tiles[y][x].GetCubeData(TileLayer.Mid);
-		return cube != null && cube.IsNormalCube() ? cube.Type.ToString() : null;
-	}
-
-	/// <summary>
-	/// Two neighbouring tiles whose cubes, swapped, make a line of three or more of cubes that lineOf
-	/// takes (or, with match false, make no line); null when the board has no such pair.
-	/// </summary>
-	static Vector2[] FindSwap(bool match, Func<string, bool> lineOf)
-	{
-		List<List<GenericBoardTileData>> tiles = Board.GetCurrentBoardData().TileList;
-		for (int y = 0; y < tiles.Count; y++)
-		{
-			for (int x = 0; x < tiles[y].Count; x++)
-			{
-				foreach (Vector2 step in new[] { new Vector2(1, 0), new Vector2(0, 1) })
-				{
-					int x2 = x + (int)step.x, y2 = y + (int)step.y;
-					string a = CubeAt(tiles, x, y), b = CubeAt(tiles, x2, y2);
-					if (a == null || b == null || a == b)
-					{
-						continue;
-					}
-					Func<int, int, string> swapped = (px, py) => px == x && py == y ? b : px == x2 && py == y2 ? a : CubeAt(tiles, px, py);
-					bool makesLine = false;
-					foreach (Vector2 p in new[] { new Vector2(x, y), new Vector2(x2, y2) })
-					{
-						int px = (int)p.x, py = (int)p.y;
-						string c = swapped(px, py);
-						int across = 1, down = 1;
-						for (int k = px - 1; swapped(k, py) == c; k--) across++;
-						for (int k = px + 1; swapped(k, py) == c; k++) across++;
-						for (int k = py - 1; swapped(px, k) == c; k--) down++;
-						for (int k = py + 1; swapped(px, k) == c; k++) down++;
-						makesLine |= (across >= 3 || down >= 3) && (!match || lineOf(c));
-					}
-					if (makesLine == match)
-					{
-						return new[] { new Vector2(x, y), new Vector2(x2, y2) };
-					}
-				}
-			}
-		}
-		return null;
-	}
-
 	static bool Wanted(string cube)
 	{
 		return GameSceneManager.inst.CurrentLevelData.targetType.Exists(t => t.ToString() == cube);
-	}
-
-	/// <summary>The screen point of a tile of the board.</summary>
-	static Vector2 Screen(Vector2 tile)
-	{
-		Transform t = Board.GetCurrentBoardData().TileList[(int)tile.y][(int)tile.x].TileSceneObject;
-		return Camera.main.WorldToScreenPoint(t.position);
-	}
-
-	static void Tap(Vector2 tile)
-	{
-		Vector2 at = Screen(tile);
-		Command(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", at.x, at.y));
-	}
-
-	static void Drag(Vector2 from, Vector2 to)
-	{
-		Vector2 a = Screen(from), b = Screen(to);
-		Command(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", a.x, a.y, b.x, b.y));
-		Settle();
-	}
-
-	/// <summary>Runs frames until the board waits for the player again or the game stops.</summary>
-	static void Settle()
-	{
-		Host.Run(0.5f);
-		float end = Time.time + 15f;
-		while (Time.time < end && GameSceneManager.IsRunning && Board.GetCurrentGameState() != Match3Flow.GameState.WaitForUserInput)
-		{
-			Host.Step();
-		}
 	}
 
 	/// <summary>The blockers the boss has dropped on the board.</summary>

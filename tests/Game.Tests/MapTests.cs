@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestBoard;
 
 /// <summary>
 /// The level map and the popups opened from it, driven as a player would: taps on named objects,
@@ -8,16 +9,6 @@ using Xunit;
 /// </summary>
 public class MapTests
 {
-	static void Command(string line)
-	{
-		Assert.True(Start.Commands.Run(line));
-	}
-
-	static T Shown<T>() where T : Object
-	{
-		return Object.FindObjectOfType<T>();
-	}
-
 	/// <summary>A tap that only this object answers, as the start program's click does for a canvas object.</summary>
 	static void Tap(GameObject target)
 	{
