@@ -14,6 +14,7 @@ namespace Start
 			PrefabTable.Content["InventoryPopup"] = InventoryPopup;
 			PrefabTable.Content[PopupType.DailyAchievementPopup] = DailyAchievementPopup;
 			PrefabTable.Content[PopupType.UnlockChapterGatePopup] = GatePopup;
+			PrefabTable.Content[PopupType.WorldTransitionPopup] = WorldTransitionPopup;
 		}
 
 		/// <summary>
@@ -149,6 +150,21 @@ namespace Start
 			popup.transform.Find("StarsButton").gameObject.AddComponent<CallOnClick>().method = "OnCollectStarsButtonClick";
 			popup.transform.Find("StuffButton").gameObject.AddComponent<CallOnClick>().method = "OnUnlockStuffButtonClick";
 			popup.transform.Find("GoldButton").gameObject.AddComponent<CallOnClick>().method = "OnGoldButtonClick";
+		}
+
+		/// <summary>
+		/// The world picker's card (its "WorldTransitionSlot"): a name and a picture for each card the
+		/// picker deals, ten worlds and the bonus one; the worlds of the level data are named.
+		/// </summary>
+		static void WorldTransitionPopup(GameObject popup)
+		{
+			WorldTransitionSlot slot = popup.GetComponent<global::WorldTransitionPopup>().WorldTransitionSlot.GetComponent<WorldTransitionSlot>();
+			slot.MapName = new string[11];
+			slot.MapPicture = new Sprite[11];
+			for (int world = 1; world <= LevelDataManager.GetLastWorldId(); world++)
+			{
+				slot.MapName[world - 1] = "World " + world;
+			}
 		}
 
 		/// <summary>

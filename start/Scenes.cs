@@ -101,9 +101,20 @@ namespace Start
 			LevelSelectGUI gui = levelSelect.MapGUI;
 			gui.sideBarBtns = new List<TALLANOR.Button2D> { gui.BtnSound, gui.BtnMusic, gui.BtnHow };
 
-			// The nodes of the world's chapters, "Map/Chapter<j>/Level<id>", in play order up the map.
+			// The first world has no way back: its back portal stays shut.
+			levelSelect.ButtonGoBack._disabled = world == 1;
+
+			// The nodes of the world's chapters, "Map/Chapter<j>/Level<id>", in play order up the map;
+			// below them, the gate that ends the world before, where the player comes in.
 			GameObject map = Host.Placeholder("Map");
 			float y = 100f;
+			ChapterData lastBefore = LevelDataManager.adventureData.LastOrDefault(c => c.WorldId == world - 1);
+			if (lastBefore != null && lastBefore.GateId != 0)
+			{
+				Transform chapter = Host.Placeholder("Chapter" + lastBefore.ChapterId, map.transform).transform;
+				Host.Placeholder("Level" + lastBefore.GateId, chapter, typeof(TALLANOR.ButtonWithStar)).transform.localPosition = new Vector3(0f, y, 0f);
+				y += 150f;
+			}
 			foreach (int chapterId in LevelDataManager.GetChapterIdsByWorldId(world))
 			{
 				Transform chapter = Host.Placeholder("Chapter" + chapterId, map.transform).transform;

@@ -454,4 +454,80 @@ public class MapTests
 			Assert.Equal("LevelSelect1", SceneManager.inst.currentSceneName);
 		}
 	}
+
+	/// <summary>Taps a map portal, then the world picker's OK, and waits out the flight.</summary>
+	static void TakePortal(string portal)
+	{
+		Command("click " + SceneManager.inst.currentSceneName + "/" + portal);
+		Host.Run(0.5f);
+		WorldTransitionPopup picker = Shown<WorldTransitionPopup>();
+		Assert.NotNull(picker);
+		Command("click " + SceneManager.inst.currentSceneName + "/WorldTransitionPopup(Clone)/ButtonOK");
+		Host.Run(6f);
+	}
+
+	[Fact]
+	public void PastTheFirstWorldTheMapsPortalsLeadBetweenTheWorlds()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// The first level of the second world reached: a new session lands on its map.
+			UserProgressHandler.GetInstance().Controller.UnlockAllLevelToLevelId(9);
+			game.Restart();
+			Host.Run(2f);
+			if (PopupManager_uGUI.inst.IsBlockingPopupActive())
+			{
+				Tap(Shown<DailyAchievementPopup>().transform.Find("CloseButton").gameObject);
+			}
+			Assert.Equal("LevelSelect2", SceneManager.inst.currentSceneName);
+
+			TakePortal("ButtonGoBack");
+			Assert.Equal("LevelSelect1", SceneManager.inst.currentSceneName);
+			Assert.Equal(LevelSelect.ApproachMapType.None, LevelSelect.approachMapType);
+			// The first world's back portal leads nowhere.
+			Command("click LevelSelect1/ButtonGoBack");
+			Host.Run(0.5f);
+			Assert.Null(Shown<WorldTransitionPopup>());
+
+			TakePortal("ButtonGoForth");
+			Assert.Equal("LevelSelect2", SceneManager.inst.currentSceneName);
+			Assert.Equal(LevelSelect.ApproachMapType.None, LevelSelect.approachMapType);
+			Assert.False(GameObject.Find("Map/Chapter3/Level9").GetComponent<TALLANOR.ButtonWithStar>().disabled);
+		}
+	}
+
+	[Fact]
+	public void OpeningTheFirstWorldsLastGateFliesToTheSecondWorld()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// The gate after the first world's last level asks for 16 stars (GateStarData.json).
+			UserProgressController progress = UserProgressHandler.GetInstance().Controller;
+			progress.UnlockAllLevelToLevelId(10002);
+			for (int level = 1; level <= 8; level++)
+			{
+				CollectiveManager.SetLevelStar(level, 2);
+			}
+			InventoryManager.Instance.SetDirty();
+			Host.Step();
+			game.Restart();
+			Host.Run(2f);
+			if (PopupManager_uGUI.inst.IsBlockingPopupActive())
+			{
+				Tap(Shown<DailyAchievementPopup>().transform.Find("CloseButton").gameObject);
+			}
+			Assert.Equal("LevelSelect1", SceneManager.inst.currentSceneName);
+
+			Command("click Map/Chapter2/Level10002");
+			Host.Run(3f);
+			Tap(Shown<StarUnlockGatePopup>().transform.Find("StarsButton").gameObject);
+			Host.Run(12f);
+
+			Assert.Equal("LevelSelect2", SceneManager.inst.currentSceneName);
+			Assert.Equal(9, progress.GetLastUnlockedNodeId());
+			Assert.Equal(LevelSelect.ApproachMapType.None, LevelSelect.approachMapType);
+			Assert.False(GameObject.Find("Map/Chapter3/Level9").GetComponent<TALLANOR.ButtonWithStar>().disabled);
+			Assert.True(GameObject.Find("Map/Chapter3/Level10").GetComponent<TALLANOR.ButtonWithStar>().disabled);
+		}
+	}
 }

@@ -43,6 +43,12 @@ public class PlayTests
 		for (int i = 0; i < 40 && GameSceneManager.IsRunning; i++)
 		{
 			Vector2[] swap = FindSwap(match) ?? FindSwap(!match);
+			if (swap == null)
+			{
+				// No swap open to a drag: the board reshuffles itself.
+				Host.Run(1f);
+				continue;
+			}
 			Drag(swap[0], swap[1]);
 		}
 		Assert.False(GameSceneManager.IsRunning);
@@ -183,6 +189,8 @@ public class PlayTests
 			UserProgressController progress = UserProgressHandler.GetInstance().Controller;
 			progress.UnlockNextLevel(1);
 			Enter(2);
+			// The board is random: enough moves that the goal is always reached.
+			Board.GameConstraint = 35;
 			PlayToTheEnd(true);
 
 			Assert.Equal(GameSceneState.Win, GameSceneManager.inst.GameSceneCurrentState);

@@ -70,7 +70,8 @@ public static class TestBoard
 				{
 					int x2 = x + (int)step.x, y2 = y + (int)step.y;
 					string a = CubeAt(tiles, x, y), b = CubeAt(tiles, x2, y2);
-					if (a == null || b == null || a == b)
+					// A wall between the two tiles refuses the drag.
+					if (a == null || b == null || a == b || WallManager.GetWallInBetweenPosition(new Vector2(x, y), new Vector2(x2, y2)) != null)
 					{
 						continue;
 					}
