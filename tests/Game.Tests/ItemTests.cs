@@ -64,7 +64,7 @@ public class ItemTests
 			for (int i = 0; i < 30 && GameSceneManager.IsRunning; i++)
 			{
 				Vector2[] swap = FindSwap(true, Wanted) ?? FindSwap(true, c => true);
-				Drag(swap[0], swap[1]);
+				Drag(swap);
 				attacked = Math.Max(attacked, Blockers());
 			}
 
@@ -86,7 +86,7 @@ public class ItemTests
 			for (int i = 0; i < 40 && GameSceneManager.IsRunning; i++)
 			{
 				Vector2[] swap = FindSwap(false, null) ?? FindSwap(true, c => !Wanted(c));
-				Drag(swap[0], swap[1]);
+				Drag(swap);
 			}
 			Host.Run(3f);
 
@@ -199,7 +199,7 @@ public class ItemTests
 			for (int i = 0; i < 3; i++)
 			{
 				Vector2[] swap = FindSwap(false, null);
-				Drag(swap[0], swap[1]);
+				Drag(swap);
 			}
 			Assert.Equal(27f, GameSceneManager.GameConstraint);
 			Assert.False(Boss.IsSkipNextAttack());
@@ -207,7 +207,7 @@ public class ItemTests
 			for (int i = 0; i < 3; i++)
 			{
 				Vector2[] swap = FindSwap(false, null);
-				Drag(swap[0], swap[1]);
+				Drag(swap);
 			}
 			Host.Run(2f);
 			Assert.True(Blockers() > 0);
@@ -259,7 +259,7 @@ public class ItemTests
 			for (int i = 0; i < 40 && GameSceneManager.IsRunning; i++)
 			{
 				Vector2[] swap = FindSwap(false, null) ?? FindSwap(true, c => true);
-				Drag(swap[0], swap[1]);
+				Drag(swap);
 			}
 			Host.Run(3f);
 
@@ -283,7 +283,7 @@ public class ItemTests
 			for (int i = 0; i < 40 && GameSceneManager.IsRunning; i++)
 			{
 				Vector2[] swap = FindSwap(false, null) ?? FindSwap(true, c => !Wanted(c));
-				Drag(swap[0], swap[1]);
+				Drag(swap);
 			}
 			Host.Run(3f);
 			Assert.NotNull(Shown<UseSnackPopup>());

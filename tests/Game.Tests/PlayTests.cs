@@ -42,14 +42,7 @@ public class PlayTests
 	{
 		for (int i = 0; i < 40 && GameSceneManager.IsRunning; i++)
 		{
-			Vector2[] swap = FindSwap(match) ?? FindSwap(!match);
-			if (swap == null)
-			{
-				// No swap open to a drag: the board reshuffles itself.
-				Host.Run(1f);
-				continue;
-			}
-			Drag(swap[0], swap[1]);
+			Drag(FindSwap(match) ?? FindSwap(!match));
 		}
 		Assert.False(GameSceneManager.IsRunning);
 		Host.Run(8f);
@@ -134,7 +127,7 @@ public class PlayTests
 			for (int i = 0; i < 10 && GameSceneManager.GameTarget[0] + GameSceneManager.GameTarget[1] == 0; i++)
 			{
 				Vector2[] swap = FindSwap(true);
-				Drag(swap[0], swap[1]);
+				Drag(swap);
 			}
 
 			// The HUD counts a cube when it has flown to the goal panel.

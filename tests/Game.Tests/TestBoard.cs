@@ -56,8 +56,9 @@ public static class TestBoard
 	}
 
 	/// <summary>
-	/// Two neighbouring tiles whose cubes, swapped, make a line of three or more of cubes that lineOf
-	/// takes (or, with match false, make no line); null when the board has no such pair.
+	/// Two neighbouring tiles, with no wall between them, whose cubes, swapped, make a line of three or
+	/// more or a 2 x 2 square of cubes that lineOf takes (or, with match false, make neither); null when
+	/// the board has no such pair.
 	/// </summary>
 	public static Vector2[] FindSwap(bool match, Func<string, bool> lineOf)
 	{
@@ -86,7 +87,17 @@ public static class TestBoard
 						for (int k = px + 1; swapped(k, py) == c; k++) across++;
 						for (int k = py - 1; swapped(px, k) == c; k--) down++;
 						for (int k = py + 1; swapped(px, k) == c; k++) down++;
-						makesLine |= (across >= 3 || down >= 3) && (!match || lineOf(c));
+						// The board also takes a 2 x 2 square of one colour.
+						bool square = false;
+						for (int dx = -1; dx <= 0; dx++)
+						{
+							for (int dy = -1; dy <= 0; dy++)
+							{
+								square |= swapped(px + dx, py + dy) == c && swapped(px + dx + 1, py + dy) == c
+									&& swapped(px + dx, py + dy + 1) == c && swapped(px + dx + 1, py + dy + 1) == c;
+							}
+						}
+						makesLine |= (across >= 3 || down >= 3 || square) && (!match || lineOf(c));
 					}
 					if (makesLine == match)
 					{
@@ -116,6 +127,17 @@ public static class TestBoard
 		Vector2 a = Screen(from), b = Screen(to);
 		Command(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", a.x, a.y, b.x, b.y));
 		Settle();
+	}
+
+	/// <summary>Drags one cube of a swap onto the other; with none open to a drag, the board reshuffles itself meanwhile.</summary>
+	public static void Drag(Vector2[] swap)
+	{
+		if (swap == null)
+		{
+			Host.Run(1f);
+			return;
+		}
+		Drag(swap[0], swap[1]);
 	}
 
 	/// <summary>Runs frames until the board waits for the player again or the game stops.</summary>
