@@ -17,35 +17,26 @@ public class UserItemController
 		public DateTime RefillStartTime;
 	}
 
-	private SaveData data;
-	private string dataFile;
+	// A new player starts with a full bar of hearts.
+	private readonly AccountFile<SaveData> file = new AccountFile<SaveData>("UserItems.xml", loaded =>
+	{
+		if (loaded.Hearts < 0)
+		{
+			loaded.Hearts = PPLSDKConfig.inst.HeartSlot;
+			loaded.RefillStartTime = DateTime.UtcNow;
+		}
+	});
 
 	/// <summary>
 	/// Set when the level just won was the furthest one, until the map has shown the way on.
 	/// </summary>
 	public bool IsJustPassLevel { get; set; }
 
-	private static string SaveFile
-	{
-		get { return PPLSDK.AccountId + "/UserItems.xml"; }
-	}
-
 	private SaveData Data
 	{
 		get
 		{
-			string file = Application.persistentDataPath + "/" + SaveFile;
-			if (data == null || dataFile != file)
-			{
-				dataFile = file;
-				string xml = FileManager.LoadUserFile(SaveFile);
-				data = string.IsNullOrEmpty(xml) ? new SaveData() : XML.DeserializeObject<SaveData>(xml);
-				if (data.Hearts < 0)
-				{
-					data.Hearts = PPLSDKConfig.inst.HeartSlot;
-					data.RefillStartTime = DateTime.UtcNow;
-				}
-			}
+			SaveData data = file.Data;
 			Refill(data);
 			return data;
 		}
@@ -53,7 +44,7 @@ public class UserItemController
 
 	private void Save()
 	{
-		FileManager.SaveUserFile(SaveFile, XML.SerializeObject(data));
+		file.Save();
 	}
 
 	/// <summary>

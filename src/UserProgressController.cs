@@ -39,32 +39,18 @@ public class UserProgressController
 		public bool LottoWon;
 	}
 
-	private SaveData data;
-	private string dataFile;
-
-	private static string SaveFile
+	// A new player stands on the first node.
+	private readonly AccountFile<SaveData> file = new AccountFile<SaveData>("UserProgress.xml", loaded =>
 	{
-		get { return PPLSDK.AccountId + "/UserProgress.xml"; }
-	}
+		if (loaded.LastUnlockedNodeId == 0)
+		{
+			loaded.LastUnlockedNodeId = FirstNodeId;
+		}
+	});
 
 	private SaveData Data
 	{
-		get
-		{
-			// Reloaded when the account or the data folder changes.
-			string file = Application.persistentDataPath + "/" + SaveFile;
-			if (data == null || dataFile != file)
-			{
-				dataFile = file;
-				string xml = FileManager.LoadUserFile(SaveFile);
-				data = string.IsNullOrEmpty(xml) ? new SaveData() : XML.DeserializeObject<SaveData>(xml);
-				if (data.LastUnlockedNodeId == 0)
-				{
-					data.LastUnlockedNodeId = FirstNodeId;
-				}
-			}
-			return data;
-		}
+		get { return file.Data; }
 	}
 
 	private static int FirstNodeId
@@ -74,7 +60,7 @@ public class UserProgressController
 
 	private void Save()
 	{
-		FileManager.SaveUserFile(SaveFile, XML.SerializeObject(Data));
+		file.Save();
 	}
 
 	#region Nodes

@@ -38,8 +38,7 @@ public class GoldMarket : IGoldMarket
     string pendingItemId;
     Action<int, string, string, double> pendingCallback;
 
-    Balance balance;
-    string balanceFile;
+    readonly AccountFile<Balance> balance = new AccountFile<Balance>("GoldStore.xml");
 
     GoldMarket()
     {
@@ -50,22 +49,9 @@ public class GoldMarket : IGoldMarket
     public RewardManager RewardManager { get { return rewardManager; } }
     public GoldSyncController GoldSyncController { get { return goldSyncController; } }
 
-    static string BalanceFile { get { return PPLSDK.AccountId + "/GoldStore.xml"; } }
-
     Balance Current
     {
-        get
-        {
-            // Reloaded when the account or the data folder changes.
-            string file = UnityEngine.Application.persistentDataPath + "/" + BalanceFile;
-            if (balance == null || balanceFile != file)
-            {
-                balanceFile = file;
-                string xml = FileManager.LoadUserFile(BalanceFile);
-                balance = string.IsNullOrEmpty(xml) ? new Balance() : XML.DeserializeObject<Balance>(xml);
-            }
-            return balance;
-        }
+        get { return balance.Data; }
     }
 
     public int GetGoldLeft()
@@ -93,9 +79,9 @@ public class GoldMarket : IGoldMarket
 
     void Changed()
     {
-        FileManager.SaveUserFile(BalanceFile, XML.SerializeObject(balance));
+        balance.Save();
         if (OnGoldChanged != null)
-            OnGoldChanged(balance.Gold);
+            OnGoldChanged(Current.Gold);
     }
 
     public void Initialize(IStoreAssets storeAssets, GoldSyncController goldSyncController)

@@ -14,24 +14,11 @@ public class LocalGiftManager
         public int Count;
     }
 
-    List<Gift> gifts;
-    string giftsFile;
-
-    static string GiftFile { get { return PPLSDK.AccountId + "/GiftData.xml"; } }
+    readonly AccountFile<List<Gift>> file = new AccountFile<List<Gift>>("GiftData.xml");
 
     List<Gift> Gifts
     {
-        get
-        {
-            string file = UnityEngine.Application.persistentDataPath + "/" + GiftFile;
-            if (gifts == null || giftsFile != file)
-            {
-                giftsFile = file;
-                string xml = FileManager.LoadUserFile(GiftFile);
-                gifts = string.IsNullOrEmpty(xml) ? new List<Gift>() : XML.DeserializeObject<List<Gift>>(xml);
-            }
-            return gifts;
-        }
+        get { return file.Data; }
     }
 
     Gift Find(string key, int levelId)
@@ -47,7 +34,7 @@ public class LocalGiftManager
         if (gift == null)
         {
             gift = new Gift { Key = key, LevelId = levelId };
-            gifts.Add(gift);
+            Gifts.Add(gift);
         }
         gift.Count += count;
         Save();
@@ -67,13 +54,13 @@ public class LocalGiftManager
             return false;
         gift.Count--;
         if (gift.Count == 0)
-            gifts.Remove(gift);
+            Gifts.Remove(gift);
         Save();
         return true;
     }
 
     void Save()
     {
-        FileManager.SaveUserFile(GiftFile, XML.SerializeObject(gifts));
+        file.Save();
     }
 }
