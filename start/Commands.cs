@@ -119,32 +119,27 @@ namespace Start
 			Host.Release(screen);
 		}
 
-		/// <summary>The active object at a path of names from a root ("Main/Main Camera"), or null.</summary>
+		/// <summary>
+		/// The active object at a path of names from a root ("Main/Main Camera"), or null. A name that
+		/// ends in [N] takes the N-th active object of that name among its siblings, counting from 1.
+		/// </summary>
 		static GameObject Find(string path)
 		{
 			string[] names = path.Split('/');
 			Transform found = null;
-			foreach (GameObject root in Host.Roots())
+			for (int i = 0; i < names.Length && (i == 0 || found != null); i++)
 			{
-				if (root.activeSelf && root.name == names[0])
+				string name = names[i];
+				int n = 1;
+				int open = name.LastIndexOf('[');
+				if (name.EndsWith("]") && open > 0 && int.TryParse(name.Substring(open + 1, name.Length - open - 2), NumberStyles.None, Invariant, out n))
 				{
-					found = root.transform;
-					break;
+					name = name.Substring(0, open);
 				}
-			}
-			for (int i = 1; i < names.Length && found != null; i++)
-			{
-				Transform next = null;
-				for (int c = 0; c < found.childCount; c++)
-				{
-					Transform child = found.GetChild(c);
-					if (child.gameObject.activeSelf && child.name == names[i])
-					{
-						next = child;
-						break;
-					}
-				}
-				found = next;
+				IEnumerable<Transform> siblings = i == 0
+					? Host.Roots().Select(root => root.transform)
+					: Enumerable.Range(0, found.childCount).Select(found.GetChild);
+				found = siblings.Where(t => t.gameObject.activeSelf && t.name == name).Skip(n - 1).FirstOrDefault();
 			}
 			return found != null ? found.gameObject : null;
 		}

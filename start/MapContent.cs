@@ -12,6 +12,7 @@ namespace Start
 		{
 			PrefabTable.Content[PopupType.BriefPopup] = BriefPopup;
 			PrefabTable.Content["InventoryPopup"] = InventoryPopup;
+			PrefabTable.Content["GizmoMeltingPopup"] = GizmoMeltingPopup;
 			PrefabTable.Content[PopupType.DailyAchievementPopup] = DailyAchievementPopup;
 			PrefabTable.Content[PopupType.UnlockChapterGatePopup] = GatePopup;
 			PrefabTable.Content[PopupType.WorldTransitionPopup] = WorldTransitionPopup;
@@ -61,6 +62,10 @@ namespace Start
 			Host.Placeholder("Price", container);
 			Host.Placeholder("Required", container);
 
+			// The "Expand the Backpack" row that the popup shows in its scroll area.
+			PrefabTable.SetField(popup.GetComponent<global::InventoryPopup>(), "BuySlotContent",
+				popup.transform.Find("RootContainer/ContentGrp/Body/ScrollGrp/ScrollArea/BuySlotContent"));
+
 			// The close button: its listener from the code (InventoryManager.OnClose), then it hides the popup.
 			Host.Placeholder("ButtonClose", popup.transform.Find("RootContainer"), typeof(UnityEngine.UI.Button), typeof(CallOnClick))
 				.GetComponent<CallOnClick>().method = "Deactivate";
@@ -71,6 +76,19 @@ namespace Start
 			foreach (string action in new[] { "Equip", "Drop", "Smelt", "Give", "Buy", "SmeltButton", "ShareButton" })
 			{
 				Host.Placeholder(action, buttons, typeof(UnityEngine.UI.Button));
+			}
+		}
+
+		/// <summary>
+		/// The furnace: under "RootContainer/FurnaceGrp/Furnace/itemGrp" one image for each item that
+		/// can be dropped at once (InventoryManager's MAXIMUM_DROP_CAPACITY, 10), which Activate collects.
+		/// </summary>
+		static void GizmoMeltingPopup(GameObject popup)
+		{
+			Transform items = popup.transform.Find("RootContainer/FurnaceGrp/Furnace/itemGrp");
+			for (int i = 0; i < 10; i++)
+			{
+				Host.Placeholder("item" + i, items, typeof(UnityEngine.UI.Image));
 			}
 		}
 

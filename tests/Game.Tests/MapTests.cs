@@ -152,6 +152,90 @@ public class MapTests
 		}
 	}
 
+	const string Inventory = "Main/PopupManager_uGUI/canvas/InventoryPopup(Clone)/";
+	const string Furnace = "Main/PopupManager_uGUI/canvas/GizmoMeltingPopup(Clone)/";
+
+	[Fact]
+	public void TwoGizmosMeltedInTheFurnaceGiveTheirGold()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			InventoryManager.Instance.AddItemToInventory(InventoryManager.Instance.CreateItemFromType("Snack"));
+			InventoryManager.Instance.AddItemToInventory(InventoryManager.Instance.CreateItemFromType("Snack"));
+			Command("click LevelSelect1/MapGUI/BtnShop");
+			Command("wait 0.5");
+			// There is no language file: the label is LocalizationResources' English.
+			Assert.Equal("SMELT", GameObject.Find(Inventory + "RootContainer/ButtonGrp/SmeltButton/Container/Text").GetComponent<UnityEngine.UI.Text>().text);
+			Command("click " + Inventory + "RootContainer/ButtonGrp/SmeltButton");
+			Command("wait 0.5");
+			Command("click " + Inventory + "InventorySpawner/itemSlot(Clone)[1]/Container/Toggle");
+			Command("click " + Inventory + "InventorySpawner/itemSlot(Clone)[2]/Container/Toggle");
+			Command("click " + Inventory + "RootContainer/ButtonGrp/Smelt");
+			Command("wait 0.5");
+			Command("click " + Furnace + "RootContainer/meltButton");
+			Command("wait 7");
+			Assert.Equal(2, Shown<GizmoMeltingPopup>().GetCurrentGoldStackSize());
+			Command("click " + Furnace + "okButton");
+			Command("wait 0.5");
+
+			// A snack sells for 10 gold and melts for a tenth of that.
+			for (int run = 0; run < 2; run++)
+			{
+				Assert.Equal(0, Owned("Snack"));
+				Assert.Equal(2, PPLSDK.GoldStore.GetGoldLeft());
+				game.Restart();
+			}
+		}
+	}
+
+	/// <summary>Opens the gizmos tab from the map, taps "Expand the Backpack" and confirms the purchase.</summary>
+	static void ExpandTheBackpack()
+	{
+		Command("click LevelSelect1/MapGUI/BtnShop");
+		Command("wait 0.5");
+		Command("click " + Inventory + "RootContainer/ContentGrp/Body/ScrollGrp/ScrollArea/BuySlotContent/Button");
+		Command("wait 0.5");
+		Command("click Main/PopupManager_uGUI/canvas/InventoryPurchasePopup(Clone)/RootContainer/Main/ButtonContainer/BuyButton/Button");
+		Command("wait 0.5");
+	}
+
+	[Fact]
+	public void TheBackpackIsExpandedOnlyForItsPrice()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			int slots = InventoryManager.Instance.PlayerInventory.SlotCount;
+			ExpandTheBackpack();
+			Assert.NotNull(Shown<BuyGoldPopup>());
+			Assert.Equal(slots, InventoryManager.Instance.PlayerInventory.SlotCount);
+
+			game.Restart();
+			PPLSDK.GoldStore.GiveGold(50);
+			ExpandTheBackpack();
+			Assert.Equal(slots + 4, InventoryManager.Instance.PlayerInventory.SlotCount);
+			Assert.Equal(50 - InventoryManager.Instance.GetExtraInventorySlotPrice(), PPLSDK.GoldStore.GetGoldLeft());
+		}
+	}
+
+	[Fact]
+	public void FindOnAStickNotOwnedFliesToTheLevelThatGivesIt()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// The sticks tab lists the owned green stick, then the others; the second gives level 3.
+			Command("click LevelSelect1/MapGUI/BtnStaff");
+			Command("wait 0.5");
+			Command("click " + Inventory + "InventorySpawner/itemSlot(Clone)[2]/Container/Toggle");
+			Assert.Equal("Red Stick", GameObject.Find(Inventory + "RootContainer/ContentGrp/Header/DescriptionGrp/Container/Title").GetComponent<UnityEngine.UI.Text>().text);
+			Command("click " + Inventory + "RootContainer/ContentGrp/ButtonFind");
+			Command("wait 2");
+
+			Assert.Null(Shown<InventoryPopup>());
+			Assert.NotNull(Shown<BriefPopup>());
+			Assert.Equal(3, LevelDataManager.GetSelectedLevelData().id);
+		}
+	}
+
 	[Fact]
 	public void TheDailyPanelOpensOnItsTabPaysAReachedAchievementAndFolds()
 	{
