@@ -2,8 +2,9 @@
 using System;
 
 /// <summary>
-/// Signs in at once as the local account (PPLSDK.AccountId), raises the SDK's OnServerLoginEvent and
-/// OnLoginSucessEvent, then answers the caller. Logout returns to guest.
+/// Signs in at once as the local account (PPLSDK.AccountId); signed in from the guest, it carries the
+/// guest's data into the account (DataCenter.Transfer), as the SDK does. Then it raises the SDK's
+/// OnServerLoginEvent and OnLoginSucessEvent and answers the caller. Logout returns to guest.
 /// </summary>
 public class LoginHelper
 {
@@ -28,9 +29,12 @@ public class LoginHelper
     public void Login(Action<bool> callback)
     {
         loggingIn = true;
+        string guestId = PPLSDK.IsLoggedIn ? null : PPLSDK.AccountId;
         PPLSDK.SocialHelper.Login((success, socialUserId) =>
         {
             loggingIn = false;
+            if (success && guestId != null)
+                NorneRel.Data.DataCenter.Inst.Transfer(guestId);
             PPLSDK.RaiseServerLogin(success);
             if (success && OnLoginSucessEvent != null)
                 OnLoginSucessEvent();

@@ -7,13 +7,15 @@ using UnityEngine;
 
 /// <summary>
 /// The SDK's entry point. The player starts as a guest; LoginHelper signs in to a local account and
-/// nothing leaves the machine. The account id comes from the environment variable GAME_ACCOUNT_ID
-/// (default "local-player") and names the folder of the player's files, signed in or not.
+/// nothing leaves the machine. The account id names the folder of the player's files: "guest" until
+/// the player signs in, then the id from the environment variable GAME_ACCOUNT_ID (default
+/// "local-player").
 /// </summary>
 public static class PPLSDK
 {
     public const string AccountIdVariable = "GAME_ACCOUNT_ID";
     public const string DefaultAccountId = "local-player";
+    public const string GuestId = "guest";
     const string SignedInKey = "PPLSDK.SignedIn";
 
     public static event Action<bool> OnServerLoginEvent;
@@ -28,6 +30,8 @@ public static class PPLSDK
     {
         get
         {
+            if (!IsLoggedIn)
+                return GuestId;
             string id = Environment.GetEnvironmentVariable(AccountIdVariable);
             if (string.IsNullOrWhiteSpace(id))
                 return DefaultAccountId;

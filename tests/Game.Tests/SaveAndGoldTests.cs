@@ -1,6 +1,9 @@
 using System.Collections.Generic;
+using System.Linq;
 using Soomla.Store;
+using UnityEngine;
 using Xunit;
+using static TestBoard;
 
 public class SaveAndGoldTests
 {
@@ -40,6 +43,44 @@ public class SaveAndGoldTests
 			}
 			Assert.Equal(40, paidAmount);
 			Assert.Equal(40, PPLSDK.GoldStore.GetGoldLeft());
+		}
+	}
+
+	/// <summary>What winning a level and getting an item leave behind, saved on the next frame.</summary>
+	static void Won(int level, int stars, string item)
+	{
+		CollectiveManager.SetLevelStar(level, stars);
+		InventoryManager.Instance.AddItemToInventory(InventoryManager.Instance.CreateItemFromType(item));
+		Host.Run(0.5f);
+	}
+
+	[Fact]
+	public void SigningInCarriesTheGuestsProgressAndItemsIntoTheAccount()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// The account won level 1 with three stars, then signed out.
+			LoginHelper.GetInstance().Login(null);
+			Won(1, 3, "Snack");
+			LoginHelper.GetInstance().Logout();
+			game.Restart();
+			Assert.Equal(0, CollectiveManager.GetLevelStar(1));
+
+			// The guest wins levels 1 and 2, then signs in from the map.
+			Won(1, 1, "MiniSnack");
+			Won(2, 2, "MiniSnack");
+			Command("click LevelSelect1/MapGUI/BtnFacebook");
+			Host.Run(2f);
+			Assert.True(CYROTO.IsLoggedIn);
+
+			for (int run = 0; run < 2; run++)
+			{
+				Assert.Equal(3, CollectiveManager.GetLevelStar(1));
+				Assert.Equal(2, CollectiveManager.GetLevelStar(2));
+				var items = InventoryManager.Instance.PlayerInventory.ConsumableItems().Select(item => item.Id).OrderBy(id => id);
+				Assert.Equal(new[] { "MiniSnack", "MiniSnack", "Snack" }, items);
+				game.Restart();
+			}
 		}
 	}
 }

@@ -291,7 +291,8 @@ namespace NorneRel.Data
 		}
 
 		/// <summary>
-		/// Merges another account's saved modules into this account's and saves them.
+		/// Merges another account's saved modules into this account's saved ones (none: the other's
+		/// alone) and saves them.
 		/// </summary>
 		public void Transfer(string fromId)
 		{
@@ -300,7 +301,7 @@ namespace NorneRel.Data
 				string other = FileManager.LoadUserFile(fromId + "/" + module.GetID() + ".json");
 				if (!string.IsNullOrEmpty(other))
 				{
-					module.MergeTransfer(other, module.Serialize());
+					module.MergeTransfer(other, FileManager.LoadUserFile(module.GetLocalPath()));
 					Save(module);
 				}
 			}
