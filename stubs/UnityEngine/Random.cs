@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public static class Random
     {
-        // A fixed start seed, so that runs repeat; code that wants another sets seed.
+        // A fixed start seed; code that wants another sets seed (the board reseeds it from the clock).
         const int DefaultSeed = 12345;
 
         static int s_Seed = DefaultSeed;
