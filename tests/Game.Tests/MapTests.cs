@@ -437,6 +437,15 @@ public class MapTests
 		}
 	}
 
+	/// <summary>What winning the level with three stars leaves behind, then the win popup's Next.</summary>
+	static void WinAndGoBackToTheMap(int level)
+	{
+		CollectiveManager.SetLevelStar(level, 3);
+		UserItemHandler.GetInstance().Controller.IsJustPassLevel = true;
+		UserProgressHandler.GetInstance().Controller.UnlockNextLevel(level);
+		SceneManager.inst.LoadScene("LevelSelect");
+	}
+
 	[Fact]
 	public void AfterAWinTheMapRevealsTheNextNodeAndOpensItsChest()
 	{
@@ -445,11 +454,7 @@ public class MapTests
 			UserProgressHandler.GetInstance().Controller.UnlockNextLevel(1);
 			game.Restart();
 
-			// What winning the second level leaves behind, then the win popup's Next.
-			CollectiveManager.SetLevelStar(2, 3);
-			UserItemHandler.GetInstance().Controller.IsJustPassLevel = true;
-			UserProgressHandler.GetInstance().Controller.UnlockNextLevel(2);
-			SceneManager.inst.LoadScene("LevelSelect");
+			WinAndGoBackToTheMap(2);
 			Host.Run(6f);
 
 			Assert.False(UserItemHandler.GetInstance().Controller.IsJustPassLevel);
@@ -612,6 +617,28 @@ public class MapTests
 			Assert.Equal(LevelSelect.ApproachMapType.None, LevelSelect.approachMapType);
 			Assert.False(GameObject.Find("Map/Chapter3/Level9").GetComponent<TALLANOR.ButtonWithStar>().disabled);
 			Assert.True(GameObject.Find("Map/Chapter3/Level10").GetComponent<TALLANOR.ButtonWithStar>().disabled);
+		}
+	}
+
+	[Fact]
+	public void AfterTheBossLevelTheMapMovesOnToTheChaptersGate()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			UserProgressHandler.GetInstance().Controller.UnlockAllLevelToLevelId(8);
+			game.Restart();
+
+			// Past level 8 the daily quests open first; the avatar moves on once they are folded.
+			WinAndGoBackToTheMap(8);
+			Host.Run(2f);
+			Tap(Shown<DailyAchievementPopup>().transform.Find("CloseButton").gameObject);
+			Host.Run(6f);
+
+			Assert.False(UserItemHandler.GetInstance().Controller.IsJustPassLevel);
+			Assert.False(GameObject.Find("Map/Chapter2/Level10002").GetComponent<TALLANOR.ButtonWithStar>().disabled);
+			Command("click Map/Chapter2/Level10002");
+			Host.Run(3f);
+			Assert.NotNull(Shown<StarUnlockGatePopup>());
 		}
 	}
 }
