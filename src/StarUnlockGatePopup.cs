@@ -178,7 +178,7 @@ public class StarUnlockGatePopup : BasePopup_uGUI
 			// Marks a purchase in progress so that Activate can refresh the gate if the popup is
 			// reopened before the callback arrives.
 			isOnBuyingSequence = true;
-			GoldBuyHelper.BuyUnlockGate (gateId, totalStarRequire, useGoldCallback, Analytics.ScreenType.GateUnlockScreen);
+			GoldBuyHelper.BuyUnlockGate (gateId, moreStarsNeeded, useGoldCallback, Analytics.ScreenType.GateUnlockScreen);
 		}
 	}
 

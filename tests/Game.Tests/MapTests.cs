@@ -477,9 +477,9 @@ public class MapTests
 
 	/// <summary>
 	/// Boots with the map reached up to the first chapter's gate and the first four levels won with
-	/// the given stars each, folds the daily panel if it opened, taps the gate and then its stars button.
+	/// the given stars each, folds the daily panel if it opened, taps the gate and then one of its buttons.
 	/// </summary>
-	static void TapTheGatesStarsButton(TestGame game, int starsPerLevel)
+	static void TapTheGatesButton(TestGame game, int starsPerLevel, string button = "StarsButton")
 	{
 		UserProgressHandler.GetInstance().Controller.UnlockAllLevelToLevelId(10001);
 		for (int level = 1; level <= 4; level++)
@@ -499,8 +499,8 @@ public class MapTests
 		Host.Run(3f);
 		StarUnlockGatePopup gate = Shown<StarUnlockGatePopup>();
 		Assert.NotNull(gate);
-		Tap(gate.transform.Find("StarsButton").gameObject);
-		Host.Run(6f);
+		Tap(gate.transform.Find(button).gameObject);
+		Host.Run(7f);
 	}
 
 	[Fact]
@@ -509,7 +509,7 @@ public class MapTests
 		using (TestGame game = TestGame.Boot())
 		{
 			// The gate asks for 8 stars (GateStarData.json).
-			TapTheGatesStarsButton(game, 2);
+			TapTheGatesButton(game, 2);
 			Assert.True(UserProgressHandler.GetInstance().Controller.CanPassGate(10001));
 			Assert.Equal(5, UserProgressHandler.GetInstance().Controller.GetLastUnlockedNodeId());
 			Assert.Null(Shown<StarUnlockGatePopup>());
@@ -521,10 +521,23 @@ public class MapTests
 	{
 		using (TestGame game = TestGame.Boot())
 		{
-			TapTheGatesStarsButton(game, 1);
+			TapTheGatesButton(game, 1);
 			Assert.False(UserProgressHandler.GetInstance().Controller.CanPassGate(10001));
 			Assert.Equal(10001, UserProgressHandler.GetInstance().Controller.GetLastUnlockedNodeId());
 			Assert.NotNull(Shown<StarUnlockGatePopup>());
+		}
+	}
+
+	[Fact]
+	public void TheGatesGoldButtonChargesThePriceOfTheMissingStars()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// Three stars missing at 20 gold each: 60 shown and taken, out of 65.
+			PPLSDK.GoldStore.GiveGold(65 - PPLSDK.GoldStore.GetGoldLeft());
+			TapTheGatesButton(game, 1, "GoldButton");
+			Assert.True(UserProgressHandler.GetInstance().Controller.CanPassGate(10001));
+			Assert.Equal(5, PPLSDK.GoldStore.GetGoldLeft());
 		}
 	}
 
