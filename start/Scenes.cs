@@ -97,8 +97,10 @@ namespace Start
 			levelSelect.MoveFriction = 0.5f;
 			levelSelect.IndicatorMovingTime = 2f;
 			// The option button folds out the side bar: sound, music and how to play (and debug in a
-			// development build).
+			// development build). Sound and music are switches of their settings.
 			LevelSelectGUI gui = levelSelect.MapGUI;
+			gui.BtnSound = Switch(gui.BtnSound, GameSettingSwtichType.Sound);
+			gui.BtnMusic = Switch(gui.BtnMusic, GameSettingSwtichType.Music);
 			gui.sideBarBtns = new List<TALLANOR.Button2D> { gui.BtnSound, gui.BtnMusic, gui.BtnHow };
 
 			// The first world has no way back: its back portal stays shut.
@@ -130,6 +132,16 @@ namespace Start
 			frame.Height = y + 200f;
 			Host.Placeholder("AlterEgoMap");
 			Host.Placeholder("MovementPath");
+		}
+
+		/// <summary>A switch of that setting in place of the blank button on the same object.</summary>
+		static TALLANOR.Button2DSwitch Switch(TALLANOR.Button2D button, GameSettingSwtichType kind)
+		{
+			GameObject go = button.gameObject;
+			Object.DestroyImmediate(button);
+			TALLANOR.Button2DSwitch toggle = go.AddComponent<TALLANOR.Button2DSwitch>();
+			toggle.Kind = kind;
+			return toggle;
 		}
 
 		/// <summary>

@@ -654,4 +654,28 @@ public class MapTests
 			Assert.NotNull(Shown<StarUnlockGatePopup>());
 		}
 	}
+
+	[Fact]
+	public void TheSideBarsSoundAndMusicSwitchesOutliveARestart()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Command("click LevelSelect1/MapGUI/BtnOption");
+			Host.Run(0.5f);
+			Command("click LevelSelect1/MapGUI/BtnSound");
+			Command("click LevelSelect1/MapGUI/BtnMusic");
+			Assert.False(GameSetting.GetSwtich(GameSettingSwtichType.Sound));
+			Assert.False(GameSetting.GetSwtich(GameSettingSwtichType.Music));
+
+			game.Restart();
+			LevelSelectGUI gui = Object.FindObjectOfType<LevelSelectGUI>();
+			Assert.False(((TALLANOR.Button2DSwitch)gui.BtnSound).IsOn);
+			Assert.False(((TALLANOR.Button2DSwitch)gui.BtnMusic).IsOn);
+			// The brief's opening sound is not played.
+			Command("click Map/Chapter1/Level1");
+			Host.Run(2.5f);
+			Assert.NotNull(Shown<BriefPopup>());
+			Assert.Null(AudioManager.inst.LastPlayedSound);
+		}
+	}
 }
