@@ -59,6 +59,9 @@ namespace Start
 					case "key":
 						Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
 						break;
+					case "alert":
+						EtceteraAndroid.PressAlertButton(string.Join(" ", words.Skip(1)));
+						break;
 					default:
 						Console.WriteLine("Unknown command: " + words[0]);
 						return true;

@@ -57,16 +57,18 @@ public static class EtceteraAndroid
 		Notifications.RemoveAll(n => n.Id == notificationId);
 	}
 
+	/// <summary>Shows the alert: the host prints it, with its buttons.</summary>
 	public static void showAlert(string title, string message, string positiveButton, string negativeButton)
 	{
 		ShownAlert = new Alert { Title = title, Message = message, PositiveButton = positiveButton, NegativeButton = negativeButton };
+		Console.WriteLine("Alert: " + title + ": " + message + " [" + positiveButton + "] [" + negativeButton + "]");
 	}
 
-	/// <summary>Presses a button of the alert on screen (for tests): closes it and raises alertButtonClickedEvent with the button's text.</summary>
+	/// <summary>Presses a button of the alert on screen (the start program's alert command): closes it and raises alertButtonClickedEvent with the button's text.</summary>
 	public static void PressAlertButton(string buttonText)
 	{
 		if (ShownAlert == null)
-			throw new InvalidOperationException("No alert is shown");
+			throw new ArgumentException("No alert is shown");
 		if (buttonText != ShownAlert.PositiveButton && buttonText != ShownAlert.NegativeButton)
 			throw new ArgumentException("The alert has no button " + buttonText);
 		ShownAlert = null;

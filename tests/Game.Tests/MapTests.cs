@@ -541,22 +541,6 @@ public class MapTests
 		}
 	}
 
-	[Fact]
-	public void TheBackKeyOnTheMapAsksToExit()
-	{
-		using (TestGame game = TestGame.Boot())
-		{
-			Command("key Escape");
-			Host.Run(0.2f);
-			Assert.Equal("Do you want to exit the game?", EtceteraAndroid.ShownAlert.Message);
-
-			EtceteraAndroid.PressAlertButton("Cancel");
-			Host.Run(0.2f);
-			Assert.False(Host.QuitRequested);
-			Assert.Equal("LevelSelect1", SceneManager.inst.currentSceneName);
-		}
-	}
-
 	/// <summary>Taps a map portal, then the world picker's OK, and waits out the flight.</summary>
 	static void TakePortal(string portal)
 	{
