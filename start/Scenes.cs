@@ -39,8 +39,19 @@ namespace Start
 		static void BootScene()
 		{
 			GameObject main = Host.Placeholder("Main", null, typeof(global::Main), typeof(SceneManager));
-			// The loading overlay that SceneManager shows during a load.
-			main.GetComponent<SceneManager>().miniLoaderPrefab = Host.Prefab("JungleMiniLoader", typeof(JungleMiniLoader)).GetComponent<JungleMiniLoader>();
+			// The loading overlay that SceneManager shows during a load, with its tips: one prefab for
+			// each loader tip of the texts.
+			GameObject loader = Host.Prefab("JungleMiniLoader", typeof(JungleMiniLoader), typeof(LoadingTips));
+			LocalizationResources texts = new LocalizationResources();
+			List<Transform> tips = new List<Transform>();
+			for (int i = 1; texts.IsFieldExist("LoaderTip" + i); i++)
+			{
+				GameObject tip = Host.Prefab("LoaderTip" + i, typeof(TextMesh));
+				tip.GetComponent<TextMesh>().text = texts.GetTextByName("LoaderTip" + i);
+				tips.Add(tip.transform);
+			}
+			loader.GetComponent<LoadingTips>().tipPrefabs = tips.ToArray();
+			main.GetComponent<SceneManager>().miniLoaderPrefab = loader.GetComponent<JungleMiniLoader>();
 
 			// Localization falls back to the first font of its list.
 			Localization localization = Host.Placeholder("Localization", main.transform, typeof(Localization)).GetComponent<Localization>();

@@ -662,4 +662,17 @@ public class MapTests
 			Assert.Null(AudioManager.inst.LastPlayedSound);
 		}
 	}
+
+	[Fact]
+	public void ALoadShowsATipFromTheTexts()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			SceneManager.inst.LoadScene("LevelSelect");
+			Host.Run(0.4f);
+			TextMesh tip = Shown<JungleMiniLoader>().GetComponentInChildren<TextMesh>();
+			Assert.StartsWith("LoaderTip", tip.name);
+			Assert.Equal(Localization.T(tip.name.Replace("(Clone)", "")), tip.text);
+		}
+	}
 }
