@@ -675,4 +675,27 @@ public class MapTests
 			Assert.Equal(Localization.T(tip.name.Replace("(Clone)", "")), tip.text);
 		}
 	}
+
+	[Fact]
+	public void TheBriefOfASecondWorldLevelSetsUpItsRewardsAndTheRest()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			UserProgressHandler.GetInstance().Controller.UnlockAllLevelToLevelId(11);
+			game.Restart();
+			Host.Run(2f);
+			if (PopupManager_uGUI.inst.IsBlockingPopupActive())
+			{
+				Tap(Shown<DailyAchievementPopup>().transform.Find("CloseButton").gameObject);
+			}
+
+			Command("click Map/Chapter3/Level10");
+			Host.Run(3f);
+			BriefPopup brief = Shown<BriefPopup>();
+			Assert.NotNull(brief);
+			Assert.Equal("LEVEL 10", brief.titleText.Text);
+			// Set up after the rewards.
+			Assert.Equal(Localization.T("BriefPopupEquipmentTitle"), brief.transform.Find("Anim/Content/ItemSelectionGrp/HeaderText/Text").GetComponent<TextCtrl>().Text);
+		}
+	}
 }
