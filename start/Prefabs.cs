@@ -40,7 +40,7 @@ namespace Start
 			{ PopupType.NoCombinationFlyerPopup, typeof(NoCombinationFlyerPopup) },
 			{ PopupType.StarterBundlePopup, typeof(StarterPackagePopup) },
 			{ PopupType.AdventHaloweenRewardPopup, typeof(AdventHaloweenRewardPopup) },
-			{ PopupType.AdventIntroPopup, typeof(AdventIntroPopup) },
+			{ PopupType.AdventIntroInAdventurePopup, typeof(AdventIntroPopup) },
 		};
 
 		/// <summary>Prefabs of the canvas popups (PopupManager_uGUI.popupPrefabs), by the names callers spawn.</summary>

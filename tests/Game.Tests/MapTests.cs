@@ -698,4 +698,20 @@ public class MapTests
 			Assert.Equal(Localization.T("BriefPopupEquipmentTitle"), brief.transform.Find("Anim/Content/ItemSelectionGrp/HeaderText/Text").GetComponent<TextCtrl>().Text);
 		}
 	}
+
+	[Fact]
+	public void TheHolidayIntroOpensUnderTheNameItIsSpawnedByAndCloses()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			PopupInSceneManager.inst.SpawnPopup(PopupType.AdventIntroInAdventurePopup, string.Empty, null);
+			Host.Run(0.5f);
+			AdventIntroPopup intro = Shown<AdventIntroPopup>();
+			Assert.NotNull(intro);
+
+			Command("click LevelSelect1/" + intro.name + "/buttonOk");
+			Host.Run(1.5f);
+			Assert.True(PopupInSceneManager.inst.IsClean());
+		}
+	}
 }
