@@ -290,6 +290,7 @@ namespace Start
 				.AddClipEnd("shake", "idle")
 				.AddTransition(any, "idle-portalEntry", "portalEntry", blend)
 				.AddTransition(any, "idle-portalExit", "portalExit", blend)
+				.AddClipEnd("portalEntry", "idle")
 				.AddClipEnd("portalExit", "idle")
 				.AddTransition(any, "eaten", "eaten", blend)
 				.AddClipEnd("eaten", "eaten_done")

@@ -39,10 +39,17 @@ public class ItemTests
 		get { return CubeManager.inst.GetComponentInChildren<BossBhv>(); }
 	}
 
-	/// <summary>Puts a new item of that class in the player's inventory, equipped, as the brief's slots leave it.</summary>
+	/// <summary>Puts a new item of that class in the player's inventory, equipped, as the brief's slots leave it (one stick at a time).</summary>
 	static void Equip(string type)
 	{
 		Inventory.Item item = InventoryManager.Instance.CreateItemFromType(type);
+		if (item is Stick)
+		{
+			foreach (Inventory.Item stick in InventoryManager.Instance.PlayerInventory.RechargableItems())
+			{
+				stick.IsEquipped = false;
+			}
+		}
 		item.IsEquipped = true;
 		InventoryManager.Instance.AddItemToInventory(item);
 	}
@@ -294,6 +301,28 @@ public class ItemTests
 			Assert.Equal(1f, GameSceneManager.GameConstraint);
 			Assert.True(GameSceneManager.IsRunning);
 			Assert.DoesNotContain(InventoryManager.Instance.PlayerInventory.ConsumableItems(), item => item is MiniSnack);
+		}
+	}
+
+	[Fact]
+	public void ACubeOnThePortalInComesOutAtThePortalOutWhenThatIsCleared()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Equip("VioletStick");
+			Enter(6);
+			List<List<GenericBoardTileData>> tiles = Board.GetCurrentBoardData().TileList;
+			GenericCube entering = tiles[6][1].GetCubeData(TileLayer.Mid);
+
+			// The portal's exit (5, 0) is fed by its entry (1, 6) alone.
+			Command("click " + Slots + "Slot0");
+			Command("wait 1");
+			Tap(new Vector2(5, 0));
+			Settle();
+
+			Assert.NotNull(tiles[0][5].GetCubeData(TileLayer.Mid));
+			Assert.NotSame(entering, tiles[6][1].GetCubeData(TileLayer.Mid));
+			Assert.Equal(Match3Flow.GameState.WaitForUserInput, Board.GetCurrentGameState());
 		}
 	}
 }
