@@ -295,6 +295,25 @@ public class CubeManager : MonoBehaviour
 		timeBombList[cube] = countDown;
 	}
 
+	/// <summary>
+	/// A move has been spent: each time bomb on the board counts down by one, to 0 at the least.
+	/// </summary>
+	public void CountDownTimeBombs()
+	{
+		foreach (GenericCube cube in new List<GenericCube>(timeBombList.Keys))
+		{
+			timeBombList[cube] = Math.Max(0, timeBombList[cube] - 1);
+		}
+	}
+
+	/// <summary>
+	/// True when a time bomb still on the board has counted down to 0.
+	/// </summary>
+	public bool IsTimeBombRunOut()
+	{
+		return timeBombList.ContainsValue(0);
+	}
+
 	public int GetTimeBombCountDown(GenericCube cube)
 	{
 		int countDown;

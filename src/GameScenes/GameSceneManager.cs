@@ -446,6 +446,17 @@ namespace GameScenes{
                 return;
             }
 
+            // A time bomb that has counted down to 0 goes off once the board has settled, and the
+            // level is lost.
+            if (CubeManager.inst.IsTimeBombRunOut() && !WinConditionChecker(true)) {
+                Pause();
+                MessageData msgData = new MessageData();
+                msgData.To = MessageDefinition.GAMESCENE_MANAGER;
+                msgData.EventType = (int)GameSceneEventType.AllTimeBombsTrigger;
+                SceneManager.inst.PushMessageData(msgData);
+                return;
+            }
+
             bool passedScoreRequirement = isPassScoreRequirement();
             // The truncating cast treats any remaining fraction below 1 as spent. A time
             // constraint of 0.7 counts as 0.

@@ -175,6 +175,32 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void ATimeBombCountsDownWithTheMovesAndGoesOffAtZero()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Enter(4);
+			Dictionary<GenericCube, int> bombs = CubeManager.inst.timeBombList;
+			Assert.Equal(10, Assert.Single(bombs).Value);
+			Drag(FindSwap(false));
+			Assert.Equal(9, Assert.Single(bombs).Value);
+
+			for (int i = 0; i < 9; i++)
+			{
+				Assert.True(GameSceneManager.IsRunning);
+				Drag(FindSwap(false));
+			}
+			Host.Run(5f);
+
+			// The clock has time left: the bomb has lost the level.
+			Assert.True(GameSceneManager.GameConstraint > 0f);
+			Assert.Equal(0, Assert.Single(bombs).Value);
+			Assert.False(GameSceneManager.IsRunning);
+			Assert.NotNull(Shown<FailConfirmationPopup>());
+		}
+	}
+
+	[Fact]
 	public void WinningTheFurthestLevelSavesItsStarsGivesItsRewardAndUnlocksTheNextNode()
 	{
 		using (TestGame game = TestGame.Boot())

@@ -482,6 +482,7 @@ namespace GameScenes.Utils.Board
             MoveUsed++;
 
             CollectiveManager.SendEventMessage(CollectiveEventDefinition.EventDataType.NormalMoveSpent, string.Empty, 1);
+            CubeManager.inst.CountDownTimeBombs();
 
             character.UsedMove((int)GameConstraint);
             CheckAndPlayMoveReminder();
