@@ -7,8 +7,8 @@ using GameScenes.Data.GameObject.Cubes;
 
 /// <summary>
 /// The creeping blocker: once the board has settled after a move it jumps on a plain or charged cube
-/// next to it and eats it. A blast stuns it and sleeping powder puts it to sleep; either way it
-/// skips eating until the next move wakes it.
+/// next to it and eats it. A blast stuns it until the next move wakes it; sleeping powder puts it to
+/// sleep through the next move. Either way it skips eating meanwhile.
 /// An attack runs: wind-up, jump (IsJumping; the board moves it to the target), eat (IsWaitingToEat
 /// ends), landing (Land, IsLanded) and done (IsAttackingDone).
 /// </summary>

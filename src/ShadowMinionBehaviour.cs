@@ -1,12 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// The shadow minion blocker's look: it falls asleep under sleeping powder, wakes at the next move,
-/// flinches when a blast hits it and plays its death when a stick removes it.
+/// The shadow minion blocker's look: it falls asleep under sleeping powder and sleeps through the
+/// next move (each move wakes it once; it takes two, as the cube's pool reset calls it), flinches
+/// when a blast hits it and plays its death when a stick removes it.
 /// </summary>
 public class ShadowMinionBehaviour : MonoBehaviour
 {
-	protected bool isSleeping;
+	private const int WAKE_CALLS_TO_WAKE = 2;
+	private int wakeCallsLeft;
 	private Animator cachedAnimator;
 
 	protected Animator animator
@@ -29,6 +31,11 @@ public class ShadowMinionBehaviour : MonoBehaviour
 		}
 	}
 
+	protected bool isSleeping
+	{
+		get { return wakeCallsLeft > 0; }
+	}
+
 	public void PutMinionToSleep()
 	{
 		if (isSleeping)
@@ -36,7 +43,7 @@ public class ShadowMinionBehaviour : MonoBehaviour
 			return;
 		}
 
-		isSleeping = true;
+		wakeCallsLeft = WAKE_CALLS_TO_WAKE;
 		SetTrigger("sleep");
 	}
 
@@ -50,8 +57,11 @@ public class ShadowMinionBehaviour : MonoBehaviour
 			return;
 		}
 
-		isSleeping = false;
-		SetTrigger("wakeup");
+		wakeCallsLeft--;
+		if (!isSleeping)
+		{
+			SetTrigger("wakeup");
+		}
 	}
 
 	public void PlayHitAnimation()

@@ -94,7 +94,10 @@ namespace Start
 				.Select(level => Boss(level.id)).ToArray();
 
 			CubeManager cubes = board.transform.Find("3_Cubes").GetComponent<CubeManager>();
-			cubes.defaultCubePrefab = Host.Prefab("Cube", typeof(SpriteRenderer), typeof(Animator)).transform;
+			// A plain cube carries its tween driver and no minion or beacon script, however the board asks.
+			cubes.defaultCubePrefab = Host.Prefab("Cube", typeof(SpriteRenderer), typeof(Animator), typeof(Transition)).transform;
+			// The cubes whose scripts the board asks for: the eater minion.
+			cubes.cubePrefabs = new[] { Host.Prefab(CubeType.CreepingBlocker.ToString(), typeof(SpriteRenderer), typeof(Animator), typeof(EaterShadowMinionBehaviour)).transform };
 		}
 
 		static Transform Boss(int levelId)

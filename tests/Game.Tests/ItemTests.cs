@@ -10,7 +10,7 @@ using static TestBoard;
 
 /// <summary>
 /// The rest of a level's jobs, driven as a player would: the boss level, the items equipped for a
-/// level and used from the item bar.
+/// level and used from the item bar, on the minion, the beacon and the portal of the boards.
 /// </summary>
 public class ItemTests
 {
@@ -32,6 +32,24 @@ public class ItemTests
 			}
 		}
 		return count;
+	}
+
+	/// <summary>The tile of the eater minion, or null when it is gone.</summary>
+	static Vector2? Minion()
+	{
+		List<List<GenericBoardTileData>> tiles = Board.GetCurrentBoardData().TileList;
+		for (int y = 0; y < tiles.Count; y++)
+		{
+			for (int x = 0; x < tiles[y].Count; x++)
+			{
+				GenericCube cube = tiles[y][x].GetCubeData(TileLayer.Mid);
+				if (cube != null && cube.Type == CubeType.CreepingBlocker)
+				{
+					return new Vector2(x, y);
+				}
+			}
+		}
+		return null;
 	}
 
 	static BossBhv Boss
@@ -301,6 +319,59 @@ public class ItemTests
 			Assert.Equal(1f, GameSceneManager.GameConstraint);
 			Assert.True(GameSceneManager.IsRunning);
 			Assert.DoesNotContain(InventoryManager.Instance.PlayerInventory.ConsumableItems(), item => item is MiniSnack);
+		}
+	}
+
+	[Fact]
+	public void TheMinionEatsACubeBesideItEachMoveButSleepsThroughTheMoveAfterThePowder()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Equip("SleepingPowder");
+			Enter(5);
+			Vector2 at = Minion().Value;
+			Drag(FindSwap(false, null));
+			Vector2 ate = Minion().Value;
+			Assert.Equal(1f, Mathf.Abs(ate.x - at.x) + Mathf.Abs(ate.y - at.y));
+
+			Command("click " + Slots + "Slot1");
+			Command("wait 1");
+			Tap(ate);
+			Settle();
+			Assert.True(CubeManager.inst.transform.GetComponentInChildren<EaterShadowMinionBehaviour>().IsSleeping());
+			Drag(FindSwap(false, null));
+			Assert.Equal(ate, Minion().Value);
+			Drag(FindSwap(false, null));
+			Assert.NotEqual(ate, Minion().Value);
+		}
+	}
+
+	[Theory]
+	[InlineData("VioletStick")]
+	[InlineData("PinkStick")]
+	public void TheVioletStickStunsTheMinionAndThePinkStickRemovesIt(string stick)
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Equip(stick);
+			Enter(5);
+			Vector2 at = Minion().Value;
+
+			Command("click " + Slots + "Slot0");
+			Command("wait 1");
+			Tap(at);
+			Settle();
+
+			Assert.False(Board.IsUsingItem());
+			if (stick == "VioletStick")
+			{
+				Assert.Equal(at, Minion());
+				Assert.True(CubeManager.inst.transform.GetComponentInChildren<EaterShadowMinionBehaviour>().IsSleeping());
+			}
+			else
+			{
+				Assert.Null(Minion());
+			}
 		}
 	}
 
