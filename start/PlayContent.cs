@@ -96,8 +96,19 @@ namespace Start
 			CubeManager cubes = board.transform.Find("3_Cubes").GetComponent<CubeManager>();
 			// A plain cube carries its tween driver and no minion or beacon script, however the board asks.
 			cubes.defaultCubePrefab = Host.Prefab("Cube", typeof(SpriteRenderer), typeof(Animator), typeof(Transition)).transform;
-			// The cubes whose scripts the board asks for: the eater minion.
-			cubes.cubePrefabs = new[] { Host.Prefab(CubeType.CreepingBlocker.ToString(), typeof(SpriteRenderer), typeof(Animator), typeof(EaterShadowMinionBehaviour)).transform };
+			// The cubes whose scripts the board asks for: the eater minion, and the beacons, each lit
+			// by the cube of its own colour.
+			CubeType[] beaconColours = { CubeType.Ruby, CubeType.Emerald, CubeType.Sapphire, CubeType.Star, CubeType.Amethyst, CubeType.Heart, CubeType.Topaz };
+			cubes.cubePrefabs = beaconColours.Select((colour, i) => Beacon(CubeType.BeaconRed + i, colour))
+				.Concat(new[] { Host.Prefab(CubeType.CreepingBlocker.ToString(), typeof(SpriteRenderer), typeof(Animator), typeof(EaterShadowMinionBehaviour)).transform })
+				.ToArray();
+		}
+
+		static Transform Beacon(CubeType type, CubeType colour)
+		{
+			BeaconBehaviour beacon = Host.Prefab(type.ToString(), typeof(SpriteRenderer), typeof(BeaconBehaviour)).GetComponent<BeaconBehaviour>();
+			beacon.CubeTypeToMatch = colour;
+			return beacon.transform;
 		}
 
 		static Transform Boss(int levelId)

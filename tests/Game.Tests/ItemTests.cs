@@ -376,6 +376,30 @@ public class ItemTests
 	}
 
 	[Fact]
+	public void ABeaconLightsWhenACubeOfItsColourIsBlastedOverItAndCountsForTheGoal()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Equip("BlueStick");
+			Enter(7);
+			GenericBoardTileData tile = Board.GetCurrentBoardData().TileList[5][3];
+			GenericCube beacon = tile.GetCubeData(TileLayer.Bottom);
+			Assert.Equal(CubeType.BeaconRed, beacon.Type);
+			Assert.False(beacon.SceneObject.GetComponent<BeaconBehaviour>().IsActivated);
+
+			// The stick turns the row red from the ruby on the beacon, and the row's rubies match.
+			Command("click " + Slots + "Slot0");
+			Command("wait 1");
+			Tap(new Vector2(3, 5));
+			Settle();
+
+			Assert.Same(beacon, tile.GetCubeData(TileLayer.Bottom));
+			Assert.True(beacon.SceneObject.GetComponent<BeaconBehaviour>().IsActivated);
+			Assert.Equal(1, GameSceneManager.GameTarget[1]);
+		}
+	}
+
+	[Fact]
 	public void ACubeOnThePortalInComesOutAtThePortalOutWhenThatIsCleared()
 	{
 		using (TestGame game = TestGame.Boot())
