@@ -175,6 +175,18 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void ADragFromTheCornerOfABoardSmallerThanNineByNineStillSpendsAMove()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// Level 5 limits a drag's reach to an area around the cube picked up.
+			Enter(5);
+			Drag(new Vector2(6, 6), new Vector2(5, 6));
+			Assert.Equal(24f, GameSceneManager.GameConstraint);
+		}
+	}
+
+	[Fact]
 	public void ATimeBombCountsDownWithTheMovesAndGoesOffAtZero()
 	{
 		using (TestGame game = TestGame.Boot())

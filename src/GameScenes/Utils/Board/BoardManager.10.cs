@@ -228,8 +228,7 @@ namespace GameScenes.Utils.Board
 						horizontalMoveRange.Add(normalTile);
 					}
 				}
-				// Column 8 is the last column, which matches the 9-wide board.
-				if ((x + i) <= 8)
+				if ((x + i) < boardData.TileList[y].Count)
 				{
 					if( boardData.TileList[y][x + i] is NormalBoardTile )
 					{
