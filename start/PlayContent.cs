@@ -1,4 +1,5 @@
 // The host's content for the game screen and the popups of a level: the values of scene objects and prefabs that a blank cannot give.
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using GameScenes;
@@ -25,6 +26,49 @@ namespace Start
 			PrefabTable.Content["UseSnackPopup"] = go => go.GetComponent<UseSnackPopup>().buttons = new[] { "MiniSnack", "Snack", "BigSnack" }
 				.Select(name => Host.Placeholder(name, go.transform.Find("RootContainer/Choices"), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>())
 				.ToArray();
+			PrefabTable.Content[PopupType.OptionPopup] = PauseMenu;
+			// The quit offer's next-goal message: three stars earned on the left, three still to earn
+			// on the right, as ShowNextGoalMessage indexes them.
+			PrefabTable.Content["FailConfirmationPopup"] = go =>
+			{
+				foreach (string group in new[] { "LeftGfxGrp", "RightGfxGrp" })
+				{
+					for (int i = 1; i <= 3; i++)
+					{
+						Host.Placeholder("Star" + i, go.transform.Find(group));
+					}
+				}
+			};
+		}
+
+		/// <summary>
+		/// The game screen's "OptionPopup", the pause menu: the side bar (music and sound, switches of
+		/// their settings, how to play, quit) over the close button. No class holds "LanguagePopup", so
+		/// the prefab has no language button. The map's OptionPopup needs nothing here.
+		/// </summary>
+		static void PauseMenu(GameObject popup)
+		{
+			OptionInGamePopup menu = popup.GetComponent<OptionInGamePopup>();
+			if (menu == null)
+			{
+				return;
+			}
+			menu.buttonMusic = Switch(menu.buttonMusic, GameSettingSwtichType.Music);
+			menu.buttonSound = Switch(menu.buttonSound, GameSettingSwtichType.Sound);
+			Object.DestroyImmediate(menu.buttonLanguage.gameObject);
+			menu.buttonLanguage = null;
+			menu.sideBarBtns = new List<TALLANOR.Button2D> { menu.buttonMusic, menu.buttonSound, menu.buttonHow, menu.buttonQuit };
+		}
+
+		// A button of the prefab that is a switch of a setting, in place of the blank one.
+		static TALLANOR.Button2D Switch(TALLANOR.Button2D blank, GameSettingSwtichType kind)
+		{
+			string name = blank.name;
+			Transform parent = blank.transform.parent;
+			Object.DestroyImmediate(blank.gameObject);
+			TALLANOR.Button2DSwitch button = Host.Placeholder(name, parent, typeof(TALLANOR.Button2DSwitch)).GetComponent<TALLANOR.Button2DSwitch>();
+			button.Kind = kind;
+			return button;
 		}
 
 		/// <summary>The values of the game screen's objects that a blank cannot give.</summary>

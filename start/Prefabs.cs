@@ -43,6 +43,15 @@ namespace Start
 			{ PopupType.AdventIntroInAdventurePopup, typeof(AdventIntroPopup) },
 		};
 
+		/// <summary>
+		/// Scene popups that a scene has its own prefab for, under the same name, by scene: in the game
+		/// screen "OptionPopup" is the pause menu (OptionInGamePopup); elsewhere it is OptionPopup.
+		/// </summary>
+		public static readonly Dictionary<string, Dictionary<string, Type>> SceneOwnPopups = new Dictionary<string, Dictionary<string, Type>>
+		{
+			{ "GameScreen", new Dictionary<string, Type> { { PopupType.OptionPopup, typeof(OptionInGamePopup) } } },
+		};
+
 		/// <summary>Prefabs of the canvas popups (PopupManager_uGUI.popupPrefabs), by the names callers spawn.</summary>
 		public static readonly Dictionary<string, Type> CanvasPopups = new Dictionary<string, Type>
 		{

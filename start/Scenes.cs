@@ -64,6 +64,12 @@ namespace Start
 			Host.Placeholder("AudioManager", main.transform, typeof(AudioManager));
 			Host.Placeholder("SFXManager", main.transform, typeof(SFXManager));
 			scenePopupPrefabs = PrefabTable.Prefabs<Transform>(PrefabTable.ScenePopups);
+			sceneOwnPopupPrefabs = new Dictionary<string, Transform[]>();
+			foreach (KeyValuePair<string, Dictionary<string, System.Type>> scene in PrefabTable.SceneOwnPopups)
+			{
+				sceneOwnPopupPrefabs[scene.Key] = PrefabTable.Prefabs<Transform>(scene.Value)
+					.Concat(scenePopupPrefabs.Where(prefab => !scene.Value.ContainsKey(prefab.name))).ToArray();
+			}
 			PopupManager_uGUI canvasPopups = Host.Placeholder("PopupManager_uGUI", main.transform, typeof(PopupManager_uGUI)).GetComponent<PopupManager_uGUI>();
 			PrefabTable.SetField(canvasPopups, "popupPrefabs", PrefabTable.Prefabs<RectTransform>(PrefabTable.CanvasPopups));
 
@@ -77,22 +83,25 @@ namespace Start
 			cameraObject.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, -1000f);
 		}
 
-		// The scene popups' prefabs, made once at boot.
+		// The scene popups' prefabs, made once at boot; and for a scene with its own prefabs, its list.
 		static Transform[] scenePopupPrefabs;
+		static Dictionary<string, Transform[]> sceneOwnPopupPrefabs;
 
 		/// <summary>
 		/// Each scene has its own PopupInSceneManager, a root made first, so that it updates before the
 		/// scene's scripts: a popup spawned in a frame has started before the manager looks at it. The
 		/// popups hang under the scene's root and go with it, and so do the manager's list and spawn record.
 		/// </summary>
-		static void ScenePopups()
+		static void ScenePopups(string scene)
 		{
-			Host.Placeholder("PopupInSceneManager", null, typeof(PopupInSceneManager)).GetComponent<PopupInSceneManager>().popupPrefabs = scenePopupPrefabs;
+			Transform[] prefabs;
+			Host.Placeholder("PopupInSceneManager", null, typeof(PopupInSceneManager)).GetComponent<PopupInSceneManager>().popupPrefabs =
+				sceneOwnPopupPrefabs.TryGetValue(scene, out prefabs) ? prefabs : scenePopupPrefabs;
 		}
 
 		static void WelcomeScreen()
 		{
-			ScenePopups();
+			ScenePopups("WelcomeScreen");
 			Host.Placeholder("WelcomeScreen");
 		}
 
@@ -102,7 +111,7 @@ namespace Start
 		/// </summary>
 		static void LevelSelect(int world)
 		{
-			ScenePopups();
+			ScenePopups("LevelSelect" + world);
 			global::LevelSelect levelSelect = Host.Placeholder("LevelSelect" + world, null, typeof(global::LevelSelect)).GetComponent<global::LevelSelect>();
 			// The map glides to a stop after a drag, and the marker walks between nodes in two seconds.
 			levelSelect.MoveFriction = 0.5f;
@@ -161,7 +170,7 @@ namespace Start
 		/// </summary>
 		static void GameScreen()
 		{
-			ScenePopups();
+			ScenePopups("GameScreen");
 			GameObject root = Host.Placeholder("GameScreen", null, typeof(GameScenes.GameSceneManager));
 			Host.Placeholder("GUIManager", root.transform, typeof(GUIManager));
 			Transform elements = Host.Placeholder("GameScreenElements", root.transform, typeof(GameScenes.Utils.Board.BoardManager), typeof(CharacterManager), typeof(BossManager)).transform;
