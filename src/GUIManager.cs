@@ -1759,6 +1759,14 @@ public class GUIManager : MonoBehaviour
 	
 	void setupBoosterIcon()
 	{
+		// The bar's buttons take the level's boosters in order.
+		TALLANOR.ButtonBooster[] boosterButtons = GetComponentsInChildren<TALLANOR.ButtonBooster>(true);
+		for(int i = 0; i < gameplayBoosterList.Count && i < boosterButtons.Length; i++)
+		{
+			boosterButtons[i].BoosterType = gameplayBoosterList[i];
+			boosterButtons[i].SetupSprite();
+			gameBoosterButtonList.Add(boosterButtons[i]);
+		}
 	}
 	
 	void updateBoosterButtonGUI(List<BoosterStatus> boosterStatusList)

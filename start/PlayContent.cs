@@ -101,6 +101,22 @@ namespace Start
 
 			Host.Placeholder("Anim", gui.stuffDescription, typeof(Animation));
 
+			// The booster bar above the board: four TALLANOR.ButtonBooster (the level's boosters, as
+			// setupBoosterIcon deals them), each with its info button at the top right, "Anim/ButtonInfo".
+			Transform boosterGroup = gui.transform.Find("TopGUI/Anim/BoosterGrp");
+			for (int i = 0; i < 4; i++)
+			{
+				GameObject booster = Host.Placeholder("Booster" + i, boosterGroup, typeof(TALLANOR.ButtonBooster), typeof(BoxCollider2D));
+				booster.transform.localPosition = new Vector3(-150f + 100f * i, -180f, 0f);
+				booster.GetComponent<BoxCollider2D>().size = new Vector2(90f, 90f);
+				TALLANOR.ButtonBooster button = booster.GetComponent<TALLANOR.ButtonBooster>();
+				Object.DestroyImmediate(button.ButtonTutorial.gameObject);
+				GameObject info = Host.Placeholder("ButtonInfo", booster.transform.Find("Anim"), typeof(TALLANOR.Button2D), typeof(BoxCollider2D));
+				info.transform.localPosition = new Vector3(35f, 35f, 0f);
+				info.GetComponent<BoxCollider2D>().size = new Vector2(30f, 30f);
+				button.ButtonTutorial = info.GetComponent<TALLANOR.Button2D>();
+			}
+
 			Transform itemGroup = gui.transform.Find("BottomGUI/Anim/ItemGrp");
 			for (int i = 0; i < 4; i++)
 			{
