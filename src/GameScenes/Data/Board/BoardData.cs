@@ -407,7 +407,8 @@ namespace GameScenes.Data.Board
             List<GenericCube> result = new List<GenericCube>();
             foreach (GenericBoardTileData tile in allTiles())
             {
-                if (!(tile is NormalBoardTile))
+                // A cube under a top layer (a cage) stays where it is, as the shuffles leave it.
+                if (!(tile is NormalBoardTile) || tile.GetCubeData(TileLayer.Top) != null)
                 {
                     continue;
                 }
