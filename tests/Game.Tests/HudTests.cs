@@ -70,7 +70,7 @@ public class HudTests
 	}
 
 	[Fact]
-	public void QuittingFromThePauseMenuShowsTheQuitOffer()
+	public void QuittingFromThePauseMenuOffersToCarryOnOrLeave()
 	{
 		using (TestGame game = TestGame.Boot())
 		{
@@ -86,6 +86,11 @@ public class HudTests
 			Assert.Equal(FailConfirmationPopup.UseCaseType.QuiteConfirmation, offer.CurrentUsePopupType);
 			Assert.Null(Shown<OptionInGamePopup>());
 			Assert.False(GameSceneManager.IsRunning);
+
+			// Declined, it leaves the level through the fail popup.
+			Command("click Main/PopupManager_uGUI/canvas/FailConfirmationPopup(Clone)/closeButton");
+			Command("wait 1");
+			Assert.NotNull(Shown<SummaryFailPopup>());
 		}
 	}
 
