@@ -53,22 +53,11 @@ namespace Start
 			{
 				return;
 			}
-			menu.buttonMusic = Switch(menu.buttonMusic, GameSettingSwtichType.Music);
-			menu.buttonSound = Switch(menu.buttonSound, GameSettingSwtichType.Sound);
+			menu.buttonMusic = SceneTable.Switch(menu.buttonMusic, GameSettingSwtichType.Music);
+			menu.buttonSound = SceneTable.Switch(menu.buttonSound, GameSettingSwtichType.Sound);
 			Object.DestroyImmediate(menu.buttonLanguage.gameObject);
 			menu.buttonLanguage = null;
 			menu.sideBarBtns = new List<TALLANOR.Button2D> { menu.buttonMusic, menu.buttonSound, menu.buttonHow, menu.buttonQuit };
-		}
-
-		// A button of the prefab that is a switch of a setting, in place of the blank one.
-		static TALLANOR.Button2D Switch(TALLANOR.Button2D blank, GameSettingSwtichType kind)
-		{
-			string name = blank.name;
-			Transform parent = blank.transform.parent;
-			Object.DestroyImmediate(blank.gameObject);
-			TALLANOR.Button2DSwitch button = Host.Placeholder(name, parent, typeof(TALLANOR.Button2DSwitch)).GetComponent<TALLANOR.Button2DSwitch>();
-			button.Kind = kind;
-			return button;
 		}
 
 		/// <summary>The values of the game screen's objects that a blank cannot give.</summary>

@@ -155,7 +155,7 @@ namespace Start
 		}
 
 		/// <summary>A switch of that setting in place of the blank button on the same object.</summary>
-		static TALLANOR.Button2DSwitch Switch(TALLANOR.Button2D button, GameSettingSwtichType kind)
+		public static TALLANOR.Button2DSwitch Switch(TALLANOR.Button2D button, GameSettingSwtichType kind)
 		{
 			GameObject go = button.gameObject;
 			Object.DestroyImmediate(button);
