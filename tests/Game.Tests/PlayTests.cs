@@ -72,8 +72,13 @@ public class PlayTests
 			// A tap closes the welcome picture; the hand shows the move from tile (3, 2) down to (3, 3).
 			Command("tap 320 480");
 			Assert.NotNull(TutorialManager.inst.transform.Find("Hand"));
+			// The cube it moves lines up with the two left of (3, 3).
+			List<List<GenericBoardTileData>> tiles = Board.GetCurrentBoardData().TileList;
+			Assert.Equal(CubeAt(tiles, 3, 2), CubeAt(tiles, 1, 3));
+			Assert.Equal(CubeAt(tiles, 3, 2), CubeAt(tiles, 2, 3));
 			Drag(new Vector2(3, 2), new Vector2(3, 3));
 			Assert.Equal(14f, GameSceneManager.GameConstraint);
+			Assert.True(GameSceneManager.Score > 0);
 
 			Command("tap 320 480");
 			Assert.False(TutorialManager.inst.IsOn());
