@@ -46,12 +46,12 @@ public class FailConfirmationPopup : MultipleChoicePopp
     FailConfirmationPopup.UseCaseType currentUseType;
     public FailConfirmationPopup.UseCaseType CurrentUsePopupType { get { return this.currentUseType; } private set { this.currentUseType = value; } }
     /// <summary>
-    /// Adds another close listener for the new use type without removing earlier ones; listeners
-    /// added by Activate or a previous call stay until Deactivate or an override clears them.
+    /// Replaces the close listeners, including the one Activate added for the type set before.
     /// </summary>
     public void SetPopupUseType(FailConfirmationPopup.UseCaseType type)    
     {        
         this.CurrentUsePopupType = type;        
+        this.closeButton.onClick.RemoveAllListeners();
         this.addSelectAddOnCloseEvent();
     }
 

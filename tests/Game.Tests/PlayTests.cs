@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
 using GameScenes;
 using GameScenes.Data.Board;
 using GameScenes.Data.GameObject.Cubes;
@@ -47,6 +49,8 @@ public class PlayTests
 		Assert.False(GameSceneManager.IsRunning);
 		Host.Run(8f);
 	}
+
+	const string Offer = "Main/PopupManager_uGUI/canvas/FailConfirmationPopup(Clone)/";
 
 	static string HudText(string path)
 	{
@@ -278,8 +282,20 @@ public class PlayTests
 			Assert.True(offer.gameObject.activeInHierarchy);
 			Assert.Null(Shown<SummaryFailPopup>());
 
-			Command("click Main/PopupManager_uGUI/canvas/FailConfirmationPopup(Clone)/closeButton");
-			Command("wait 1");
+			// Declining opens the fail popup once, as the log shows.
+			StringWriter log = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(log);
+			try
+			{
+				Command("click " + Offer + "closeButton");
+				Command("wait 1");
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			Assert.Single(Regex.Matches(log.ToString(), "Spwan Popup " + PopupType.FailPopup));
 			Assert.NotNull(Shown<SummaryFailPopup>());
 			Assert.Equal(1, UserProgressHandler.GetInstance().Controller.GetLastUnlockedNodeId(false));
 			Assert.Equal(0, CollectiveManager.GetLevelStar(9));
