@@ -114,6 +114,9 @@ public class SummaryFailPopup : SnapCenterPopup {
 		SceneStateManager.IsLoading = true;
 
 		AudioManager.inst.PlaySound(SoundEvent.FAIL.GetHashCode());
+		// The level's end hides the HUD, as the win's debrief does, so that a retry's intro shows it
+		// again and play resumes.
+		GameSceneManager.inst.SetShowGUI(false);
 
 		showCloseButton();
 

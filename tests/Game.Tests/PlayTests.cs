@@ -321,4 +321,29 @@ public class PlayTests
 			Assert.False(GameSceneManager.IsRunning);
 		}
 	}
+
+	[Fact]
+	public void ARetryAfterALossPlaysToItsEndTwiceInARow()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			UserProgressHandler.GetInstance().Controller.UnlockNextLevel(1);
+			Enter(2);
+			for (int retry = 0; retry < 2; retry++)
+			{
+				PlayToTheEnd(false);
+				Command("click " + Offer + "closeButton");
+				Command("wait 1");
+				Command("click GameScreen/FailPopup(Clone)/buttonRetry");
+				Command("wait 2");
+				Command("click GameScreen/BriefPopup(Clone)/buttonPlay");
+				Command("wait 8");
+				Assert.True(GameSceneManager.IsRunning);
+				Assert.Equal(20f, GameSceneManager.GameConstraint);
+			}
+			PlayToTheEnd(false);
+			Assert.Equal(0f, GameSceneManager.GameConstraint);
+			Assert.True(Shown<FailConfirmationPopup>().gameObject.activeInHierarchy);
+		}
+	}
 }
