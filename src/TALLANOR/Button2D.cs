@@ -50,8 +50,12 @@ namespace TALLANOR
 			setPressed(false);
 		}
 
+		/// <summary>
+		/// Shows the button: a hidden one is switched on (a sequence shows a button it hid this way).
+		/// </summary>
 		public override void Initialize()
 		{
+			gameObject.SetActive(true);
 			base.Initialize();
 			isHidden = false;
 		}

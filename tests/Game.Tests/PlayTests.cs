@@ -346,4 +346,32 @@ public class PlayTests
 			Assert.True(Shown<FailConfirmationPopup>().gameObject.activeInHierarchy);
 		}
 	}
+
+	[Fact]
+	public void ButtonsThatTheSequenceShowsAtLevelTwoAreThereAndAnswer()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			UserProgressHandler.GetInstance().Controller.UnlockNextLevel(1);
+			game.Restart();
+			Command("wait 3");
+			Command("click Map/Chapter1/Level2");
+			Command("wait 3");
+			Command("click LevelSelect1/BriefPopup(Clone)/buttonClose");
+			Command("wait 2");
+			Assert.Null(Shown<BriefPopup>());
+
+			Command("click Map/Chapter1/Level2");
+			Command("wait 3");
+			Command("click LevelSelect1/BriefPopup(Clone)/buttonPlay");
+			Command("wait 8");
+			Command("key L");
+			Command("wait 5");
+			Command("click " + Offer + "closeButton");
+			Command("wait 2");
+			Command("click GameScreen/FailPopup(Clone)/buttonQuit");
+			Command("wait 4");
+			Assert.Equal("LevelSelect1", SceneManager.inst.currentSceneName);
+		}
+	}
 }
