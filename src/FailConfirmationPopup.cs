@@ -205,8 +205,8 @@ public class FailConfirmationPopup : MultipleChoicePopp
 
         GoldBuyHelper.BuyInGameBooster(choice.GetBoosterType(), (bool success) =>
         {
-            // Go back to gameplay.
-            PopupManager_uGUI.inst.ClearHideStacks();
+            // Go back to gameplay once paid; a gold shop closed unpaid brings this offer back.
+            if (success) PopupManager_uGUI.inst.ClearHideStacks();
 
             // Selection is recorded even on failure, so callers can tell which package was
             // attempted; PurchasedItem stays as it was in that case.
@@ -245,8 +245,8 @@ public class FailConfirmationPopup : MultipleChoicePopp
         Debug.Log(choice.ToString());
         GoldBuyHelper.BuyInGameBooster(choice.GetBoosterType(), (bool success) =>
         {
-            // Go back to gameplay.
-            PopupManager_uGUI.inst.ClearHideStacks();
+            // Go back to gameplay once paid; a gold shop closed unpaid brings this offer back.
+            if (success) PopupManager_uGUI.inst.ClearHideStacks();
 
             SelectedItem1 = choice.Item1Name;
             SelectedItem2 = null;
@@ -282,8 +282,8 @@ public class FailConfirmationPopup : MultipleChoicePopp
         Debug.Log(choice.ToString());
         GoldBuyHelper.BuyInGameBooster(choice.GetBoosterType(), (bool success) =>
         {
-            // Go back to gameplay.
-            PopupManager_uGUI.inst.ClearHideStacks();
+            // Go back to gameplay once paid; a gold shop closed unpaid brings this offer back.
+            if (success) PopupManager_uGUI.inst.ClearHideStacks();
 
             SelectedItem1 = choice.Item1Name;
             SelectedItem2 = null;

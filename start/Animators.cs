@@ -13,7 +13,8 @@
 // - A new controller: `new RuntimeAnimatorController("Name").AddState("A", 0.5f).AddState("B", 0.3f)
 //   .AddTransition("A", "SomeTrigger", "B").AddTransition("B", "SomeBool", true, "A").AddClipEnd("B", "A")`;
 //   the first state of a layer is where that layer starts; `RuntimeAnimatorController.AnyState` as "from"
-//   means from any state; `AddChain(length, "A", "B", "C")` adds states that go on when their clip ends.
+//   means from any state; `AddChain(length, "A", "B", "C")` adds states that go on when their clip ends;
+//   `AddEvent("B", "Method")` calls Method (an animation event) on the Animator's object as "B" is entered.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -161,6 +162,24 @@ namespace Start
 			.AddClipEnd("Damaged", "idle1", 0.1f)
 			.AddClipEnd("idle_sort", "idle1");
 
+		/// <summary>
+		/// The flyer of an item bought from an offer (AnimationHelper_ItemFlyer): "SnackGizmo" lands the
+		/// moves and then the item, "GizmoOnly" the item, "BatteryOnly" the battery; each landing's event
+		/// hands it over, and the flyer then destroys itself.
+		/// </summary>
+		public static readonly RuntimeAnimatorController ItemFlyer = new RuntimeAnimatorController("ItemFlyer")
+			.AddState("Idle", 1f)
+			.AddChain(0.5f, "SnackGizmo", "MovesLanded", "ItemLanded", "Done")
+			.AddChain(0.5f, "GizmoOnly", "ItemLanded")
+			.AddChain(0.5f, "BatteryOnly", "BatteryLanded", "Done")
+			.AddTransition("Idle", "SnackGizmo", "SnackGizmo")
+			.AddTransition("Idle", "GizmoOnly", "GizmoOnly")
+			.AddTransition("Idle", "BatteryOnly", "BatteryOnly")
+			.AddEvent("MovesLanded", "AddMoveCallBack")
+			.AddEvent("ItemLanded", "AddGizmoCallback")
+			.AddEvent("BatteryLanded", "AddBatteryCallback")
+			.AddEvent("Done", "DestroySelf");
+
 		static readonly List<KeyValuePair<Func<Animator, bool>, RuntimeAnimatorController>> rules = new List<KeyValuePair<Func<Animator, bool>, RuntimeAnimatorController>>();
 
 		public static void Register()
@@ -185,6 +204,7 @@ namespace Start
 			Add(a => a.name == "CloseButton" && OwnedBy<DailyAchievementPopup>(a, 3), ShowHide);
 			Add(a => OwnedBy<StarUnlockGatePopup>(a), UnlockGate);
 			Add(a => OwnedBy<BossBhv>(a), Boss);
+			Add(a => OwnedBy<AnimationHelper_ItemFlyer>(a), ItemFlyer);
 		}
 
 		public static void Add(Func<Animator, bool> match, RuntimeAnimatorController controller)

@@ -27,10 +27,13 @@ namespace Start
 				.Select(name => Host.Placeholder(name, go.transform.Find("RootContainer/Choices"), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>())
 				.ToArray();
 			PrefabTable.Content[PopupType.OptionPopup] = PauseMenu;
-			// The quit offer's next-goal message: three stars earned on the left, three still to earn
-			// on the right, as ShowNextGoalMessage indexes them.
+			// The out-of-moves, quit and emergency battery offers: a bought item's flyer carries the
+			// receiver of its clips' events; the quit offer's next-goal message has three stars earned
+			// on the left, three still to earn on the right, as ShowNextGoalMessage indexes them.
 			PrefabTable.Content["FailConfirmationPopup"] = go =>
 			{
+				FailConfirmationPopup popup = go.GetComponent<FailConfirmationPopup>();
+				PrefabTable.SetField(popup, "ItemFlyerPrefab", Host.Prefab("ItemFlyerPrefab", typeof(RectTransform), typeof(AnimationHelper_ItemFlyer)).transform);
 				foreach (string group in new[] { "LeftGfxGrp", "RightGfxGrp" })
 				{
 					for (int i = 1; i <= 3; i++)
@@ -80,7 +83,8 @@ namespace Start
 		}
 
 		// The HUD: the goal panels' places for one to four goals, the item bar's slots (the stick,
-		// then as many consumables as the level rewards can unlock), the item description bar.
+		// then as many consumables as the level rewards can unlock, and at the end the extra slot of an
+		// item bought in the out-of-moves offer), the item description bar.
 		static void HUD(GUIManager gui)
 		{
 			PrefabTable.SetField(gui, "Objective1Pos", new[] { new Vector2(0f, -34f) });
@@ -107,11 +111,12 @@ namespace Start
 			}
 
 			Transform itemGroup = gui.transform.Find("BottomGUI/Anim/ItemGrp");
-			for (int i = 0; i < 4; i++)
+			for (int i = 0; i < 5; i++)
 			{
-				GameObject slot = Host.Placeholder("Slot" + i, itemGroup, typeof(TALLANOR.Button2D), typeof(BoxCollider2D));
+				GameObject slot = Host.Placeholder(i < 4 ? "Slot" + i : "ExtraSlotHolder", i < 4 ? itemGroup : itemGroup.parent, typeof(TALLANOR.Button2D), typeof(BoxCollider2D));
 				slot.transform.localPosition = new Vector3(-150f + 100f * i, 60f, 0f);
 				slot.GetComponent<BoxCollider2D>().size = new Vector2(90f, 90f);
+				Host.Placeholder("Anim", slot.transform);
 			}
 		}
 

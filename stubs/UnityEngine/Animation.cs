@@ -34,7 +34,8 @@ namespace UnityEngine
     /// code: states with a clip length on a layer (the first state of a layer is where it starts),
     /// transitions on a trigger, a bool or an int parameter (from a state or from any state), and
     /// transitions taken when a state's clip ends. A transition lasts its duration (the animator is in
-    /// transition and still reports the state it leaves); the state entered starts at once.
+    /// transition and still reports the state it leaves); the state entered starts at once. Animation
+    /// events of a clip are called (as SendMessage to the Animator's object) when a transition enters its state.
     /// </summary>
     public class RuntimeAnimatorController : Object
     {
@@ -63,6 +64,7 @@ namespace UnityEngine
 
         internal readonly List<State> states = new List<State>();
         internal readonly List<Transition> transitions = new List<Transition>();
+        internal readonly List<KeyValuePair<string, string>> events = new List<KeyValuePair<string, string>>();
 
         public RuntimeAnimatorController() { }
         public RuntimeAnimatorController(string name) { this.name = name; }
@@ -95,6 +97,13 @@ namespace UnityEngine
         public RuntimeAnimatorController AddClipEnd(string from, string to, float duration = 0f)
         {
             return Add(new Transition { from = from, to = to, condition = Condition.ClipEnd, duration = duration });
+        }
+
+        /// <summary>An animation event of the state's clip: the function is called when a transition enters the state.</summary>
+        public RuntimeAnimatorController AddEvent(string state, string function)
+        {
+            events.Add(new KeyValuePair<string, string>(state, function));
+            return this;
         }
 
         /// <summary>A chain of states on one layer, each going on to the next when its clip ends.</summary>
@@ -226,6 +235,13 @@ namespace UnityEngine
                 layers.Clear();
             else
                 controllerAsked = false;
+        }
+
+        // A graph with animation events is brought up to now every frame, so that they are called in time.
+        void Update()
+        {
+            if (controller != null && controller.events.Count > 0)
+                AdvanceAll();
         }
 
         void OnDisable()
@@ -400,6 +416,7 @@ namespace UnityEngine
                 return;
             Layer l = GetLayer(index);
             float now = Time.time;
+            List<string> entered = null;
             for (int guard = 0; guard < 1000; guard++)
             {
                 float settled = Math.Max(l.startTime, l.transitionEnd);
@@ -428,8 +445,16 @@ namespace UnityEngine
                 l.state = t.to;
                 l.startTime = at;
                 l.transitionEnd = t.duration > 0f ? at + t.duration : float.NegativeInfinity;
+                if (c.events.Count > 0)
+                    (entered = entered ?? new List<string>()).Add(t.to);
             }
             layers[index] = l;
+            if (entered == null)
+                return;
+            foreach (string state in entered)
+                foreach (KeyValuePair<string, string> e in c.events)
+                    if (SameState(state, e.Key) && gameObject != null && !gameObject.destroyed)
+                        gameObject.SendMessage(e.Value, SendMessageOptions.DontRequireReceiver);
         }
 
         static bool Leaves(RuntimeAnimatorController c, RuntimeAnimatorController.Transition t, string state, int index)

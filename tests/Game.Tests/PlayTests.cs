@@ -303,22 +303,35 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void AnOfferWithoutTheGoldIsRefused()
+	public void AnOfferWithoutTheGoldOpensTheGoldShopAndWithItAddsTheMovesAndTheItem()
 	{
 		using (TestGame game = TestGame.Boot())
 		{
 			Enter(9);
 			PlayToTheEnd(false);
 			FailConfirmationPopup offer = Shown<FailConfirmationPopup>();
-			Assert.NotNull(offer);
-			Transform choice = offer.transform.Find("ChoiceSpawner").GetChild(0);
+			ChoiceButtonBehaviour choice = offer.transform.Find("ChoiceSpawner").GetChild(0).GetComponent<ChoiceButtonBehaviour>();
 
-			Command("click Main/PopupManager_uGUI/canvas/FailConfirmationPopup(Clone)/ChoiceSpawner/" + choice.name);
+			// Short of gold: the gold shop opens, and closing it unpaid brings the offer back.
+			Command("click " + Offer + "ChoiceSpawner/" + choice.name);
 			Command("wait 1");
-
-			Assert.Equal(0, PPLSDK.GoldStore.GetGoldLeft());
+			Assert.False(offer.gameObject.activeInHierarchy);
+			Assert.NotNull(Shown<BuyGoldPopup>());
+			Command("click GameScreen/BuyGoldPopup(Clone)/buttonClose");
+			Command("wait 2");
+			Assert.True(offer.gameObject.activeInHierarchy);
 			Assert.Equal(0f, GameSceneManager.GameConstraint);
-			Assert.False(GameSceneManager.IsRunning);
+
+			// With the gold: the price is spent, the moves and the item are added, play goes on.
+			PPLSDK.GoldStore.GiveGold(choice.PackagePrice + 1);
+			Command("click " + Offer + "ChoiceSpawner/" + choice.name);
+			Command("wait 3");
+			Assert.Equal(1, PPLSDK.GoldStore.GetGoldLeft());
+			Assert.Equal(3f, GameSceneManager.GameConstraint);
+			Assert.Contains(InventoryManager.Instance.PlayerInventory.ConsumableItems(), item => item.Id == choice.Item2Name);
+			Assert.Null(Shown<SummaryFailPopup>());
+			Drag(FindSwap(false) ?? FindSwap(true));
+			Assert.Equal(2f, GameSceneManager.GameConstraint);
 		}
 	}
 
