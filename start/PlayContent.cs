@@ -27,12 +27,20 @@ namespace Start
 				.Select(name => Host.Placeholder(name, go.transform.Find("RootContainer/Choices"), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>())
 				.ToArray();
 			PrefabTable.Content[PopupType.OptionPopup] = PauseMenu;
-			// The out-of-moves, quit and emergency battery offers: a bought item's flyer carries the
-			// receiver of its clips' events; the quit offer's next-goal message has three stars earned
-			// on the left, three still to earn on the right, as ShowNextGoalMessage indexes them.
+			// The out-of-moves, quit and emergency battery offers: a one-item choice shows no second item
+			// and no title; a bought item's flyer carries the receiver of its clips' events; the quit
+			// offer's next-goal message has three stars earned on the left, three still to earn on the
+			// right, as ShowNextGoalMessage indexes them.
 			PrefabTable.Content["FailConfirmationPopup"] = go =>
 			{
 				FailConfirmationPopup popup = go.GetComponent<FailConfirmationPopup>();
+				ChoiceButtonBehaviour oneItem = Host.Prefab("OneGizmoButtonPrefab", typeof(UnityEngine.UI.Button), typeof(ChoiceButtonBehaviour)).GetComponent<ChoiceButtonBehaviour>();
+				foreach (string part in new[] { "Item2", "TitleText" })
+				{
+					Object.DestroyImmediate(oneItem.transform.Find(part).gameObject);
+					PrefabTable.SetField(oneItem, part, null);
+				}
+				PrefabTable.SetField(popup, "OneGizmoButtonPrefab", oneItem.transform);
 				PrefabTable.SetField(popup, "ItemFlyerPrefab", Host.Prefab("ItemFlyerPrefab", typeof(RectTransform), typeof(AnimationHelper_ItemFlyer)).transform);
 				foreach (string group in new[] { "LeftGfxGrp", "RightGfxGrp" })
 				{

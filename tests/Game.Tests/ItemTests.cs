@@ -4,6 +4,7 @@ using GameScenes;
 using GameScenes.Data.Board;
 using GameScenes.Data.GameObject.Cubes;
 using GameScenes.Utils.Board;
+using Soomla.Store;
 using UnityEngine;
 using Xunit;
 using static TestBoard;
@@ -202,6 +203,25 @@ public class ItemTests
 			Assert.NotNull(offer);
 			Assert.True(offer.gameObject.activeInHierarchy);
 			Assert.False(GameSceneManager.IsRunning);
+
+			// Without the gold the battery opens the gold shop; a pack paid for there buys it: ten charges.
+			Command("click Main/PopupManager_uGUI/canvas/FailConfirmationPopup(Clone)/ChoiceSpawner/OneGizmoButtonPrefab(Clone)");
+			Command("wait 1");
+			Assert.NotNull(Shown<BuyGoldPopup>());
+			SoomlaStore.TestAnswer = MarketAnswer.Paid;
+			try
+			{
+				Command("click GameScreen/BuyGoldPopup(Clone)/Anim/Packs/Pack1");
+			}
+			finally
+			{
+				SoomlaStore.TestAnswer = MarketAnswer.Cancelled;
+			}
+			Command("wait 3");
+			Assert.Equal(5, PPLSDK.GoldStore.GetGoldLeft());
+			Assert.Equal(InventoryManager.Instance.MainBatteryMaxCharge, InventoryManager.Instance.MainBatteryCharges);
+			Assert.False(offer.gameObject.activeInHierarchy);
+			Assert.True(GameSceneManager.IsRunning);
 		}
 	}
 
