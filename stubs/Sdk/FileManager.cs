@@ -95,7 +95,7 @@ public static class FileManager
             File.Delete(file);
     }
 
-    static void Flush()
+    internal static void Flush()
     {
         Task pending;
         lock (queueLock)

@@ -1,9 +1,11 @@
 // Stand-in for the maker's in-house SDK: LoginHelper, sign-in to a local account (no network).
 using System;
+using System.IO;
 
 /// <summary>
 /// Signs in at once as the local account (PPLSDK.AccountId); signed in from the guest, it carries the
-/// guest's data into the account (DataCenter.Transfer), as the SDK does. Then it raises the SDK's
+/// guest's data into the account, as the SDK does: the player data merged (DataCenter.Transfer), and
+/// each other file of the guest that the account has none of yet (progress, gold) as it is. Then it raises the SDK's
 /// OnServerLoginEvent and OnLoginSucessEvent and answers the caller. Logout returns to guest.
 /// </summary>
 public class LoginHelper
@@ -34,7 +36,10 @@ public class LoginHelper
         {
             loggingIn = false;
             if (success && guestId != null)
+            {
                 NorneRel.Data.DataCenter.Inst.Transfer(guestId);
+                CarryOver(guestId);
+            }
             PPLSDK.RaiseServerLogin(success);
             if (success && OnLoginSucessEvent != null)
                 OnLoginSucessEvent();
@@ -46,5 +51,21 @@ public class LoginHelper
     public void Logout()
     {
         PPLSDK.SocialHelper.Logout();
+    }
+
+    static void CarryOver(string guestId)
+    {
+        FileManager.Flush();
+        string from = Path.Combine(UnityEngine.Application.persistentDataPath, guestId);
+        string to = Path.Combine(UnityEngine.Application.persistentDataPath, PPLSDK.AccountId);
+        if (!Directory.Exists(from))
+            return;
+        Directory.CreateDirectory(to);
+        foreach (string file in Directory.GetFiles(from))
+        {
+            string target = Path.Combine(to, Path.GetFileName(file));
+            if (!File.Exists(target))
+                File.Copy(file, target);
+        }
     }
 }

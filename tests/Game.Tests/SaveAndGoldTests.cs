@@ -83,4 +83,21 @@ public class SaveAndGoldTests
 			}
 		}
 	}
+
+	[Fact]
+	public void ANewAccountTakesTheGuestsMapAsItIs()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// The guest has reached level 3; the account has no files of its own yet.
+			UserProgressHandler.GetInstance().Controller.UnlockNextLevel(1);
+			UserProgressHandler.GetInstance().Controller.UnlockNextLevel(2);
+			Command("click LevelSelect1/MapGUI/BtnFacebook");
+			Host.Run(2f);
+			game.Restart();
+
+			Assert.True(CYROTO.IsLoggedIn);
+			Assert.Equal(3, UserProgressHandler.GetInstance().Controller.GetLastUnlockedNodeId());
+		}
+	}
 }
