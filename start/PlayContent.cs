@@ -107,25 +107,26 @@ namespace Start
 			Transform boosterGroup = gui.transform.Find("TopGUI/Anim/BoosterGrp");
 			for (int i = 0; i < 4; i++)
 			{
-				GameObject booster = Host.Placeholder("Booster" + i, boosterGroup, typeof(TALLANOR.ButtonBooster), typeof(BoxCollider2D));
-				booster.transform.localPosition = new Vector3(-150f + 100f * i, -180f, 0f);
-				booster.GetComponent<BoxCollider2D>().size = new Vector2(90f, 90f);
-				TALLANOR.ButtonBooster button = booster.GetComponent<TALLANOR.ButtonBooster>();
+				TALLANOR.ButtonBooster button = HudButton<TALLANOR.ButtonBooster>("Booster" + i, boosterGroup, new Vector3(-150f + 100f * i, -180f, 0f), 90f);
 				Object.DestroyImmediate(button.ButtonTutorial.gameObject);
-				GameObject info = Host.Placeholder("ButtonInfo", booster.transform.Find("Anim"), typeof(TALLANOR.Button2D), typeof(BoxCollider2D));
-				info.transform.localPosition = new Vector3(35f, 35f, 0f);
-				info.GetComponent<BoxCollider2D>().size = new Vector2(30f, 30f);
-				button.ButtonTutorial = info.GetComponent<TALLANOR.Button2D>();
+				button.ButtonTutorial = HudButton<TALLANOR.Button2D>("ButtonInfo", button.transform.Find("Anim"), new Vector3(35f, 35f, 0f), 30f);
 			}
 
 			Transform itemGroup = gui.transform.Find("BottomGUI/Anim/ItemGrp");
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < 4; i++)
 			{
-				GameObject slot = Host.Placeholder(i < 4 ? "Slot" + i : "ExtraSlotHolder", i < 4 ? itemGroup : itemGroup.parent, typeof(TALLANOR.Button2D), typeof(BoxCollider2D));
-				slot.transform.localPosition = new Vector3(-150f + 100f * i, 60f, 0f);
-				slot.GetComponent<BoxCollider2D>().size = new Vector2(90f, 90f);
-				Host.Placeholder("Anim", slot.transform);
+				Host.Placeholder("Anim", HudButton<TALLANOR.Button2D>("Slot" + i, itemGroup, new Vector3(-150f + 100f * i, 60f, 0f), 90f).transform);
 			}
+			Host.Placeholder("Anim", HudButton<TALLANOR.Button2D>("ExtraSlotHolder", itemGroup.parent, new Vector3(250f, 60f, 0f), 90f).transform);
+		}
+
+		// A button of the HUD at that place, with a square collider of that size.
+		static T HudButton<T>(string name, Transform parent, Vector3 position, float size) where T : Component
+		{
+			GameObject button = Host.Placeholder(name, parent, typeof(T), typeof(BoxCollider2D));
+			button.transform.localPosition = position;
+			button.GetComponent<BoxCollider2D>().size = new Vector2(size, size);
+			return button.GetComponent<T>();
 		}
 
 		// The board's prefabs: the tiles (normal, objective, mask), the portals (in, out), the
