@@ -7,8 +7,8 @@ using GameScenes.Data.GameObject.Cubes;
 
 /// <summary>
 /// The creeping blocker: once the board has settled after a move it jumps on a plain or charged cube
-/// next to it and eats it. A blast stuns it until the next move wakes it; sleeping powder puts it to
-/// sleep through the next move. Either way it skips eating meanwhile.
+/// next to it and eats it. A stun makes it skip its next turn; sleeping powder puts it to sleep
+/// through the next move. Either way it skips eating meanwhile.
 /// An attack runs: wind-up, jump (IsJumping; the board moves it to the target), eat (IsWaitingToEat
 /// ends), landing (Land, IsLanded) and done (IsAttackingDone).
 /// </summary>
@@ -21,32 +21,36 @@ public class EaterShadowMinionBehaviour : ShadowMinionBehaviour
 
 	private GenericBoardTileData boardTile;
 	private Func<Vector2, int, List<Vector2>> getSurroundPositionAtDistance;
-	private bool isStunned;
+	// The wake calls (one a move) that end the stun.
+	private int stunWakeCallsLeft;
 	private bool isJumping;
 	private bool isAttackingDone = true;
 
 	public bool IsWaitingToEat { get; private set; }
 	public bool IsLanded { get; private set; }
 
-	public void PutMinionToStun()
+	/// <summary>
+	/// The next turn is this move's while the board has yet to take it (a blast), else the next move's
+	/// (a stick between moves), whose wake call comes before its turn.
+	/// </summary>
+	public void PutMinionToStun(bool isTurnTaken)
 	{
-		isStunned = true;
+		stunWakeCallsLeft = isTurnTaken ? 2 : 1;
 		SetTrigger("stun");
 	}
 
 	public override void WakeUpMinion()
 	{
 		base.WakeUpMinion();
-		if (isStunned)
+		if (stunWakeCallsLeft > 0 && --stunWakeCallsLeft == 0)
 		{
-			isStunned = false;
 			SetTrigger("wakeup");
 		}
 	}
 
 	public bool IsSleeping()
 	{
-		return isSleeping || isStunned;
+		return isSleeping || stunWakeCallsLeft > 0;
 	}
 
 	public void SetupBoardTile(GenericBoardTileData tile)

@@ -12,6 +12,9 @@ namespace Start
 	{
 		static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
 
+		/// <summary>How far a dragging finger moves in one frame, in screen pixels.</summary>
+		const float FingerStep = 8f;
+
 		/// <summary>
 		/// Runs one command line. False for quit. After an input command, frames run until the input
 		/// queue is empty, and one more.
@@ -45,13 +48,20 @@ namespace Start
 						{
 							throw new FormatException("drag needs two or more points: X1 Y1 X2 Y2 ...");
 						}
-						Host.Press(Point(words, 1));
-						for (int i = 3; i < words.Length - 2; i += 2)
+						Vector2 at = Point(words, 1);
+						Host.Press(at);
+						for (int i = 3; i < words.Length; i += 2)
 						{
-							Host.Move(Point(words, i));
+							// A finger passes through the points in between, a few pixels a frame.
+							Vector2 to = Point(words, i);
+							do
+							{
+								at = Vector2.MoveTowards(at, to, FingerStep);
+								Host.Move(at);
+							}
+							while (at != to);
 						}
-						Host.Move(Point(words, words.Length - 2));
-						Host.Release(Point(words, words.Length - 2));
+						Host.Release(at);
 						break;
 					case "click":
 						Click(string.Join(" ", words.Skip(1)));

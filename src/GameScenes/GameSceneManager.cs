@@ -636,11 +636,11 @@ namespace GameScenes{
 
 			if(released && pressedTile){
                 if (!SmartSwipe || (SmartSwipe && !cubeMoving)) {
-                    // On right-angle levels, a path is cancelled on release only if it is empty or
-                    // longer than moveLimitationConfig. Other paths are left for the board to
-                    // resolve.
+                    // On right-angle levels, a path is cancelled on release only if it holds no more
+                    // than the picked-up cube or is longer than moveLimitationConfig. Other paths are
+                    // left for the board to resolve.
                     if (CurrentLevelData.moveLimitation == TALRORALevelData.LIMITATION_CONSTRAINT.TileLimitation) {
-                        if (boardManager.PathList.Count > CurrentLevelData.moveLimitationConfig || boardManager.PathList.Count == 0)
+                        if (boardManager.PathList.Count > CurrentLevelData.moveLimitationConfig || boardManager.PathList.Count <= 1)
                             boardManager.ReleaseDragMouse(false);
                     }
                     else {
@@ -671,7 +671,7 @@ namespace GameScenes{
 				// right-angle exception as release.
 				if(!pressed && !released && !hold ){
                     if (CurrentLevelData.moveLimitation == TALRORALevelData.LIMITATION_CONSTRAINT.TileLimitation) {
-                        if (boardManager.PathList.Count > CurrentLevelData.moveLimitationConfig || boardManager.PathList.Count == 0) {
+                        if (boardManager.PathList.Count > CurrentLevelData.moveLimitationConfig || boardManager.PathList.Count <= 1) {
                             boardManager.ReleaseDragMouse(false);
                             pressedTile = false;
                         }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GameScenes;
 using GameScenes.Data.Board;
+using GameScenes.Data.GameObject.Cubes;
 using UnityEngine;
 using Xunit;
 using static TestBoard;
@@ -131,14 +133,53 @@ public class HudTests
 		}
 	}
 
-	[Fact]
-	public void AShuffleOnABoardWithCagesEnds()
+	/// <summary>What a shuffle leaves where it is, tile by tile: a cage and the cube in it, a blocker.</summary>
+	static string Fixed()
+	{
+		List<string> kept = new List<string>();
+		foreach (List<GenericBoardTileData> row in Board.GetCurrentBoardData().TileList)
+		{
+			foreach (GenericBoardTileData tile in row)
+			{
+				GenericCube top = tile.GetCubeData(TileLayer.Top), mid = tile.GetCubeData(TileLayer.Mid);
+				kept.Add(top != null ? top.Type + "/" + mid.Type : mid != null && mid.Type == CubeType.StandardBlocker1 ? mid.Type.ToString() : "");
+			}
+		}
+		return string.Join(",", kept);
+	}
+
+	/// <summary>The cubes shown that no tile holds, as one put on a tile over another leaves the other.</summary>
+	static int CubesOffTheTiles()
+	{
+		HashSet<Transform> held = new HashSet<Transform>();
+		foreach (List<GenericBoardTileData> row in Board.GetCurrentBoardData().TileList)
+		{
+			foreach (GenericBoardTileData tile in row)
+			{
+				foreach (TileLayer layer in Enum.GetValues(typeof(TileLayer)))
+				{
+					GenericCube cube = tile.GetCubeData(layer);
+					if (cube != null)
+					{
+						held.Add(cube.SceneObject);
+					}
+				}
+			}
+		}
+		return CubeManager.inst.transform.Find("CubePool").Cast<Transform>().Count(cube => cube.gameObject.activeSelf && !held.Contains(cube));
+	}
+
+	[Theory]
+	[InlineData(3)]
+	[InlineData(7)]
+	public void AShuffleEndsAndPutsNoCubeOnACagedCubeOrABlocker(int level)
 	{
 		using (TestGame game = TestGame.Boot())
 		{
-			// Level 3's board has two caged cubes, which the shuffle leaves where they are.
-			UserProgressHandler.GetInstance().Controller.UnlockNextLevel(2);
-			Enter(3);
+			// Level 3's board has two caged cubes, level 7's six blockers.
+			UserProgressHandler.GetInstance().Controller.UnlockNextLevel(level - 1);
+			Enter(level);
+			Assert.Equal(0, CubesOffTheTiles());
 			Command("click " + Bar + "Booster0");
 			Command("wait 0.5");
 			Tap(new Vector2(0, 0));
@@ -147,6 +188,29 @@ public class HudTests
 
 			Assert.NotEqual(Match3Flow.GameState.ResolveBooster, Board.GetCurrentGameState());
 			Assert.Null(BoosterManager.inst.CurrentActiveIngameBooster);
+			Assert.Equal(0, CubesOffTheTiles());
+		}
+	}
+
+	[Fact]
+	public void ABoosterTappedAfterAPlainTapOnACubeActsOnTheTileTappedNext()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// Level 7 limits a drag's tiles, and the tap picks the cube up and lets it go.
+			UserProgressHandler.GetInstance().Controller.UnlockNextLevel(6);
+			Enter(7);
+			Tap(new Vector2(1, 1));
+			Command("wait 1");
+			Command("click " + Bar + "Booster1");
+			Assert.Equal(BoosterTypeDef.DestroyObject, BoosterManager.inst.CurrentActiveIngameBooster.BoosterType);
+
+			string before = Fixed();
+			Command("wait 0.5");
+			Tap(new Vector2(0, 3));
+			Host.Run(3f);
+			Settle();
+			Assert.NotEqual(before, Fixed());
 		}
 	}
 

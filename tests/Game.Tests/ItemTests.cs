@@ -387,6 +387,11 @@ public class ItemTests
 			{
 				Assert.Equal(at, Minion());
 				Assert.True(CubeManager.inst.transform.GetComponentInChildren<EaterShadowMinionBehaviour>().IsSleeping());
+				// Stunned, it skips its next turn, and goes on after it.
+				Drag(FindSwap(false, null));
+				Assert.Equal(at, Minion());
+				Drag(FindSwap(false, null));
+				Assert.NotEqual(at, Minion());
 			}
 			else
 			{

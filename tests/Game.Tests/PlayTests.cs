@@ -184,13 +184,46 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void ADragFromTheCornerOfABoardSmallerThanNineByNineStillSpendsAMove()
+	public void ADragThatLeavesTheBoardThrowsNothingAndPlayGoesOn()
 	{
 		using (TestGame game = TestGame.Boot())
 		{
 			// Level 5 limits a drag's reach to an area around the cube picked up.
 			Enter(5);
-			Drag(new Vector2(6, 6), new Vector2(5, 6));
+			Vector2 corner = TestBoard.Screen(new Vector2(6, 6));
+			StringWriter log = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(log);
+			try
+			{
+				Command(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {1}", corner.x, corner.y, corner.x + 100));
+				Settle();
+				Command(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {0} {2}", corner.x, corner.y, corner.y - 100));
+				Settle();
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			Assert.DoesNotContain("Exception", log.ToString());
+			Drag(new Vector2(1, 1), new Vector2(1, 2));
+			Assert.Equal(24f, GameSceneManager.GameConstraint);
+		}
+	}
+
+	/// <summary>
+	/// A drag given by its two ends, as the README shows it, on a level that limits a drag's area and one
+	/// that limits its tiles; held on, the swipe carries the cube on to (1, 3).
+	/// </summary>
+	[Theory]
+	[InlineData(5)]
+	[InlineData(7)]
+	public void ATwoPointDragBetweenNeighboursSpendsAMove(int level)
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Enter(level);
+			Drag(new Vector2(1, 1), new Vector2(1, 2));
 			Assert.Equal(24f, GameSceneManager.GameConstraint);
 		}
 	}
@@ -200,7 +233,8 @@ public class PlayTests
 	{
 		using (TestGame game = TestGame.Boot())
 		{
-			Enter(4);
+			// Level 10 counts moves, so the bomb is all that can lose it early.
+			Enter(10);
 			Dictionary<GenericCube, int> bombs = CubeManager.inst.timeBombList;
 			Assert.Equal(10, Assert.Single(bombs).Value);
 			Drag(FindSwap(false));
@@ -213,7 +247,7 @@ public class PlayTests
 			}
 			Host.Run(5f);
 
-			// The clock has time left: the bomb has lost the level.
+			// Moves are left: the bomb has lost the level.
 			Assert.True(GameSceneManager.GameConstraint > 0f);
 			Assert.Equal(0, Assert.Single(bombs).Value);
 			Assert.False(GameSceneManager.IsRunning);

@@ -71,8 +71,11 @@ public static class TestBoard
 				{
 					int x2 = x + (int)step.x, y2 = y + (int)step.y;
 					string a = CubeAt(tiles, x, y), b = CubeAt(tiles, x2, y2);
+					// A swipe held on carries the cube past the second tile where the drag limit lets it, and a cube there
+					// that stops it undoes the move.
+					GenericCube beyond = Board.GetCurrentMoveLimitation() > 1 && y2 + step.y < tiles.Count && x2 + step.x < tiles[y2].Count ? tiles[y2 + (int)step.y][x2 + (int)step.x].GetCubeData(TileLayer.Mid) : null;
 					// A wall between the two tiles refuses the drag.
-					if (a == null || b == null || a == b || WallManager.GetWallInBetweenPosition(new Vector2(x, y), new Vector2(x2, y2)) != null)
+					if (a == null || b == null || a == b || (beyond != null && !beyond.IsNormalCube()) || WallManager.GetWallInBetweenPosition(new Vector2(x, y), new Vector2(x2, y2)) != null)
 					{
 						continue;
 					}

@@ -366,14 +366,14 @@ namespace GameScenes.Data.Board
 
         /// <summary>
         /// The square ring of board positions radius steps from centre (3x3 ring for 1, 5x5 ring
-        /// for 2), normal tiles only.
+        /// for 2), empty normal tiles only: no cube in the middle layer, a blocker's tile is left out.
         /// </summary>
         public List<Vector2> GetSurroundPositionAtRadius(Vector2 centre, int radius)
         {
             List<Vector2> result = new List<Vector2>();
             foreach (Vector2 position in GetSurroundPositionAtRadiusWithOutCheckEmptyTile(centre, radius))
             {
-                if (isHoldingTile((int)position.x, (int)position.y))
+                if (isHoldingTile((int)position.x, (int)position.y) && TileList[(int)position.y][(int)position.x].GetCubeData(TileLayer.Mid) == null)
                 {
                     result.Add(position);
                 }
@@ -382,7 +382,7 @@ namespace GameScenes.Data.Board
         }
 
         /// <summary>
-        /// The same ring on the board, holes and blocks included.
+        /// The same ring on the board, holes, blocks and filled tiles included.
         /// </summary>
         public List<Vector2> GetSurroundPositionAtRadiusWithOutCheckEmptyTile(Vector2 centre, int radius)
         {

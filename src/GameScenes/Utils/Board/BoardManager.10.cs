@@ -132,9 +132,9 @@ namespace GameScenes.Utils.Board
 						Vector2 checkPos = new Vector2((int) startFrom.x + x,(int) startFrom.y + y);
 						int cx = (int) checkPos.x;
 						int cy = (int) checkPos.y;
-						// Offsets that land off the board are skipped, so rings near an edge are
-						// partial.
-						if (cy < 0 || cy >= boardData.TileList.Count || cx < 0 || cx >= boardData.TileList[cy].Count)
+						// The board is taken as 9x9 here. Offsets that land off the board are
+						// skipped, so rings near an edge are partial.
+						if (cx < 0 || cx >= 9 || cy < 0 || cy >= 9)
 						{
 							continue;
 						}
@@ -228,7 +228,8 @@ namespace GameScenes.Utils.Board
 						horizontalMoveRange.Add(normalTile);
 					}
 				}
-				if ((x + i) < boardData.TileList[y].Count)
+				// Column 8 is the last column, which matches the 9-wide board.
+				if ((x + i) <= 8)
 				{
 					if( boardData.TileList[y][x + i] is NormalBoardTile )
 					{

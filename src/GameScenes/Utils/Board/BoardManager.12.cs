@@ -40,7 +40,7 @@ namespace GameScenes.Utils.Board
         {
             var obj = shadowMinion.SceneObject.GetComponent<EaterShadowMinionBehaviour>();
             if(obj != null){
-                obj.PutMinionToStun();
+                obj.PutMinionToStun(isProcessEaterShadowMinion);
             }
         }
 
@@ -52,7 +52,7 @@ namespace GameScenes.Utils.Board
                 var cubeObj = obj.SceneObject.GetComponent<EaterShadowMinionBehaviour>();
                 // Assumes every CreepingBlocker carries EaterShadowMinionBehaviour; if it does
                 // not, this throws.
-                cubeObj.PutMinionToStun();
+                cubeObj.PutMinionToStun(isProcessEaterShadowMinion);
                 return true;
             }
             return false;

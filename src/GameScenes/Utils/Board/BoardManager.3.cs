@@ -630,6 +630,8 @@ namespace GameScenes.Utils.Board
 	        if (isReceivingInput == false && canCheckForCombination())
 	        {
 				ClearTileBlackMasks();
+				// The drag's reach goes with its masks, so the next pick-up shows its own.
+				CurrentMoveRange.ClearAllData();
 				
 	            return gameFlow.GetState(Match3Flow.GameState.ResolveCombination);
 	        }	

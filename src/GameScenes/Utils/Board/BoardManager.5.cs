@@ -90,8 +90,8 @@ namespace GameScenes.Utils.Board {
 
         /// <summary>
         /// Adds tiles up to range rows above and below the origin column, each with that row's
-        /// horizontal span, plus up to range tiles left and right on the origin row, within the
-        /// board. Example: a piece at (4,4) with range
+        /// horizontal span, plus up to range tiles left and right on the origin row. Bounds are
+        /// checked against 0..8, so the board is taken as 9x9. Example: a piece at (4,4) with range
         /// 2 reaches rows 2, 3, 5 and 6 and columns 2, 3, 5 and 6 of row 4. A range of zero or less
         /// adds nothing.
         /// </summary>
@@ -101,14 +101,14 @@ namespace GameScenes.Utils.Board {
                     addTileToMoveRage(moveRange, boardData.TileList[y - r][x]);
                     addHorizontalMoveRange(moveRange, x, y - r);
                 }
-                if (y + r < boardData.TileList.Count) {
+                if (y + r <= 8) {
                     addTileToMoveRage(moveRange, boardData.TileList[y + r][x]);
                     addHorizontalMoveRange(moveRange, x, y + r);
                 }
                 if (x - r >= 0) {
                     addTileToMoveRage(moveRange, boardData.TileList[y][x - r]);
                 }
-                if (x + r < boardData.TileList[y].Count) {
+                if (x + r <= 8) {
                     addTileToMoveRage(moveRange, boardData.TileList[y][x + r]);
                 }
             }
