@@ -118,6 +118,9 @@ public class SceneManager : MonoBehaviour
 		{
 			yield return null;
 		}
+		// The canvas popups that the scene opened close with it, and none that it hid comes back in the next.
+		PopupManager_uGUI.inst.DespawnAllPopup();
+		PopupManager_uGUI.inst.ClearHideStacks();
 
 		// The level loads at the end of a frame; the new scene's objects have had their Start when
 		// this goes on in a later frame. An unknown name is logged and leaves the scene as it is.

@@ -22,6 +22,7 @@ namespace Start
 		/// The level brief: the item slots under "Anim/Content/ItemSelectionGrp" (SetupItemSlots takes
 		/// them as its Button2D children): slot 0 the stick, then one per equip slot that a level
 		/// unlocks (LevelRewards' LevelsToUnlockEquipSlot has three), and last the slot bought with gold.
+		/// The reward slots' checkmarks start off: the brief switches on those of the rewards claimed.
 		/// </summary>
 		static void BriefPopup(GameObject popup)
 		{
@@ -30,6 +31,10 @@ namespace Start
 			{
 				GameObject slot = Host.Placeholder("ItemSlot" + i, group, typeof(TALLANOR.Button2D));
 				slot.transform.localPosition = new Vector3(-160f + 80f * i, -200f, 0f);
+			}
+			for (int i = 1; i <= 3; i++)
+			{
+				popup.transform.Find("Anim/Content/TopGrp/RewardGrp/RewardSlot" + i + "/Anim/Sprite/checkmark").gameObject.SetActive(false);
 			}
 		}
 

@@ -6,7 +6,7 @@ using System.IO;
 /// Signs in at once as the local account (PPLSDK.AccountId); signed in from the guest, it carries the
 /// guest's data into the account, as the SDK does: the player data merged (DataCenter.Transfer), and
 /// each other file of the guest that the account has none of yet (progress, gold) as it is. Then it raises the SDK's
-/// OnServerLoginEvent and OnLoginSucessEvent and answers the caller. Logout returns to guest.
+/// OnServerLoginEvent and OnLoginSucessEvent and answers the caller. Logout returns to the guest's session.
 /// </summary>
 public class LoginHelper
 {
@@ -48,9 +48,11 @@ public class LoginHelper
         });
     }
 
+    /// <summary>The guest's session starts, as the SDK's does, so the game loads the guest's own data.</summary>
     public void Logout()
     {
         PPLSDK.SocialHelper.Logout();
+        PPLSDK.RaiseServerLogin(true);
     }
 
     static void CarryOver(string guestId)

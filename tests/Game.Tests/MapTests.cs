@@ -79,6 +79,20 @@ public class MapTests
 		}
 	}
 
+	[Fact]
+	public void TheBriefChecksOnlyTheRewardsClaimed()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			// Level 1's rewards: a Snack for one star, none for two, a Smoke Bomb for three.
+			InventoryManager.Instance.GiveLevelRewards(1, 1);
+			Command("click Map/Chapter1/Level1");
+			Host.Run(2.5f);
+			Transform rewards = Shown<BriefPopup>().transform.Find("Anim/Content/TopGrp/RewardGrp");
+			Assert.Equal(new[] { true, false, false }, new[] { 1, 2, 3 }.Select(i => rewards.Find("RewardSlot" + i + "/Anim/Sprite/checkmark").gameObject.activeSelf));
+		}
+	}
+
 	/// <summary>
 	/// With the map reached past the seventh level (the level-unlocked equip slots open), opens the
 	/// first level's brief and buys its last item slot, the one sold for gold.
@@ -269,6 +283,43 @@ public class MapTests
 
 			Tap(daily.transform.Find("CloseButton").gameObject);
 			Assert.False(PopupManager_uGUI.inst.IsBlockingPopupActive());
+		}
+	}
+
+	[Fact]
+	public void TheDailyPanelStaysOnTheMapAndIsThereAgainOnTheWayBack()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			UserProgressHandler.GetInstance().Controller.UnlockAllLevelToLevelId(8);
+			game.Restart();
+			Host.Run(2f);
+			DailyAchievementPopup daily = Shown<DailyAchievementPopup>();
+			if (PopupManager_uGUI.inst.IsBlockingPopupActive())
+			{
+				Tap(daily.transform.Find("CloseButton").gameObject);
+			}
+			Command("click Map/Chapter1/Level2");
+			Command("wait 3");
+			Command("click LevelSelect1/BriefPopup(Clone)/buttonPlay");
+			Command("wait 8");
+			Assert.False(daily.gameObject.activeSelf);
+
+			// A scene popup that closes there brings back none of the map's.
+			Command("click GameScreen/GoldButton");
+			Command("wait 1");
+			Command("click GameScreen/BuyGoldPopup(Clone)/buttonClose");
+			Command("wait 1");
+			Assert.False(daily.gameObject.activeSelf);
+
+			Command("key L");
+			Command("wait 5");
+			Command("click Main/PopupManager_uGUI/canvas/FailConfirmationPopup(Clone)/closeButton");
+			Command("wait 2");
+			Command("click GameScreen/FailPopup(Clone)/buttonQuit");
+			Command("wait 4");
+			Assert.Equal("LevelSelect1", SceneManager.inst.currentSceneName);
+			Assert.True(daily.gameObject.activeSelf);
 		}
 	}
 

@@ -100,4 +100,25 @@ public class SaveAndGoldTests
 			Assert.Equal(3, UserProgressHandler.GetInstance().Controller.GetLastUnlockedNodeId());
 		}
 	}
+
+	[Fact]
+	public void SigningOutLoadsTheGuestsOwnItemsAndLeavesTheGuestsFileAsItWas()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Won(1, 1, "MiniSnack");
+			Command("click LevelSelect1/MapGUI/BtnFacebook");
+			Host.Run(2f);
+			Won(1, 3, "Snack");
+
+			Command("click LevelSelect1/MapGUI/BtnFacebook");
+			Command("wait 1");
+			Command("click LevelSelect1/FacebookLogOutPopup(Clone)/buttonLogout");
+			Host.Run(3f);
+
+			Assert.False(CYROTO.IsLoggedIn);
+			Assert.Equal(new[] { "MiniSnack" }, InventoryManager.Instance.PlayerInventory.ConsumableItems().Select(item => item.Id));
+			Assert.DoesNotContain("\"Snack\"", System.IO.File.ReadAllText(System.IO.Path.Combine(game.DataPath, PPLSDK.GuestId, "PlayerData.json")));
+		}
+	}
 }
