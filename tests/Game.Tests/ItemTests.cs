@@ -86,10 +86,11 @@ public class ItemTests
 			Assert.Equal(0, Blockers());
 			Assert.Equal("100 %", Boss.GetComponentInChildren<TextMesh>().text);
 
+			// Moves that match nothing until the boss has attacked, so that its cubes cannot beat it first.
 			int attacked = 0;
 			for (int i = 0; i < 30 && GameSceneManager.IsRunning; i++)
 			{
-				Vector2[] swap = FindSwap(true, Wanted) ?? FindSwap(true, c => true);
+				Vector2[] swap = attacked == 0 ? FindSwap(false, c => true) : FindSwap(true, Wanted) ?? FindSwap(true, c => true);
 				Drag(swap);
 				attacked = Math.Max(attacked, Blockers());
 			}
