@@ -7,6 +7,15 @@ using Xunit;
 /// </summary>
 public class AnimatorTests
 {
+	static void PlayTheFirstLevelFromTheBrief()
+	{
+		Assert.True(Start.Commands.Run("click Map/Chapter1/Level1"));
+		Host.Run(1f);
+		Assert.True(Start.Commands.Run("click LevelSelect1/BriefPopup(Clone)/buttonPlay"));
+		Host.Run(2f);
+		Assert.Equal("GameScreen", SceneManager.inst.currentSceneName);
+	}
+
 	[Fact]
 	public void PassingTheLevelBeforeAChestOpensItAndSpawnsItsPopup()
 	{
@@ -64,11 +73,7 @@ public class AnimatorTests
 	{
 		using (TestGame game = TestGame.Boot())
 		{
-			Assert.True(Start.Commands.Run("click Map/Chapter1/Level1"));
-			Host.Run(1f);
-			Assert.True(Start.Commands.Run("click LevelSelect1/BriefPopup(Clone)/buttonPlay"));
-			Host.Run(2f);
-			Assert.Equal("GameScreen", SceneManager.inst.currentSceneName);
+			PlayTheFirstLevelFromTheBrief();
 
 			PopupInSceneManager.inst.SpawnPopup(PopupType.DebriefPopup, "Win");
 			Host.Run(0.5f);
@@ -85,11 +90,7 @@ public class AnimatorTests
 	{
 		using (TestGame game = TestGame.Boot())
 		{
-			Assert.True(Start.Commands.Run("click Map/Chapter1/Level1"));
-			Host.Run(1f);
-			Assert.True(Start.Commands.Run("click LevelSelect1/BriefPopup(Clone)/buttonPlay"));
-			Host.Run(2f);
-			Assert.Equal("GameScreen", SceneManager.inst.currentSceneName);
+			PlayTheFirstLevelFromTheBrief();
 			GameScenes.Utils.Board.BoardManager board = GameScenes.GameSceneManager.boardManager;
 			GameScenes.Data.GameObject.Cubes.GenericCube cube = board.GetGameBoard()[0, 0].UserData.GetCubeData(TileLayer.Mid);
 			Assert.True(cube.IsInIdleState());

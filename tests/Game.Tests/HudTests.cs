@@ -133,21 +133,6 @@ public class HudTests
 		}
 	}
 
-	/// <summary>What a shuffle leaves where it is, tile by tile: a cage and the cube in it, a blocker.</summary>
-	static string Fixed()
-	{
-		List<string> kept = new List<string>();
-		foreach (List<GenericBoardTileData> row in Board.GetCurrentBoardData().TileList)
-		{
-			foreach (GenericBoardTileData tile in row)
-			{
-				GenericCube top = tile.GetCubeData(TileLayer.Top), mid = tile.GetCubeData(TileLayer.Mid);
-				kept.Add(top != null ? top.Type + "/" + mid.Type : mid != null && mid.Type == CubeType.StandardBlocker1 ? mid.Type.ToString() : "");
-			}
-		}
-		return string.Join(",", kept);
-	}
-
 	/// <summary>The cubes shown that no tile holds, as one put on a tile over another leaves the other.</summary>
 	static int CubesOffTheTiles()
 	{
@@ -205,12 +190,12 @@ public class HudTests
 			Command("click " + Bar + "Booster1");
 			Assert.Equal(BoosterTypeDef.DestroyObject, BoosterManager.inst.CurrentActiveIngameBooster.BoosterType);
 
-			string before = Fixed();
+			string before = Layout();
 			Command("wait 0.5");
 			Tap(new Vector2(0, 3));
 			Host.Run(3f);
 			Settle();
-			Assert.NotEqual(before, Fixed());
+			Assert.NotEqual(before, Layout());
 		}
 	}
 

@@ -52,6 +52,23 @@ public class PlayTests
 
 	const string Offer = "Main/PopupManager_uGUI/canvas/FailConfirmationPopup(Clone)/";
 
+	/// <summary>What the game logs while the action runs.</summary>
+	static string Logged(Action action)
+	{
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
 	static string HudText(string path)
 	{
 		return GUIManager.inst.transform.Find("TopGUI/Anim/" + path).GetComponent<TextCtrl>().Text;
@@ -191,21 +208,12 @@ public class PlayTests
 			// Level 5 limits a drag's reach to an area around the cube picked up.
 			Enter(5);
 			Vector2 corner = TestBoard.Screen(new Vector2(6, 6));
-			StringWriter log = new StringWriter();
-			TextWriter console = Console.Out;
-			Console.SetOut(log);
-			try
+			string log = Logged(() =>
 			{
-				Command(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {1}", corner.x, corner.y, corner.x + 100));
-				Settle();
-				Command(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {0} {2}", corner.x, corner.y, corner.y - 100));
-				Settle();
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			Assert.DoesNotContain("Exception", log.ToString());
+				DragOnScreen(corner, corner + new Vector2(100, 0));
+				DragOnScreen(corner, corner - new Vector2(0, 100));
+			});
+			Assert.DoesNotContain("Exception", log);
 			Drag(new Vector2(1, 1), new Vector2(1, 2));
 			Assert.Equal(24f, GameSceneManager.GameConstraint);
 		}
@@ -317,19 +325,12 @@ public class PlayTests
 			Assert.Null(Shown<SummaryFailPopup>());
 
 			// Declining opens the fail popup once, as the log shows.
-			StringWriter log = new StringWriter();
-			TextWriter console = Console.Out;
-			Console.SetOut(log);
-			try
+			string log = Logged(() =>
 			{
 				Command("click " + Offer + "closeButton");
 				Command("wait 1");
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			Assert.Single(Regex.Matches(log.ToString(), "Spwan Popup " + PopupType.FailPopup));
+			});
+			Assert.Single(Regex.Matches(log, "Spwan Popup " + PopupType.FailPopup));
 			Assert.NotNull(Shown<SummaryFailPopup>());
 			Assert.Equal(1, UserProgressHandler.GetInstance().Controller.GetLastUnlockedNodeId(false));
 			Assert.Equal(0, CollectiveManager.GetLevelStar(9));

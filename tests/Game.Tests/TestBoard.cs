@@ -127,7 +127,12 @@ public static class TestBoard
 
 	public static void Drag(Vector2 from, Vector2 to)
 	{
-		Vector2 a = Screen(from), b = Screen(to);
+		DragOnScreen(Screen(from), Screen(to));
+	}
+
+	/// <summary>A drag between two screen points, which may lie off the board, then the board settles.</summary>
+	public static void DragOnScreen(Vector2 a, Vector2 b)
+	{
 		Command(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", a.x, a.y, b.x, b.y));
 		Settle();
 	}
