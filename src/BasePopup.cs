@@ -49,7 +49,7 @@ public class BasePopup : MonoBehaviour
 			// With no Animation or Animator on the node itself, this reads an Animator on the node
 			// or a child.
 			Animator animator = node.GetComponentInChildren<Animator>();
-			return (toDestroy && !animator.IsInTransition(0));
+			return (toDestroy && (animator==null || !animator.IsInTransition(0)));
 		}
 	}
 	
@@ -80,7 +80,8 @@ public class BasePopup : MonoBehaviour
 		}else if( toDestroy  ){
 			if( delayButton<=0 ){
 				if( ToDestroyList.Count>0 ){
-					ToDestroyList[0].Destroy();
+					if( ToDestroyList[0]!=null )
+						ToDestroyList[0].Destroy();
 					
 					ToDestroyList.RemoveAt(0);
 					delayButton = DelayDesBtn;
