@@ -222,19 +222,19 @@ public class BoosterManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Because of how &amp;&amp; and || group, any booster with the StartGame bit set matches
-    /// whatever boosterType is. The level and type checks apply only to the PermanantBooster
-    /// branch. The type is added only if it is not already in the list.
+    /// A booster matches when it has the StartGame or PermanantBooster bit set, is unlocked at the
+    /// last unlocked node and has the given boosterType. The type is added only if it is not
+    /// already in the list.
     /// </summary>
     public bool AddStartBooster(BoosterTypeDef boosterType)
     {
         var temp =
             boosterData.Boosters.Find(
                 m =>
-                    ((m.UsageType & (BoosterUsageTypeDef.StartGame)) > 0) ||
-                    ((m.UsageType & BoosterUsageTypeDef.PermanantBooster) > 0 &&
-                     m.AvailableAfterLevel < UserProgressHandler.GetInstance().Controller.GetLastUnlockedNodeId(true) &&
-                     m.BoosterType == boosterType)); //check if a booster we have can be played at start game
+                    ((m.UsageType & (BoosterUsageTypeDef.StartGame)) > 0 ||
+                     (m.UsageType & BoosterUsageTypeDef.PermanantBooster) > 0) &&
+                    m.AvailableAfterLevel < UserProgressHandler.GetInstance().Controller.GetLastUnlockedNodeId(true) &&
+                    m.BoosterType == boosterType); //check if a booster we have can be played at start game
         if ((temp != null) && (!currentBooster.Contains(boosterType)))
         {
             currentBooster.Add(boosterType);
