@@ -333,9 +333,9 @@ public class BossBhv : MonoBehaviour
 
     public bool IsAttacking()
     {
-        // The boss counts as attacking on the attack turn until the attack starts and its
-        // post-attack delay has run out. Callers use this to block input.
-        return TurnsUntilAttack() == 0 && ((didAttacked == false) || (didAttacked == true && isAttackDone == false));
+        // The boss counts as attacking on the attack turn until the attack starts, and after an
+        // attack until its post-attack delay has run out. Callers use this to block input.
+        return (TurnsUntilAttack() == 0 && didAttacked == false) || (didAttacked == true && isAttackDone == false);
     }
 
     private void checkAttackStatus()
