@@ -63,6 +63,7 @@ public class BriefPopup : SnapCenterPopup
 		{
 		case TALRORALevelData.OBJECTIVE.ReachScore:
 			string strObjective = selectedLevelData.scoreTarget[0].ToString("N0", Localization.ci);
+			objectiveText.GetComponent<TextCtrl>().Text = strObjective;
 			objectiveSprite.GetComponent<SpriteRenderer>().sprite = SpriteManager.GetSpriteByKey("Objective_Score", SpriteManager.Category.Generic);
 			break;
 		case TALRORALevelData.OBJECTIVE.DestroyGel:
@@ -148,8 +149,9 @@ public class BriefPopup : SnapCenterPopup
 			currentScene = openFrom;
 		}
 
-		// Subscribed here and removed in OnDestroy; LoginSuccess calls Start again, which adds the
-		// handler a second time.
+		// Subscribed here and removed in OnDestroy; LoginSuccess calls Start again, so any earlier
+		// subscription is removed first.
+		InventoryManager.Instance.OnCloseEvent -= SetupItemSlots;
 		InventoryManager.Instance.OnCloseEvent += SetupItemSlots;
 
 		SetupItemSlots();
@@ -815,7 +817,10 @@ public class BriefPopup : SnapCenterPopup
 		base.Update();
 
 		CheckSceneStateMessage();
-		friendPanel.StartShowFacebookForSequence();
+		if (friendPanel != null)
+		{
+			friendPanel.StartShowFacebookForSequence();
+		}
 	}
 	
 	public void ShowPlayButtonWithDelay(float delay)
