@@ -224,6 +224,8 @@ public class CharacterManager : MonoBehaviour
 			break;
 		}
 		//  item will be null when user not equip any charge tool...
+		if ( item == null )
+			return;
 		EquipStickName = item.IconSprite;
         character.stickSprite.sprite = SpriteManager.GetSpriteByKey( item.IconSprite+"_InGame", SpriteManager.Category.Item );
 	}
