@@ -6,6 +6,7 @@ using UnityEngine;
 public class ColorBombBlastFxObject :AbstractGameSFXObject
 {
 	private Transition objTransition;
+	private TrailColorController trailColorController;
 	public Vector3 FlyTarget{get; set;}
 	public Vector3 TilePos{get; set;}
 	public CubeType AttachCubeType{get; set;}
@@ -16,8 +17,7 @@ public class ColorBombBlastFxObject :AbstractGameSFXObject
 	{
 		this.objTransition = sfxTransformObject.GetComponent<Transition>();
 
-		var trailColorController = sfxTransformObject.GetComponent<TrailColorController>();
-		trailColorController.SwitchColor((int)this.AttachCubeType);
+		this.trailColorController = sfxTransformObject.GetComponent<TrailColorController>();
 
 		this.SFXObject = sfxTransformObject;
 		this.IsPlayEffectTrigger = false;
@@ -26,6 +26,7 @@ public class ColorBombBlastFxObject :AbstractGameSFXObject
 
 	public override void PlaySFX ()
 	{
+		this.trailColorController.SwitchColor((int)this.AttachCubeType);
 		float scale = GUIManager.inst.GetScaleForCurrentTranstform();
 		float dist = MathUtils.GetDistanceBetweenPosition(this.TilePos, this.FlyTarget);
 		
