@@ -311,7 +311,7 @@ public class DailyQuestManager
     /// </summary>
     public static void SetPlayerData(PlayerData data)
     {
-        if (data.Quests != null && data.Quests.Count > 0)
+        if (data.Quests != null && data.Quests.Count >= MAX_QUEST_NUMBER)
         {
             playerData.Quests = data.Quests;
             InitialDailyQuestUser();
