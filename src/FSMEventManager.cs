@@ -27,8 +27,8 @@ public class FSMEventManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Registers every FSM on the object. Calling this twice adds duplicates, and each duplicate
-	/// then receives every event again.
+	/// Registers every FSM on the object. Calling this twice adds no duplicates, so each FSM
+	/// receives every event once.
 	/// </summary>
 	public void RegisterFSM(GameObject obj)
 	{
@@ -42,7 +42,10 @@ public class FSMEventManager : MonoBehaviour
 	
 	public void RegisterFSM(PlayMakerFSM fsm)
 	{
-		fsms.Add(fsm);
+		if (!fsms.Contains(fsm))
+		{
+			fsms.Add(fsm);
+		}
 	}
 	
 	public void UnregisterFSM(GameObject obj)
@@ -57,7 +60,7 @@ public class FSMEventManager : MonoBehaviour
 	
 	public void UnregisterFSM(PlayMakerFSM fsm)
 	{
-		// Removes only one entry per call, so a duplicate registration stays in the list.
+		// Removes only one entry per call; registration keeps at most one entry per FSM.
 		fsms.Remove(fsm);
 	}
 	
