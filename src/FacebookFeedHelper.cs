@@ -277,7 +277,10 @@ public class FacebookFeedHelper
 		// The parsed Content-Length is never used; any response that did not throw counts as
 		// existing, even with zero length.
 		if (tmpResponse != null) 
+		{
 			long.TryParse(tmpResponse.Headers.Get("Content-Length"), out tmpLength); 
+			tmpResponse.Close();
+		}
 		return true;
 	}
 
