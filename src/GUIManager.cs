@@ -244,15 +244,15 @@ public class GUIManager : MonoBehaviour
 			}
 			else if(selectedLevelData.targetNumber.Count == 2)
 			{
-				// With two drop targets, ob1 shows the sprite of targetType[1] and ob2 the sprite
-				// of targetType[0]. The text, animator and particle lists are still added in ob1,
+				// With two drop targets, ob1 shows the sprite of targetType[0] and ob2 the sprite
+				// of targetType[1]. The text, animator and particle lists are still added in ob1,
 				// ob2 order.
 				ob1.localPosition = new Vector3(this.Objective2Pos[0].x, this.Objective2Pos[0].y, olz);
 				ob2.localPosition = new Vector3(this.Objective2Pos[1].x, this.Objective2Pos[1].y, olz);
 				sprite = ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
-				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[1]));
-				sprite = ob2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[0]));
+				sprite = ob2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[1]));
 				targetText.Add(ob1.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
 				targetText.Add(ob2.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
 				
@@ -461,7 +461,7 @@ public class GUIManager : MonoBehaviour
 	}
 	/// <summary>
 	/// Writes an item's icon and state into a slot and records it in itemsInSlots. The charge
-	/// readout is then refreshed from slot 0, so slot 0 must already hold a Stick.
+	/// readout is then refreshed from slot 0 when that slot holds a Stick.
 	/// </summary>
 	void SetItemToSlot( int slotIndex, Inventory.Item item )
 	{
@@ -473,7 +473,7 @@ public class GUIManager : MonoBehaviour
 
 		//  in case SetLockedSlot has been called
 		Transform lockTr = itemSlotButtons[slotIndex].transform.Find("Anim/Sprite/Locked");
-		lockTr.gameObject.SetActive(true);
+		lockTr.gameObject.SetActive(false);
 
 		if (item.IsRechargable)
 		{
@@ -486,7 +486,7 @@ public class GUIManager : MonoBehaviour
 		itemsInSlots[slotIndex] = item;
 		if(ChargePriceText!=null)
 		{
-			if(itemsInSlots!=null)
+			if(itemsInSlots!=null && itemsInSlots[0]!=null)
 			{
 				// Slot 0 is reserved for the stick, which is why it is cast to Stick here.
 				ChargePriceText.Text = ((Stick)itemsInSlots[0]).RequiredChargesToActivate.ToString();
@@ -662,7 +662,8 @@ public class GUIManager : MonoBehaviour
 		}
 
 		// This reads slot 0 as a Stick after the slots are filled.
-		ChargePanel.SetStatusPanel(((Stick)itemsInSlots[0]).RequiredChargesToActivate);
+		if( itemsInSlots[0] != null )
+			ChargePanel.SetStatusPanel(((Stick)itemsInSlots[0]).RequiredChargesToActivate);
 
 		// -- setup highlight anim
 		setupHighLightAnim();
