@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Xml;
+using System.Globalization;
 using GameScenes.Data.Board;
 using GameScenes.Utils.GameObject;
 
@@ -99,7 +100,7 @@ namespace GameScenes.Utils.Board
 
                 if (xmlDoc.ChildNodes[1]["BombSpawnMultiple"] != null)
                 {
-                    boardData.BombSpawnMultiple = System.Convert.ToSingle(xmlDoc.ChildNodes[1]["BombSpawnMultiple"].InnerXml);
+                    boardData.BombSpawnMultiple = System.Convert.ToSingle(xmlDoc.ChildNodes[1]["BombSpawnMultiple"].InnerXml, CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -281,8 +282,8 @@ namespace GameScenes.Utils.Board
         } // ConvertDropCubeChanceToList()
 
         /// <summary>
-        /// Each child's text is parsed as a float in the current culture, so a decimal comma or
-        /// point depends on the device locale.
+        /// Each child's text is parsed as a float in the invariant culture, so a decimal point
+        /// is expected whatever the device locale.
         /// </summary>
         private static List<float> ConvertTimeBombChangeToList(XmlElement nodeList)
         {
@@ -291,7 +292,7 @@ namespace GameScenes.Utils.Board
             {
                 foreach (XmlElement node in nodeList.ChildNodes)
                 {
-                    timeBombChange.Add(Convert.ToSingle(node.InnerText));
+                    timeBombChange.Add(Convert.ToSingle(node.InnerText, CultureInfo.InvariantCulture));
                 }
             }
             return timeBombChange;
