@@ -187,9 +187,8 @@ namespace GameScenes.Utils.Board
                         if (newMoveLimitation == -1)
                             break;
                         GUIManager.inst.ShowGoldIdolBoosterIcon();
-                        // The gold idol sets the limit to exactly 3, replacing the level's own
-                        // value rather than adding to it.
-                        newMoveLimitation = 3;
+                        // The gold idol adds 3 moves to the level's own limit.
+                        newMoveLimitation += 3;
 
                         break;
 
@@ -291,9 +290,9 @@ namespace GameScenes.Utils.Board
                             if (GameSceneManager.inst.CurrentLevelData.targetType[i] ==
                                      TALRORALevelData.TARGET_TYPE.TargetTile1)
                             {
-                                // The jelly check assigns rather than combines, so a cleared jelly
-                                // target overwrites a false set by an earlier target in the list.
-                                ret = JellyCount <= 0;
+                                // The jelly check combines with earlier targets, so a false set by
+                                // an earlier target in the list is kept.
+                                ret = ret && JellyCount <= 0;
                             }
                             else if (GameTarget[i] < GameSceneManager.inst.CurrentLevelData.targetNumber[i])
                             {
