@@ -273,11 +273,10 @@ namespace GameScenes.Utils.Board
 			comboData.count = matchCount;
 			combinationList.Add (comboData);
 
-			// The loops start at the combo's own coordinates but stop at matchCount rather than
-			// the start plus matchCount, so which tiles get marked depends on where the square
-			// begins.
-			for (int i = comboData.y; i < matchCount; i++) {
-				for (int j = comboData.x; j < matchCount; j++) {
+			// The loops start at the combo's own coordinates and stop at the start plus
+			// matchCount, so the square's own tiles get marked.
+			for (int i = comboData.y; i < comboData.y + matchCount; i++) {
+				for (int j = comboData.x; j < comboData.x + matchCount; j++) {
 					processedTiles.Add (gameBoard [j, i]);
 				}
 			}
@@ -523,7 +522,7 @@ namespace GameScenes.Utils.Board
 					if (tile.GetCubeData (TileLayer.Mid) != null || tile.GetCubeData (TileLayer.Top) != null) {
 						// The outer test also passes on a top-only tile, where the mid cube is
 						// null.
-						if (!CubeManager.IsObjectiveCube (tile.GetCubeData (TileLayer.Mid).Type)) {
+						if (tile.GetCubeData (TileLayer.Mid) == null || !CubeManager.IsObjectiveCube (tile.GetCubeData (TileLayer.Mid).Type)) {
 							BoosterManager.inst.UseBooster (BoosterManager.inst.CurrentActiveIngameBooster.BoosterType, (bool purchaseSuccessful) => {
 								if (purchaseSuccessful) {
 									currentBooster = new DestroyObjectBooster (checkIsBoosterAnimationIsDone,
@@ -543,7 +542,7 @@ namespace GameScenes.Utils.Board
 					break;
 				case BoosterTypeDef.RemoveColorCube:
 					if (tile.GetCubeData (TileLayer.Mid) != null || tile.GetCubeData (TileLayer.Top) != null) {
-						if (!CubeManager.IsObjectiveCube (tile.GetCubeData (TileLayer.Mid).Type)) {
+						if (tile.GetCubeData (TileLayer.Mid) != null && !CubeManager.IsObjectiveCube (tile.GetCubeData (TileLayer.Mid).Type)) {
 
 							if (tile.GetCubeData (TileLayer.Mid) != null && 
 								!CubeManager.inst.cubeConfigList [tile.GetCubeData(TileLayer.Mid).Type].IsMovable ||
