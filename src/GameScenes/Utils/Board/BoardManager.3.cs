@@ -307,9 +307,8 @@ namespace GameScenes.Utils.Board
                 else if (layer == TileLayer.Bottom)
                 {
                     // The Bottom layer is not destroyed here; it only queues a bomb sequence for
-                    // the tile, and this reads the Mid cube's type, so a Bottom hit expects a Mid
-                    // cube to be present.
-                    CheckTileBombSequence(tile, (int)(tile.GetCubeData(TileLayer.Mid).Type));
+                    // the tile, coloured by the Mid cube's type, or -1 when no Mid cube is left.
+                    CheckTileBombSequence(tile, tile.GetCubeData(TileLayer.Mid) != null ? (int)(tile.GetCubeData(TileLayer.Mid).Type) : -1);
 
                     BombSequencePool = TempBombSequencePool;
 
