@@ -907,7 +907,10 @@ namespace GameScenes.Utils.Board
 			ClearItemValidTileData();
 			foreach (GameTile<GenericBoardTileData> gameTile in gameBoard.AllTilesByRow())
             {				
-				gameTile.UserData.TileSceneObject.GetComponent<BorderTileRender>().ResetValidTargetBorder();
+				if (gameTile.UserData.TileSceneObject != null)
+				{
+					gameTile.UserData.TileSceneObject.GetComponent<BorderTileRender>().ResetValidTargetBorder();
+				}
 			}
 		}
 
