@@ -517,8 +517,8 @@ namespace GameScenes.Utils.Board {
                         sequence.TileRaduisList.Add(null);
                         sequence.IsThisCombineSequence = true;
                         if (i != 0) {
-                            Vector2 tilePosition1 = sequence.TileList[i - 1].PositionInBoard;
-                            Vector2 tilePosition2 = sequence.TileList[i].PositionInBoard;
+                            Vector2 tilePosition1 = combineData.TileList[i - 1].PositionInBoard;
+                            Vector2 tilePosition2 = tile.PositionInBoard;
                             GenericWall wall = WallManager.GetWallInBetweenPosition(tilePosition1, tilePosition2);
                             sequence.WallList.Add(new List<GenericWall> { wall });
                         } else {
