@@ -329,9 +329,9 @@ namespace GameScenes.Utils.Board
                             if (mainCubeType != -1)
                             {
                                 // The matched colour is the Mid cube type of the bomb tile itself,
-                                // not mainCubeType. mainCubeType only decides whether the bomb
-                                // goes off.
-                                int currentType = (int)tile.GetCubeData(TileLayer.Mid).Type;
+                                // or mainCubeType when the tile has no Mid cube. mainCubeType also
+                                // decides whether the bomb goes off.
+                                int currentType = midCube != null ? (int)midCube.Type : mainCubeType;
                                 // Walks the board row by row, so the same-colour tiles go off in
                                 // row order.
                                 foreach (GameTile<GameScenes.Data.Board.GenericBoardTileData> tileInfo in gameBoard.AllTilesByRow())
