@@ -26,6 +26,10 @@ namespace GameScenes.Utils.Board
                 }
             }
 
+            if (currentBombSequence == null) {
+                return;
+            }
+
             for (int i = 0; i < currentBombSequence.TileList.Count; i ++) {
                 GenericBoardTileData bombedTile = currentBombSequence.TileList [i];
                 if (!(bombedTile is NormalBoardTile)) {
