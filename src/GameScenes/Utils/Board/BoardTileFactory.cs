@@ -104,9 +104,9 @@ namespace GameScenes.Utils.Board
 
 
             var possibleRandomCubeList = new List<CubeType>();
-            // This local Random hides the shared static one and is seeded per call, so calls made
-            // close together can produce the same sequence.
-            var rand = new System.Random();
+            // This local refers to the shared static Random, so calls made close together draw
+            // from one sequence.
+            var rand = BoardTileFactory.rand;
             foreach (BoardData.CubeChance cubeChance in cubeChanceList) {
               for (var i = 0; i < cubeChance.GenerateChance; ++i) {
                 possibleRandomCubeList.Add((CubeType)cubeChance.Type);
@@ -230,7 +230,7 @@ namespace GameScenes.Utils.Board
 
 
             var possibleRandomCubeList = new List<CubeType>();
-            var rand = new System.Random();
+            var rand = BoardTileFactory.rand;
             foreach (BoardData.CubeChance cubeChance in cubeChanceList) {
               for (var i = 0; i < cubeChance.GenerateChance; ++i) {
                 possibleRandomCubeList.Add((CubeType)cubeChance.Type);
