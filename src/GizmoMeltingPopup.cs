@@ -59,7 +59,7 @@ public class GizmoMeltingPopup : BasePopup_uGUI
     public override void Activate()
     {
         base.Activate();
-        waitingToClose = false;
+        waitingToClose = true;
         Transform itemGrpTrans = transform.Find("RootContainer/FurnaceGrp/Furnace/itemGrp");
         int itemCount = itemGrpTrans.childCount;
         itemSprites.Clear();
@@ -105,7 +105,7 @@ public class GizmoMeltingPopup : BasePopup_uGUI
     private void Update()
     {
         // Once the target is reached, FinishSmelt runs a single time; waitingToClose stays true
-        // until the next Activate.
+        // until the melt button is next pressed.
         if (currentGoldProgress >= targetGoldProgress)
         {
             if (!waitingToClose) FinishSmelt();
@@ -214,6 +214,7 @@ public class GizmoMeltingPopup : BasePopup_uGUI
         meltButton.GetComponent<Animator>().SetTrigger("Hide");
         closeButton.GetComponent<Animator>().SetTrigger("Hide");
         animator.SetTrigger("StartMelt");
+        waitingToClose = false;
 
         if (onMeltDelegate != null)
         {
