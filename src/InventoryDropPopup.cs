@@ -15,8 +15,10 @@ public class InventoryDropPopup : BaseConfirmationPopup
     public void AddIitems(List<Inventory.Item> items)
     {
         var containerObj = transform.Find("RootContainer/SlotContainer");
-        // Old slots are detached rather than destroyed, so they remain in the scene without a
-        // parent.
+        // Old slots are destroyed and detached so they no longer count as children of the
+        // container.
+        foreach (Transform child in containerObj)
+            Destroy(child.gameObject);
         containerObj.DetachChildren();
 
         foreach (var item in items)
