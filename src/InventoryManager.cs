@@ -108,7 +108,7 @@ public class InventoryManager : MonoBehaviour {
 
   public Inventory ShopInventory {
     get {
-      return playerInventory;
+      return shopInventory;
     }
   }
 
@@ -1797,6 +1797,9 @@ public class InventoryManager : MonoBehaviour {
 
   private void UpdateChargeIndicator() {
     foreach (var item in itemsLookup) {
+      if (!(item.Value is Stick)) {
+        continue;
+      }
       if (item.Value == lastSelectedStick) {
         inventoryController.SetItemInfo(
           lastSelectedStick.IconSprite,
@@ -1805,8 +1808,8 @@ public class InventoryManager : MonoBehaviour {
           lastSelectedStick.LongDescription,
           ((Stick) lastSelectedStick).RequiredChargesToActivate);
       }
-      // Casts every lookup entry to Stick, so this must run only while the stick tab is populated.
-      // Update checks selectedTab before calling it.
+      // Entries that are not sticks are skipped, since the lookup can still hold another tab's
+      // items while the stick tab waits to populate. Update checks selectedTab before calling it.
       inventoryController.ShowCharge(item.Key, true, ((Stick) item.Value).RequiredChargesToActivate);
     }
   }
