@@ -261,8 +261,9 @@ public class InventoryPopup : BasePopup_uGUI
 
 		for(int ii = 0; ii < maximumCount; ii++)
 		{
-			Transform itemSlot = GetActiveChild(ExceedSpawner, ii);
-			itemSlot.DetachChildren();
+			Transform itemSlot = GetActiveChild(ExceedSpawner, 0);
+			if(itemSlot == null)
+				break;
 			itemSlot.SetParent(InventorySpawner);
 
 			SetToggleColorTheme(itemSlot, InventorySpawner);
