@@ -166,9 +166,8 @@ public class LevelSelect : BaseScene
             return;
         }
         
-        // The C key wipes every PlayerPrefs entry in any build, because this check sits before the
-        // debug-build return.
-        if (Input.GetKey(KeyCode.C))
+        // The C key wipes every PlayerPrefs entry, but only in debug builds.
+        if (Debug.isDebugBuild && Input.GetKey(KeyCode.C))
         {
             PlayerPrefs.DeleteAll();
             PlayerPrefs.Save();
@@ -242,7 +241,10 @@ public class LevelSelect : BaseScene
                     if (UserProgress.IsGateLevel(levelId))
                     {
                         ButtonWithStar crntLv = findNodeButton(levelId);
-                        OnClickLevelNode(crntLv);
+                        if (crntLv != null)
+                        {
+                            OnClickLevelNode(crntLv);
+                        }
                     }
                     else
                     {
@@ -849,7 +851,10 @@ public class LevelSelect : BaseScene
     /// </summary>
     private IEnumerator MoveAvatarToNextLevel()
     {
-        prevLevel.SetStarSprite(0);
+        if (prevLevel != null)
+        {
+            prevLevel.SetStarSprite(0);
+        }
         // && binds tighter than ||, so this waits while a blocking popup is up, or while the
         // first-of-day quest prompt is still pending.
         while (PopupManager_uGUI.inst.IsBlockingPopupActive() ||
@@ -870,7 +875,7 @@ public class LevelSelect : BaseScene
         FocusToObject(userIndicator.transform, false, movingTime: 2f);
         FocusToObject(currentLevel.transform, true, movingTime: (IndicatorMovingTime / 2));
         
-        if (PPLSDK.IsLoggedIn)
+        if (PPLSDK.IsLoggedIn && prevLevel != null)
         {
             List<FriendProgress> friendList = FriendProgressHandler.GetInstance().Controller.GetFriendProgress(prevLevel.NodeId, prevLevel.NodeId, null);
             if (friendList != null && friendList.Count > 0)
@@ -894,7 +899,14 @@ public class LevelSelect : BaseScene
         
         AudioManager.inst.PlaySound(SFXSource.LEVEL_SELECT_AVATAR_TRANSITION);
         float moveTime = alterEgo.MoveAlterEgo(currentLevel.name, true);
-        userIndicator.GetComponent<UserIndPath>().Move(prevLevel.name, currentLevel.name, IndicatorMovingTime);        
+        if (prevLevel != null)
+        {
+            userIndicator.GetComponent<UserIndPath>().Move(prevLevel.name, currentLevel.name, IndicatorMovingTime);
+        }
+        else
+        {
+            AnimationDriver.SetupMovingSprite(userIndicator.GetComponent<Transition>(), pos, IndicatorMovingTime);
+        }
         
         //MOVING HAS FINISHED. TIME TO UNLOCK
         yield return new WaitForSeconds(IndicatorMovingTime);
