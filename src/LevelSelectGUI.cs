@@ -102,7 +102,10 @@ public class LevelSelectGUI : MonoBehaviour
             JungleMiniLoader miniLoader = SceneManager.inst.GetMiniloader();
             // With the quest system unlocked, the daily popup is spawned only once the loading
             // overlay is removed, so it does not show beneath the loader.
-            miniLoader.OnRemoveCallback += spawnAchievementDailyPopup;
+            if (miniLoader != null)
+            {
+                miniLoader.OnRemoveCallback += spawnAchievementDailyPopup;
+            }
         }
 
         // hide debug btn on release build
