@@ -20,6 +20,7 @@ public class MoveMe : Element
 	private Vector2 startPoint;
 	
 	private List<FriendSlot> friendSlotList = new List<FriendSlot>();
+	private List<Transform> separatorList = new List<Transform>();
 
 	public override void Initialize()
 	{
@@ -229,6 +230,7 @@ public class MoveMe : Element
         {
             Transform st = (Transform)Instantiate(SeparatorPerfab, Vector3.zero, Quaternion.identity);
             st.parent = parent;
+            separatorList.Add(st);
             st.localScale = Vector3.one;
             // The separator sits 130 units past the previous slot's position, in the extra 70-unit
             // space between the two slots.
@@ -339,6 +341,13 @@ public class MoveMe : Element
 		}
 		
 		friendSlotList.Clear();
+
+		for (int i = 0; i < separatorList.Count; i ++)
+		{
+			Destroy(separatorList[i].gameObject);
+		}
+
+		separatorList.Clear();
 	}
 	
 	/// <summary>
