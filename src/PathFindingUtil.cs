@@ -372,6 +372,11 @@ public class PathFindingUtil
                             {
                                 if (checkTile != originTile)
                                 {
+                                    GenericBoardTileData previousTile = returnList.Count > 0 ? returnList[returnList.Count - 1] : originTile;
+                                    if (WallManager.GetWallInBetweenPosition(previousTile.PositionInBoard, checkTile.PositionInBoard) != null)
+                                    {
+                                        return returnList;
+                                    }
                                     returnList.Add(checkTile);
                                 }
                             }
@@ -396,6 +401,11 @@ public class PathFindingUtil
                             {
                                 if (checkTile != originTile)
                                 {
+                                    GenericBoardTileData previousTile = returnList.Count > 0 ? returnList[returnList.Count - 1] : originTile;
+                                    if (WallManager.GetWallInBetweenPosition(previousTile.PositionInBoard, checkTile.PositionInBoard) != null)
+                                    {
+                                        return returnList;
+                                    }
                                     returnList.Add(checkTile);
                                 }
                             }
@@ -420,6 +430,11 @@ public class PathFindingUtil
                             {
                                 if (checkTile != originTile)
                                 {
+                                    GenericBoardTileData previousTile = returnList.Count > 0 ? returnList[returnList.Count - 1] : originTile;
+                                    if (WallManager.GetWallInBetweenPosition(previousTile.PositionInBoard, checkTile.PositionInBoard) != null)
+                                    {
+                                        return returnList;
+                                    }
                                     returnList.Add(checkTile);
                                 }
                             }
@@ -444,6 +459,11 @@ public class PathFindingUtil
                             {
                                 if (checkTile != originTile)
                                 {
+                                    GenericBoardTileData previousTile = returnList.Count > 0 ? returnList[returnList.Count - 1] : originTile;
+                                    if (WallManager.GetWallInBetweenPosition(previousTile.PositionInBoard, checkTile.PositionInBoard) != null)
+                                    {
+                                        return returnList;
+                                    }
                                     returnList.Add(checkTile);
                                 }
                             }
