@@ -31,9 +31,9 @@ public class PinkStickFlow : ItemFlowSelectOneTile
 
         GenericBoardTileData	tileData    = selectedTile.UserData;
         GenericCube				cube        = tileData.GetCubeData(TileLayer.Mid);
-        // cube is assumed to be non-null here. A minion found only in the top or bottom layer
+        // cube may be null here. A minion found only in the top or bottom layer
         // would give a null mid cube.
-        if (cube.Type == CubeType.ShadowMinionBlocker)
+        if (cube != null && cube.Type == CubeType.ShadowMinionBlocker)
         {
             ShadowMinionBehaviour   mSBhv = cube.SceneObject.GetComponent<ShadowMinionBehaviour>();
             // The die animation starts at the moment of resolution, before the effect lands.
