@@ -138,7 +138,7 @@ public class PopupInSceneManager : MessageHandler
 			}
 			else
 			{
-				popups[popups.Count-1].DidBecomeActive();
+				popups[0].DidBecomeActive();
 			}
 
 			//Reset popup status
