@@ -209,7 +209,7 @@ public class PopupManager_uGUI : MonoBehaviour
 	public bool IsPopupActive(string popup){
 		
 		var p = GetPopup(popup);
-		return p.gameObject.activeInHierarchy;
+		return p != null && p.gameObject.activeInHierarchy;
 	}
 	
 }
