@@ -49,8 +49,9 @@ public class SelectedBriefBoosterData
         LevelID = level;
         // Clears and refills, so the stored list is a separate list from the one passed in and
         // keeps the same list object.
+        var copy = new List<BoosterTypeDef>(BoosterList);
         SelectedBoosterList.Clear();
-        SelectedBoosterList.AddRange(BoosterList);
+        SelectedBoosterList.AddRange(copy);
     }
 }
 public class SelectedBriefBoosterDatas
