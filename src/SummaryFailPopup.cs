@@ -198,7 +198,7 @@ public class SummaryFailPopup : SnapCenterPopup {
 			return false;
 		}
 
-		// Input is ignored while a login is in progress; LoginSuccess then runs Start again.
+		// Input is ignored while a login is in progress; LoginSuccess then refreshes the friend panel.
 		if(LoginHelper.GetInstance().IsLoggingIn())
 		{
 			return false;
@@ -234,8 +234,12 @@ public class SummaryFailPopup : SnapCenterPopup {
 
 	public void LoginSuccess(string param)
 	{
-		// This reruns all of Start, so the failure statistics are sent a second time.
-		Start();
+		// Refresh only the friend panel for the logged-in player; the rest of Start already ran.
+		if(friendPanel != null)
+		{
+			TALRORALevelData levelData = (TALRORALevelData)LevelDataManager.GetSelectedLevelData();
+			friendPanel.SetLevelId(levelData.id);
+		}
 	}
 
 	public void LoginFail(string message)
