@@ -41,7 +41,7 @@ public class SummaryWinPopup : SnapCenterPopup
 	private StuffDescriptionPopup stuffDescPopup;
 
 	/// <summary>
-	/// Also re-run by LoginSucccess, so every event below is sent again on each call.
+	/// Runs once when the popup opens; LoginSucccess only refreshes the friend panel.
 	/// </summary>
 	public override void Start()
 	{
@@ -362,7 +362,10 @@ public class SummaryWinPopup : SnapCenterPopup
 	}
 
 	public void LoginSucccess(string param) {
-		Start();
+		if (friendPanel != null)
+		{
+			friendPanel.SetLevelId (LevelDataManager.GetSelectedLevelData().id);
+		}
 	}
 
 	IEnumerator WaitToShowHighScoreBadge(float delay)
