@@ -10,8 +10,7 @@ public class SunTimer : MonoBehaviour
 	[SerializeField] private bool gainChargeMidday = true;
 	[SerializeField] private bool gainChargeMidnight = true;
 	/// <summary>
-	/// The step field is not read here. degreePerStep is never assigned in this class, so it stays
-	/// 0 unless something else sets it.
+	/// The step field sets how many steps make one full turn; degreePerStep is derived from it.
 	/// </summary>
 	[SerializeField] private int step;
 	[SerializeField] private LevelSelectGUI lvl;
@@ -53,7 +52,8 @@ public class SunTimer : MonoBehaviour
 		
 		TimeCycle %= 360;
 		
-		// With degreePerStep at 0 this division gives infinity.
+		// Each step spans degreePerStep degrees of the dial.
+		degreePerStep = 360f / step;
 		currentStep = Mathf.FloorToInt(TimeCycle / degreePerStep);
 		
 		if (oldStep != currentStep)
