@@ -151,7 +151,7 @@ namespace TALLANOR
                 }
 
                 // Start game boosters always show the info icon after the intro animation.
-                bool isStartGame = BoosterManager.inst.GetBooster(this.BoosterType).UsageType == BoosterUsageTypeDef.StartGame;
+                bool isStartGame = BoosterManager.inst.GetBooster(this.BoosterType) != null && BoosterManager.inst.GetBooster(this.BoosterType).UsageType == BoosterUsageTypeDef.StartGame;
 
                 if(isStartGame)
                 {
@@ -328,11 +328,11 @@ namespace TALLANOR
 			{
 				Debug.Log ("ButtonBooster Press: " + this.BoosterType.ToString ());
 
-				if(boosterData.UsageType == BoosterUsageTypeDef.InGame)
+				if(boosterData != null && boosterData.UsageType == BoosterUsageTypeDef.InGame)
 				{
 					BoosterManager.inst.SetSelectedInGameBooster(this.BoosterType);
 				}
-				else if(boosterData.UsageType == BoosterUsageTypeDef.StartGame)
+				else if(boosterData != null && boosterData.UsageType == BoosterUsageTypeDef.StartGame)
 				{
 					BoosterManager.inst.SetSelectedStartGameBooster(this.BoosterType);
 				}
