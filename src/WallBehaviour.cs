@@ -41,8 +41,8 @@ public class WallBehaviour : MonoBehaviour {
 			foreach ( SpriteRenderer renderer in spriteRenderer )
 			{
 				renderer.gameObject.SetActive(true);
-				// The colour is set to opaque black.
-				Color newColor = new Color(0,0,0,1);
+				// The colour is set to opaque white.
+				Color newColor = new Color(1,1,1,1);
 				renderer.color = newColor;
 			}
 		}

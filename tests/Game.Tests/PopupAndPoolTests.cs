@@ -34,13 +34,13 @@ public class PopupAndPoolTests
 			Transform wall = pool.Spawn(prefab.transform, Vector3.zero, Quaternion.identity);
 			Host.Step();
 			SpriteRenderer sprite = wall.GetComponentInChildren<SpriteRenderer>();
-			sprite.color = Color.white;
+			sprite.color = Color.clear;
 			sprite.gameObject.SetActive(false);
 			wall.GetComponentInChildren<Animator>().transform.localScale = Vector3.one;
 
 			pool.Despawn(wall);
 
-			Assert.Equal(new Color(0, 0, 0, 1), sprite.color);
+			Assert.Equal(new Color(1, 1, 1, 1), sprite.color);
 			Assert.True(sprite.gameObject.activeSelf);
 			Assert.Equal(new Vector3(2.5f, 2.5f, 1), wall.GetComponentInChildren<Animator>(true).transform.localScale);
 		}
