@@ -598,10 +598,15 @@ using Object = UnityEngine.Object;
         public static void DestroyAllWallInDestroyList(DespawnWallData despawnWall)
         {
 
+            HashSet<GenericWall> handledWalls = new HashSet<GenericWall>();
             foreach (Vector2 originPos in destroyWallList.Keys)
             {
                 foreach (GenericWall wallData in destroyWallList[originPos])
                 {
+                    if (!handledWalls.Add(wallData))
+                    {
+                        continue;
+                    }
                     int x;
                     int y;
                     int refCount;
