@@ -127,11 +127,11 @@ public class WorldTransitionPopup : SnapCenterPopup
 		// follows its child count.
 		ProcessSelectionGrpDistribution (selectedMap-1, false);
 
-		for (int i=1; i != selectedMap; i++) {
+		for (int i=1; i < selectedMap; i++) {
 			ProcessSelectionGrpDistribution (i-1, false);
 		}
 
-		for (int i=totalMap; i != selectedMap; i--) {
+		for (int i=totalMap; i > selectedMap; i--) {
 			ProcessSelectionGrpDistribution (i-1, false);
 		}
 
