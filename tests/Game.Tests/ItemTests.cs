@@ -133,6 +133,7 @@ public class ItemTests
 			Enter(9);
 			Assert.Equal(15f, GameSceneManager.GameConstraint);
 
+			Assert.False(GUIManager.inst.transform.Find("BottomGUI/Anim/ItemGrp/Slot1/Anim/Sprite/Locked").gameObject.activeSelf);
 			Command("click " + Slots + "Slot1");
 			Command("wait 1");
 			Command("click " + ConsumeConfirmation + "ConfirmButton/Button");
@@ -398,6 +399,34 @@ public class ItemTests
 			{
 				Assert.Null(Minion());
 			}
+		}
+	}
+
+	/// <summary>
+	/// Level 6 asks for 12 Sapphires and its jelly: the Violet Stick, tapped on each of the three
+	/// jelly tiles, clears the jelly under it, and the level is not won while Sapphires are missing.
+	/// </summary>
+	[Fact]
+	public void TheVioletStickClearsTheJellyUnderItAndJellyAloneDoesNotWinAGoalOfTwo()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Equip("VioletStick");
+			Enter(6);
+			Assert.Equal(3, Board.JellyCount);
+			foreach (Vector2 jelly in new[] { new Vector2(3, 5), new Vector2(2, 6), new Vector2(4, 6) })
+			{
+				int left = Board.JellyCount;
+				Command("click " + Slots + "Slot0");
+				Command("wait 1");
+				Tap(jelly);
+				Settle();
+				Assert.Equal(left - 1, Board.JellyCount);
+			}
+
+			Assert.True(GameSceneManager.GameTarget[0] < 12);
+			Assert.False(Board.ObjectiveCleared());
+			Assert.Equal(Match3Flow.GameState.WaitForUserInput, Board.GetCurrentGameState());
 		}
 	}
 

@@ -93,6 +93,30 @@ public class MapTests
 		}
 	}
 
+	[Fact]
+	public void TheBriefOfAScoreLevelShowsTheScoreToReach()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			Command("click Map/Chapter1/Level1");
+			Host.Run(2.5f);
+			Assert.Equal("1,000", Shown<BriefPopup>().objectiveText.GetComponent<TextCtrl>().Text);
+		}
+	}
+
+	/// <summary>In a release build the C key on the map is no debug wipe: the player's settings stay.</summary>
+	[Fact]
+	public void TheCKeyOnTheMapKeepsThePlayersSettings()
+	{
+		using (TestGame game = TestGame.Boot())
+		{
+			GameSetting.SetSwitch(GameSettingSwtichType.Music, false);
+			Host.Key(KeyCode.C);
+			Host.Run(0.5f);
+			Assert.False(GameSetting.GetSwtich(GameSettingSwtichType.Music));
+		}
+	}
+
 	/// <summary>
 	/// With the map reached past the seventh level (the level-unlocked equip slots open), opens the
 	/// first level's brief and buys its last item slot, the one sold for gold.
