@@ -104,9 +104,6 @@ namespace GameScenes.Utils.Board
 
 
             var possibleRandomCubeList = new List<CubeType>();
-            // This local refers to the shared static Random, so calls made close together draw
-            // from one sequence.
-            var rand = BoardTileFactory.rand;
             foreach (BoardData.CubeChance cubeChance in cubeChanceList) {
               for (var i = 0; i < cubeChance.GenerateChance; ++i) {
                 possibleRandomCubeList.Add((CubeType)cubeChance.Type);
@@ -230,7 +227,6 @@ namespace GameScenes.Utils.Board
 
 
             var possibleRandomCubeList = new List<CubeType>();
-            var rand = BoardTileFactory.rand;
             foreach (BoardData.CubeChance cubeChance in cubeChanceList) {
               for (var i = 0; i < cubeChance.GenerateChance; ++i) {
                 possibleRandomCubeList.Add((CubeType)cubeChance.Type);
