@@ -385,13 +385,13 @@ public abstract class AbstractGameObject : BaseCube
         switch (state)
         {
         case ObjectState.Selection:
-            AudioManager.inst.PlaySound(3004);
+            AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeSelect);
             break;
         case ObjectState.Switch:
-            AudioManager.inst.PlaySound(3006);
+            AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeSwitch);
             break;
         case ObjectState.Move:
-            AudioManager.inst.PlaySound(3006);
+            AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeSwitch);
             break;
         }
     }

@@ -15,20 +15,20 @@ public class BonusMessagePopup : BasePopup {
         node = transform.FindChild("Anim");
         // Overwrites any value set in the Inspector, so the popup always shows for 5 seconds.
         ShowTime = 5f;
-        AudioManager.inst.PlaySound(3035);
+        AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.BonusIn);
         
         StartCoroutine(TerminateMeSelf());
     }
 
     public override void Init(string param)
     {
-        AudioManager.inst.PlaySound(3035);
+        AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.BonusIn);
     }
 
     IEnumerator TerminateMeSelf()
     {
         yield return new WaitForSeconds(ShowTime);        
-        AudioManager.inst.PlaySound(3036);
+        AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.BonusOut);
         PopupInSceneManager.inst.DespawnPopup(this);
 
     }
@@ -37,7 +37,7 @@ public class BonusMessagePopup : BasePopup {
     {
         toDestroy = true;
         base.DespawnPopup();        
-        AudioManager.inst.PlaySound(3036);
+        AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.BonusOut);
     }
 
     public override bool IsFinishedDestroy()

@@ -591,28 +591,28 @@ public class BoosterManager : MonoBehaviour
         switch (type)
         {
             case BoosterTypeDef.DestroyObject:
-                AudioManager.inst.PlaySound(4001);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.GameBoosterSelectDestroyObject);
                 break;
             case BoosterTypeDef.NoTimeLimitation:
-                AudioManager.inst.PlaySound(4003);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.GameBoosterSelectNoTimeLimitation);
                 break;
             case BoosterTypeDef.RemoveColorCube:
-                AudioManager.inst.PlaySound(4004);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.GameBoosterSelectRemoveColorCube);
                 break;
             case BoosterTypeDef.ShuffleBoard:
-                AudioManager.inst.PlaySound(4002);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.GameBoosterSelectShuffleBoard);
                 break;
             case BoosterTypeDef.StunBoss:
-                AudioManager.inst.PlaySound(4005);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.GameBoosterSelectStunBoss);
                 break;
             case BoosterTypeDef.Random_Surround_Tilebombs:
-                AudioManager.inst.PlaySound(4016);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.BriefBoosterSelectRandomSurroundTilebombs);
                 break;
             case BoosterTypeDef.Random_Color_Tilebombs:
-                AudioManager.inst.PlaySound(4018);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.BriefBoosterSelectRandomColorTilebombs);
                 break;
             case BoosterTypeDef.Random_Line_Tilebombs:
-                AudioManager.inst.PlaySound(4017);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.BriefBoosterSelectRandomLineTilebombs);
                 break;
         }
     }
@@ -622,28 +622,28 @@ public class BoosterManager : MonoBehaviour
         switch (type)
         {
             case BoosterTypeDef.DestroyObject:
-                AudioManager.inst.PlaySound(4006);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.GameBoosterDeselectDestroyObject);
                 break;
             case BoosterTypeDef.NoTimeLimitation:
-                AudioManager.inst.PlaySound(4008);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.GameBoosterDeselectNoTimeLimitation);
                 break;
             case BoosterTypeDef.RemoveColorCube:
-                AudioManager.inst.PlaySound(4009);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.GameBoosterDeselectRemoveColorCube);
                 break;
             case BoosterTypeDef.ShuffleBoard:
-                AudioManager.inst.PlaySound(4007);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.GameBoosterDeselectShuffleBoard);
                 break;
             case BoosterTypeDef.StunBoss:
-                AudioManager.inst.PlaySound(4010);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.GameBoosterDeselectStunBoss);
                 break;
             case BoosterTypeDef.Random_Surround_Tilebombs:
-                AudioManager.inst.PlaySound(4019);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.BriefBoosterDeselectRandomSurroundTilebombs);
                 break;
             case BoosterTypeDef.Random_Color_Tilebombs:
-                AudioManager.inst.PlaySound(4021);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.BriefBoosterDeselectRandomColorTilebombs);
                 break;
             case BoosterTypeDef.Random_Line_Tilebombs:
-                AudioManager.inst.PlaySound(4020);
+                AudioManager.inst.PlaySound((int)BOOSTER_SOUNDS.BriefBoosterDeselectRandomLineTilebombs);
                 break;
         }
     }

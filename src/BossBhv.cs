@@ -103,7 +103,7 @@ public class BossBhv : MonoBehaviour
         animator.SetTrigger ( "Win" );
         if ( isPlayBossWinSFX == false )
         {
-            AudioManager.inst.PlaySound ( 5001 ); // Boss Win
+            AudioManager.inst.PlaySound ( (int)BOSS_SOUNDS.BossWin ); // Boss Win
             isPlayBossWinSFX = true;
         }
     }
@@ -182,7 +182,7 @@ public class BossBhv : MonoBehaviour
             // it down and then sets isAttackDone.
             postAttackInputDelay = 0.5f;
 
-            AudioManager.inst.PlaySound ( 5006 ); // Boss Attack
+            AudioManager.inst.PlaySound ( (int)BOSS_SOUNDS.BossAttack ); // Boss Attack
         }
     }
 
@@ -195,7 +195,7 @@ public class BossBhv : MonoBehaviour
         {
             readyToAttack = true;
             animator.SetTrigger ( "ReadyAttack" );
-            AudioManager.inst.PlaySound ( 5005 ); // Boss LookAround
+            AudioManager.inst.PlaySound ( (int)BOSS_SOUNDS.BossReadyToAttack ); // Boss LookAround
         }
     }
 
@@ -214,7 +214,7 @@ public class BossBhv : MonoBehaviour
         }
         
         animator.SetTrigger ( "Damaged" );
-        AudioManager.inst.PlaySound ( 5004 ); // Boss Damaged
+        AudioManager.inst.PlaySound ( (int)BOSS_SOUNDS.BossDamaged ); // Boss Damaged
         // Being hit clears didAttacked. If the counter is still 0, another attack is possible this
         // turn.
         didAttacked = false;
@@ -243,7 +243,7 @@ public class BossBhv : MonoBehaviour
 
             if ( isPlayPlayerWinSFX == false )
             {
-                AudioManager.inst.PlaySound ( 5003 ); // Player Win
+                AudioManager.inst.PlaySound ( (int)BOSS_SOUNDS.BossDefeated ); // Player Win
                 isPlayPlayerWinSFX = true;
             }
         }
@@ -256,7 +256,7 @@ public class BossBhv : MonoBehaviour
         {
             // The per-point damage sound plays on every update that leaves HP above 0.01,
             // including the clamp at 0, where HP stays at 99.
-            AudioManager.inst.PlaySound ( 5007 ); // Boss damage each point
+            AudioManager.inst.PlaySound ( (int)BOSS_SOUNDS.BossIdle ); // Boss damage each point
         }
        
     }

@@ -74,13 +74,13 @@ public class BriefMessagePopup : BasePopup {
 
     public override void Init(string param)
     {
-        AudioManager.inst.PlaySound(1005);
+        AudioManager.inst.PlaySound((int)COMMON_SOUNDS.MainPopUpIn);
     }
         
     public override void DespawnPopup()
     {
         base.DespawnPopup();
-        AudioManager.inst.PlaySound(1006);
+        AudioManager.inst.PlaySound((int)COMMON_SOUNDS.MainPopUpOut);
     }
 
     /// <summary>

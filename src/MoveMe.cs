@@ -24,7 +24,7 @@ public class MoveMe : Element
 
 	public override void Initialize()
 	{
-		AudioManager.inst.PlaySound(1007, 0.0f);
+		AudioManager.inst.PlaySound((int)COMMON_SOUNDS.FriendSliderIn, 0.0f);
 		base.Initialize();
 	}
 

@@ -366,7 +366,7 @@ public class OptionInGamePopup : BasePopup
     {
         failConfirmationPopup.Deactivate();
         PopupInSceneManager.inst.DespawnPopup(this, false, false);
-        AudioManager.inst.PlaySound(1006);
+        AudioManager.inst.PlaySound((int)COMMON_SOUNDS.MainPopUpOut);
         GameScenes.GameSceneManager.inst.Resume();
     }
 }

@@ -128,7 +128,7 @@ public class ShopConfirmPopup : SnapCenterPopup
         if (ButtonClose != null && ButtonClose.ProcessInput(pressed, hold, released, ray))
 		{
 			PopupInSceneManager.inst.DespawnPopup(this, false, false);
-			AudioManager.inst.PlaySound(1006);
+			AudioManager.inst.PlaySound((int)COMMON_SOUNDS.MainPopUpOut);
 			return true;
 		}
 
@@ -164,6 +164,6 @@ public class ShopConfirmPopup : SnapCenterPopup
     public override void DespawnPopup()
     {
         base.DespawnPopup();
-        AudioManager.inst.PlaySound(1004);
+        AudioManager.inst.PlaySound((int)COMMON_SOUNDS.SidePanelOut);
     }
 }

@@ -32,7 +32,7 @@ public class ShopPopup : SnapCenterPopup
     {
         base.Start();
         UpdateBoosterDataAndGui();
-        AudioManager.inst.PlaySound(2008);
+        AudioManager.inst.PlaySound((int)ADVENTURE_SOUNDS.PermaShopEntry);
     }
 	
 	public override void Init(string param)
@@ -87,7 +87,7 @@ public class ShopPopup : SnapCenterPopup
     {
         base.DespawnPopup();
         LevelSelectGUI.GetInstance().UpdateMaxHeartNumber();
-        AudioManager.inst.PlaySound(2009);
+        AudioManager.inst.PlaySound((int)ADVENTURE_SOUNDS.PermaShopExit);
     }
 
     //Setup sprite to each booster button.

@@ -774,9 +774,9 @@ namespace GameScenes.Utils.Board
 				// Sound 3007 is played when more than 3 cubes land in one check, and sound 3008
 				// otherwise.
 				if (collectCount>3)
-					AudioManager.inst.PlaySound(3007, 0f);
+					AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeBump, 0f);
 				else
-					AudioManager.inst.PlaySound(3008, 0f);
+					AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeBumpMulti, 0f);
 			}
 			// Except also removes duplicate entries, so a cube added twice appears once at most
 			// afterwards.

@@ -372,7 +372,7 @@ namespace GameScenes.Utils.Board {
                         "Level" + GameSceneManager.inst.CurrentLevelData.id + "GamePlay", PathList.Last().TileName);
                 }
 
-                AudioManager.inst.PlaySound(3005, 0f);
+                AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeDeselect, 0f);
             }
 
             // The finished path is kept in _previousPathList; this list was reset when the piece
@@ -645,7 +645,7 @@ namespace GameScenes.Utils.Board {
 
         private void generateBombToTile(CombinePatternData pattern) {
             CubeManager.inst.SpawnCubeInTile(pattern.BombType, pattern.TileBombOrigin);
-            AudioManager.inst.PlaySound(3024, 0f);
+            AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.TilebombPlaySpawn, 0f);
             LevelStatUtil.AddCount((int)pattern.BombType);
             CollectiveManager.SendEventMessage(CollectiveEventDefinition.EventDataType.CreatedBombOnLevelBeforeJewelBlast, GameSceneManager.inst.CurrentLevelData.id.ToString(), 1, false, true);
         }

@@ -508,7 +508,7 @@ namespace GameScenes.Utils.Board
 									isBoosterFXStillInPlayList,
 									this);
 								this.isBoosterTrigger = true;
-								AudioManager.inst.PlaySound (4012, 0f);
+								AudioManager.inst.PlaySound ((int)BOOSTER_SOUNDS.GameBoosterExecuteShuffleBoard, 0f);
 								ReleaseDragMouse (false);
 								returnResult = true;
 							} else {
@@ -529,7 +529,7 @@ namespace GameScenes.Utils.Board
 										playDestroyObjectBoosterAnimation,
 										BoosterManager.inst.BoosterTargetBoardPosition);
 									this.isBoosterTrigger = true;
-									AudioManager.inst.PlaySound (4011, 0f);
+									AudioManager.inst.PlaySound ((int)BOOSTER_SOUNDS.GameBoosterExecuteDestroyObject, 0f);
 									ReleaseDragMouse (false);
 									returnResult = true;
 								} else {
@@ -559,7 +559,7 @@ namespace GameScenes.Utils.Board
 										tile.GetCubeData (TileLayer.Mid).Type,
 										this);
 									this.isBoosterTrigger = true;
-									AudioManager.inst.PlaySound (4014, 0f);
+									AudioManager.inst.PlaySound ((int)BOOSTER_SOUNDS.GameBoosterExecuteRemoveColorCube, 0f);
 									ReleaseDragMouse (false);
 									returnResult = true;
 								} else {
@@ -577,7 +577,7 @@ namespace GameScenes.Utils.Board
 							this.isBoosterTrigger = true;
 							GUIManager.inst.ShowFreezeTimeBar (true);
 							activateNoTimeLimitBooster ();
-			                AudioManager.inst.PlaySound (4013, 0f);
+			                AudioManager.inst.PlaySound ((int)BOOSTER_SOUNDS.GameBoosterExecuteNoTimeLimitation, 0f);
 			                returnResult = true;
 							// The trigger flag is set and then cleared at once, because freezing
 							// moves needs no target and must not block further input.
@@ -644,7 +644,7 @@ namespace GameScenes.Utils.Board
 									BoosterManager.inst.BoosterTargetBoardPosition,
 									_lastHoldTileForSwapBooster.PositionInBoard);
 								this.isBoosterTrigger = true;
-								AudioManager.inst.PlaySound (4011, 0f);
+								AudioManager.inst.PlaySound ((int)BOOSTER_SOUNDS.GameBoosterExecuteDestroyObject, 0f);
 								ReleaseDragMouse (false);
 								returnResult = true;
 							} else {

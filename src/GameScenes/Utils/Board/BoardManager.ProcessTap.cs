@@ -237,7 +237,7 @@ namespace GameScenes.Utils.Board
                         break;
                     }
                 }
-                AudioManager.inst.PlaySound(3039);
+                AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeShatter);
         }
         
         private void playBombEffect(GenericBoardTileData tile, TileLayer layer, bool canPlayColorStreakFx) {
@@ -656,7 +656,7 @@ namespace GameScenes.Utils.Board
             if (!currentSequence.IsPlayEffectTileDone) {
                 currentSequence.IsPlayEffectTileDone = true;
                 if (currentSequence.Type == CubeType.CrossColor) {
-                    AudioManager.inst.PlaySound(3028);
+                    AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.TileblastCross);
                 }
             }
 

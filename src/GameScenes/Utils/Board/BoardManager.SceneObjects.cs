@@ -520,48 +520,48 @@ namespace GameScenes.Utils.Board
 			switch (target)
 			{
 				case TALRORALevelData.TARGET_TYPE.StandardBlocker1:
-					AudioManager.inst.PlaySound(3022);
+					AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.ObstacleCollected);
 					break;
 				default:
 					if (target == TALRORALevelData.TARGET_TYPE.Emerald)
 					{
-						AudioManager.inst.PlaySound(3021);
+						AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeCollected);
 						break;
 					}
 
 					if (target == TALRORALevelData.TARGET_TYPE.Amethyst)
 					{
-						AudioManager.inst.PlaySound(3021);
+						AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeCollected);
 						break;
 					}
 
 					if (target == TALRORALevelData.TARGET_TYPE.Heart)
 					{
-						AudioManager.inst.PlaySound(3021);
+						AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeCollected);
 						break;
 					}
 
 					if (target == TALRORALevelData.TARGET_TYPE.Ruby)
 					{
-						AudioManager.inst.PlaySound(3021);
+						AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeCollected);
 						break;
 					}
 
 					if (target == TALRORALevelData.TARGET_TYPE.Sapphire)
 					{
-						AudioManager.inst.PlaySound(3021);
+						AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeCollected);
 						break;
 					}
 
 					if (target == TALRORALevelData.TARGET_TYPE.Star)
 					{
-						AudioManager.inst.PlaySound(3021);
+						AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeCollected);
 						break;
 					}
 
 					if (target == TALRORALevelData.TARGET_TYPE.Topaz)
 					{
-						AudioManager.inst.PlaySound(3021);
+						AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeCollected);
 						break;
 					}
 

@@ -53,7 +53,7 @@ namespace GameScenes.Utils.Board
 					int x = (int)boardPos.x;
 					int y = (int) boardPos.y;
 					GameScenes.Data.Board.GenericBoardTileData tmpTile = boardData.TileList[y][x];
-					AudioManager.inst.PlaySound(3025, 0);
+					AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.TilebombCompensationSpawn, 0);
 					yield return new WaitForSeconds(moveCompensationDelayTime);
 					CubeManager.inst.SpawnCubeInTile(bombType, tmpTile);
 					randdomIndex.RemoveAt(0);
@@ -348,7 +348,7 @@ namespace GameScenes.Utils.Board
 				this._revertPathLine = new List<GenericBoardTileData>();
 				if (hasReachedMoveLimitation)
 				{
-					AudioManager.inst.PlaySound(3012, 0);
+					AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubePlaceInvalid, 0);
 					// This aliases PathList rather than copying it, so the Reverse also reverses
 					// PathList in place.
 					this._revertPathLine = this.PathList;
@@ -359,7 +359,7 @@ namespace GameScenes.Utils.Board
 				else
 				{
 					this.SpendMove();
-					AudioManager.inst.PlaySound(3011, 0);
+					AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubePlaceValid, 0);
 					LevelStatUtil.AddMoveRangeStat(this.PathList.Count);
 				}
 			}
@@ -367,11 +367,11 @@ namespace GameScenes.Utils.Board
 			{
                 if (hasReachedMoveLimitation)
                 {
-                    AudioManager.inst.PlaySound(3010, 0);
+                    AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeDropInvalid, 0);
                 }
                 else
                 {
-                    AudioManager.inst.PlaySound(3012, 0);
+                    AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubePlaceInvalid, 0);
                 }
 				this._revertPathLine = this.PathList;
 				this._revertPathLine.Reverse(0, this._revertPathLine.Count);
@@ -906,7 +906,7 @@ namespace GameScenes.Utils.Board
 				
 				targetCube.ResetValue();
 				CubeManager.inst.DeSpawnCube(targetCube);
-				AudioManager.inst.PlaySound(3039, 0);
+				AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.CubeShatter, 0);
 				targetCube = null;
 				tile.SetCubeData(layer, targetCube);
 					
@@ -922,7 +922,7 @@ namespace GameScenes.Utils.Board
 				CubeManager.inst.SpawnCubeInTile(cubeType, tile);
 				if (CubeManager.IsStandardBlocker(cubeType))
 				{
-					AudioManager.inst.PlaySound(3041, 0);
+					AudioManager.inst.PlaySound((int)GAMEPLAY_SOUNDS.StandardBlockerReduced, 0);
 				}
 				
 				GenericCube tmpMidCube = tile.GetCubeData(TileLayer.Mid);
