@@ -94,9 +94,9 @@ public class DebugPopup : SnapSidePopup
             // Closing sends the same message as the heart refill below.
             MessageData data = new MessageData();
 
-            data.To = 4;
-            data.From = 6;
-            data.EventType = 1;
+            data.To = MessageDefinition.GAMESCENE_MANAGER;
+            data.From = MessageDefinition.POPUP_MANAGER;
+            data.EventType = (int)GameSceneEventType.Resume;
             SceneManager.inst.PushMessageData(data);
 
             return true;
@@ -131,9 +131,9 @@ public class DebugPopup : SnapSidePopup
 
             MessageData data = new MessageData();
 
-            data.To = 4;
-            data.From = 4;
-            data.EventType = 4;
+            data.To = MessageDefinition.GAMESCENE_MANAGER;
+            data.From = MessageDefinition.GAMESCENE_MANAGER;
+            data.EventType = (int)GameSceneEventType.Win;
             SceneManager.inst.PushMessageData(data);
 
         }
@@ -146,9 +146,9 @@ public class DebugPopup : SnapSidePopup
 
             MessageData data = new MessageData();
 
-            data.To = 4;
-            data.From = 4;
-            data.EventType = 4;
+            data.To = MessageDefinition.GAMESCENE_MANAGER;
+            data.From = MessageDefinition.GAMESCENE_MANAGER;
+            data.EventType = (int)GameSceneEventType.Win;
             SceneManager.inst.PushMessageData(data);
 
             return true;
@@ -161,9 +161,9 @@ public class DebugPopup : SnapSidePopup
 
             MessageData data = new MessageData();
 
-            data.To = 4;
-            data.From = 4;
-            data.EventType = 4;
+            data.To = MessageDefinition.GAMESCENE_MANAGER;
+            data.From = MessageDefinition.GAMESCENE_MANAGER;
+            data.EventType = (int)GameSceneEventType.Win;
             SceneManager.inst.PushMessageData(data);
 
             return true;
@@ -174,10 +174,10 @@ public class DebugPopup : SnapSidePopup
 
             MessageData data = new MessageData();
 
-            data.To = 4;
-            data.From = 4;
+            data.To = MessageDefinition.GAMESCENE_MANAGER;
+            data.From = MessageDefinition.GAMESCENE_MANAGER;
             // The fail path pushes event 5 instead of event 4 and leaves the score as it is.
-            data.EventType = 5;
+            data.EventType = (int)GameSceneEventType.Lose;
             SceneManager.inst.PushMessageData(data);
 
             return true;
@@ -193,9 +193,9 @@ public class DebugPopup : SnapSidePopup
 
             MessageData data = new MessageData();
 
-            data.To = 4;
-            data.From = 6;
-            data.EventType = 1;
+            data.To = MessageDefinition.GAMESCENE_MANAGER;
+            data.From = MessageDefinition.POPUP_MANAGER;
+            data.EventType = (int)GameSceneEventType.Resume;
             SceneManager.inst.PushMessageData(data);
 
             return true;

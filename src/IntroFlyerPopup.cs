@@ -79,8 +79,8 @@ public class IntroFlyerPopup : SnapCenterPopup
         // the flights to finish.
         MessageData m = new MessageData()
         {
-            To = 4,
-            From = 6,
+            To = MessageDefinition.GAMESCENE_MANAGER,
+            From = MessageDefinition.POPUP_MANAGER,
             EventType = (int)MessageEvent.GAME_INTRO_FINISHED
         };
         SceneManager.inst.PushMessageData(m);

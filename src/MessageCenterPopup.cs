@@ -277,8 +277,8 @@ public class MessageCenterPopup : SnapCenterPopup
         {
             MessageData m = new MessageData()
             {
-                To = 5,
-                From = 6,
+                To = MessageDefinition.LEVELSELECT_MANAGER,
+                From = MessageDefinition.POPUP_MANAGER,
                 EventType = (int)MessageEvent.INFORM_GIFT_RECEIVED
             };
             SceneManager.inst.PushMessageData(m);
@@ -289,8 +289,8 @@ public class MessageCenterPopup : SnapCenterPopup
     {
         MessageData messageData = new MessageData()
         {
-            To = 5,
-            From = 6,
+            To = MessageDefinition.LEVELSELECT_MANAGER,
+            From = MessageDefinition.POPUP_MANAGER,
             EventType = (int)MessageEvent.CLOSE_MESSAGE_CENTER
         };
         SceneManager.inst.PushMessageData(messageData);

@@ -121,7 +121,7 @@ public class OptionInGamePopup : BasePopup
             // The close message goes to destination 4 from 6 before the scene state is switched
             // back. Returning true stops any other button from handling the same tap.
             PopupInSceneManager.inst.DespawnPopup(this, false, false);
-            MessageData msg = new MessageData() { To = 4, From = 6, EventType = (int)SceneEvent.Close };
+            MessageData msg = new MessageData() { To = MessageDefinition.GAMESCENE_MANAGER, From = MessageDefinition.POPUP_MANAGER, EventType = (int)SceneEvent.Close };
 
             SceneManager.inst.PushMessageData(msg);
             
@@ -151,7 +151,7 @@ public class OptionInGamePopup : BasePopup
         if (buttonQuit != null && buttonQuit.ProcessInput(pressed, hold, released, ray))
         {
             PopupInSceneManager.inst.DespawnPopup(this, false, false);
-            MessageData msg = new MessageData() { To = 4, From = 6, EventType = (int)SceneEvent.QuitMGSToLevelSelect };
+            MessageData msg = new MessageData() { To = MessageDefinition.GAMESCENE_MANAGER, From = MessageDefinition.POPUP_MANAGER, EventType = (int)SceneEvent.QuitMGSToLevelSelect };
             SceneManager.inst.PushMessageData(msg);
 
             SceneStateManager.SwitchToPreviousScene();

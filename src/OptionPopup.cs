@@ -75,7 +75,7 @@ public class OptionPopup : BasePopup
         if (buttonClose != null && buttonClose.ProcessInput(pressed, hold, released, ray))
         {
             PopupInSceneManager.inst.DespawnPopup(this, false, false);
-            MessageData msg = new MessageData() { To = 4, From = 6, EventType = (int)SceneEvent.Close };
+            MessageData msg = new MessageData() { To = MessageDefinition.GAMESCENE_MANAGER, From = MessageDefinition.POPUP_MANAGER, EventType = (int)SceneEvent.Close };
             SceneManager.inst.PushMessageData(msg);
             SceneStateManager.SwitchToPreviousScene();
             return true;

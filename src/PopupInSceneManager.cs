@@ -125,14 +125,14 @@ public class PopupInSceneManager : MessageHandler
 		foreach (BasePopup popup in desPopups)
 		{
 			popups.Remove(popup);
-			// When the last popup closes, a message goes from handler 6 to handler 5; otherwise
+			// When the last popup closes, the map is told to show its GUI; otherwise
 			// the new top is reactivated.
 			if (popups.Count == 0)
 			{
 				MessageData data = new MessageData();
-				data.EventType = 0;
-				data.From = 6;
-				data.To = 5;
+				data.EventType = MessageDataDef.SHOW_GUI_IN_MAP;
+				data.From = MessageDefinition.POPUP_MANAGER;
+				data.To = MessageDefinition.LEVELSELECT_MANAGER;
 				
 				SceneManager.inst.PushMessageData(data);
 			}
@@ -397,7 +397,7 @@ public class PopupInSceneManager : MessageHandler
 	{
 		// Only messages addressed to handler 6 are handled: 0 spawns, 2 spawns with a shadow, 3
 		// closes all.
-		if (data.To == 6)
+		if (data.To == MessageDefinition.POPUP_MANAGER)
 		{
 			switch(data.EventType)
 			{
