@@ -18,7 +18,7 @@ namespace GameScenes.Utils.Board
 	{
 		private void ReplaceBeachBall()
 		{
-			int num = 0;
+			int objectiveCubeCount = 0;
 			foreach (GameTile<GenericBoardTileData> gameTile in gameBoard.AllTilesByRow())
 			{
 				GenericBoardTileData userData = gameTile.UserData;
@@ -26,7 +26,7 @@ namespace GameScenes.Utils.Board
 					continue;
 
 				if (userData.GetCubeData(TileLayer.Mid) != null && CubeManager.IsObjectiveCube(userData.GetCubeData(TileLayer.Mid).Type))
-					num++;
+					objectiveCubeCount++;
 			}
 
 			if (GameSceneManager.inst.CurrentLevelData.objective != TALRORALevelData.OBJECTIVE.DropToBottom || !GameSceneManager.inst.CurrentLevelData.IsHasDropTargetObject())
@@ -127,12 +127,10 @@ namespace GameScenes.Utils.Board
 
 			foreach (MessageData messageData in outputMessageList)
 			{
-				if (messageData.EventType == 0)
+				if (messageData.EventType == (int)GenericPortal.PortalEventType.WarpOut)
 				{
 					List<object> data = messageData.Data;
-					var charge = data[0].ToString();
 					var portalId = Convert.ToInt32(data[1]);
-					var position = (Vector2)data[2];
 					var cubeType = (CubeType)(int)data[3];
 
 					// The cube is sent only when the portal has an exit and WarpCubeOut succeeds.
@@ -183,7 +181,7 @@ namespace GameScenes.Utils.Board
 
 					switch (messageData.EventType)
 					{
-						case 0:
+						case (int)GenericCube.CubeEventType.DirectDestroyCube:
 							if (cubeData.IsStandardBlockerTile())
 							{
 								playCubeBreakEffect(tile);
@@ -205,22 +203,22 @@ namespace GameScenes.Utils.Board
 
 			if (userData.GetCubeData(TileLayer.Mid) != null && userData.GetCubeData(TileLayer.Mid).SceneObject != null)
 			{
-				int index1 = (int)gameTile.X;
-				float num = 742f;
+				int column = (int)gameTile.X;
+				float showBelowY = 742f;
 
 				// A column whose drop point is -1 keeps the default height of 742. A portal tile
 				// uses its own height plus 40, so a cube coming out of a portal shows up right
 				// away. The sprite is only switched on here, never off.
-				if (cubeDropPointDictionary[index1] != -1)
+				if (cubeDropPointDictionary[column] != -1)
 				{
-					int index2 = cubeDropPointDictionary[index1];
-					num = (int)boardData.TileList[index2][index1].PositionInScene.y + (int)(AbstractGameObject.TILE_HEIGHT * 0.88f);
+					int dropRow = cubeDropPointDictionary[column];
+					showBelowY = (int)boardData.TileList[dropRow][column].PositionInScene.y + (int)(AbstractGameObject.TILE_HEIGHT * 0.88f);
 				}
 
 				if (userData.PortalData != null)
-					num = userData.PositionInScene.y + 40f;
+					showBelowY = userData.PositionInScene.y + 40f;
 
-				if (userData.GetCubeData(TileLayer.Mid).SceneObject.localPosition.y <= num && userData.GetCubeData(TileLayer.Mid).CubeSprite != null)
+				if (userData.GetCubeData(TileLayer.Mid).SceneObject.localPosition.y <= showBelowY && userData.GetCubeData(TileLayer.Mid).CubeSprite != null)
 					userData.GetCubeData(TileLayer.Mid).CubeSprite.renderer.enabled = true;
 			}
 		}
@@ -230,7 +228,7 @@ namespace GameScenes.Utils.Board
 			if (boardData == null)
 				return;
 
-			int num = 0;
+			int jellyTileCount = 0;
 			foreach (GameTile<GenericBoardTileData> gameTile in gameBoard.AllTilesByColumnFromBottom())
 			{
 				if (!(gameTile.UserData is NormalBoardTile))
@@ -240,14 +238,14 @@ namespace GameScenes.Utils.Board
 
 				if (userData.GetCubeData(TileLayer.Bottom) != null &&
 				    (userData.GetCubeData(TileLayer.Bottom).Type == CubeType.TargetTile2 || userData.GetCubeData(TileLayer.Bottom).Type == CubeType.TargetTile1))
-					num++;
+					jellyTileCount++;
 			}
 
 			if (GameSceneManager.inst.CurrentLevelData.objective == TALRORALevelData.OBJECTIVE.DestroyGel || GameSceneManager.inst.CurrentLevelData.objective == TALRORALevelData.OBJECTIVE.DropToBottom || GameSceneManager.inst.CurrentLevelData.objective == TALRORALevelData.OBJECTIVE.Multiple)
 			{
 				// FreeJellyCount is subtracted and the result is clamped to 0. JellyMaxCount is
 				// raised to the raw count only when JellyCount goes above it.
-				JellyCount = num - FreeJellyCount;
+				JellyCount = jellyTileCount - FreeJellyCount;
 
 				if (JellyCount < 0)
 					JellyCount = 0;
@@ -255,7 +253,7 @@ namespace GameScenes.Utils.Board
 				if (JellyCount <= JellyMaxCount)
 					return;
 
-				JellyMaxCount = num;
+				JellyMaxCount = jellyTileCount;
 			}
 		}
 
@@ -271,19 +269,19 @@ namespace GameScenes.Utils.Board
 				fingerPool.transform.localScale = Vector3.one;
 			}
 
-			var vector3 = new Vector3(0f, 0f, FingerIndicator.position.z);
-			fingerIndicator.SetupSceneObject(fingerPool.Spawn(FingerIndicator, vector3, Quaternion.identity).transform);
+			var fingerPosition = new Vector3(0f, 0f, FingerIndicator.position.z);
+			fingerIndicator.SetupSceneObject(fingerPool.Spawn(FingerIndicator, fingerPosition, Quaternion.identity).transform);
 		}
 
 		private void GenerateBoardTranformInScene()
 		{
-			var vector3_1 = new Vector3(0.625f, 0.625f, 1f);
-			Transform transform1 = UnityEngine.GameObject.Find("1_BoardTile").transform;
+			var tileScale = new Vector3(0.625f, 0.625f, 1f);
+			Transform boardTileLayer = UnityEngine.GameObject.Find("1_BoardTile").transform;
 
 			if (tilePool == null)
 			{
 				tilePool = PoolManager.Pools["TilePool"];
-				tilePool.transform.parent = transform1;
+				tilePool.transform.parent = boardTileLayer;
 				tilePool.transform.localScale = Vector3.one;
 			}
 
@@ -291,16 +289,14 @@ namespace GameScenes.Utils.Board
 			foreach (GameTile<GenericBoardTileData> gameTile in gameBoard.AllTilesByRow())
 			{
 				GenericBoardTileData userData = gameTile.UserData;
-				float x1 = userData.PositionInScene.x;
-				Vector3 positionInScene = userData.PositionInScene;
-				var vector3_2 = new Vector3(x1, positionInScene.y, -75f);
+				var maskPosition = new Vector3(userData.PositionInScene.x, userData.PositionInScene.y, -75f);
 				// Each tile gets a hidden mask sprite at z -75, and boardData.TotalCubeInBoard
 				// counts every tile, including non-normal ones.
-				Transform transform2 = tilePool.Spawn(TilePrefab[2], vector3_2, Quaternion.identity).transform;
-				transform2.localPosition = vector3_2;
-				transform2.localScale = new Vector3(vector3_1.x, vector3_1.y, 1f);
-				transform2.renderer.enabled = false;
-				userData.TileMaskSceneObject = transform2;
+				Transform mask = tilePool.Spawn(TilePrefab[2], maskPosition, Quaternion.identity).transform;
+				mask.localPosition = maskPosition;
+				mask.localScale = new Vector3(tileScale.x, tileScale.y, 1f);
+				mask.renderer.enabled = false;
+				userData.TileMaskSceneObject = mask;
 
 				boardData.TotalCubeInBoard++;
 
@@ -308,89 +304,71 @@ namespace GameScenes.Utils.Board
 				if (userData is NormalBoardTile)
 					ScanBoardBoundary((int)gameTile.X, (int)gameTile.Y);
 
-				float x2 = userData.PositionInScene.x;
-				Vector3 positionInScene1 = userData.PositionInScene;
-				var vector3_3 = new Vector3(x2, positionInScene1.y, 0.0f);
-				var list = new List<GenericBoardTileData>();
+				var tilePosition = new Vector3(userData.PositionInScene.x, userData.PositionInScene.y, 0.0f);
+				var surroundingTiles = new List<GenericBoardTileData>();
 
 				foreach (GameTile<GenericBoardTileData> gameTile2 in gameBoard.SurroundingTiles((int)userData.PositionInBoard.x, (int)userData.PositionInBoard.y))
-					list.Add(gameTile2.UserData);
+					surroundingTiles.Add(gameTile2.UserData);
 
 				if (userData is ObjectiveBoardTile)
 				{
-					Transform transform3 = tilePool.Spawn(TilePrefab[1], vector3_3, Quaternion.identity).transform;
-					transform3.localScale = vector3_1;
-					Vector3 vector3_4 = userData.PositionInScene;
-					float x3 = vector3_4.x;
-					vector3_4 = userData.PositionInScene;
-					double y = vector3_4.y;
-					vector3_3 = new Vector3(x3, (float)y, 20f);
-					transform3.localPosition = vector3_3;
-					userData.TileSceneObject = transform3;
-					transform3.GetComponent<BorderTileRender>().RenderBorder(userData, list);
+					Transform tileObject = tilePool.Spawn(TilePrefab[1], tilePosition, Quaternion.identity).transform;
+					tileObject.localScale = tileScale;
+					tilePosition = new Vector3(userData.PositionInScene.x, userData.PositionInScene.y, 20f);
+					tileObject.localPosition = tilePosition;
+					userData.TileSceneObject = tileObject;
+					tileObject.GetComponent<BorderTileRender>().RenderBorder(userData, surroundingTiles);
 
 					// The shade alternates by the parity of x + y. For example, (2,3) sums to 5,
 					// which is odd, so alpha is 0.7, and (2,2) gets 0.5.
 					if ((userData.PositionInBoard.x + (double)userData.PositionInBoard.y) % 2.0 == 0.0)
-						transform3.GetComponent<SpriteRenderer>().color = new Color(0.0f, 0.0f, 0.0f, 0.5f);
+						tileObject.GetComponent<SpriteRenderer>().color = new Color(0.0f, 0.0f, 0.0f, 0.5f);
 					else
-						transform3.GetComponent<SpriteRenderer>().color = new Color(0.0f, 0.0f, 0.0f, 0.7f);
+						tileObject.GetComponent<SpriteRenderer>().color = new Color(0.0f, 0.0f, 0.0f, 0.7f);
 				}
 				else if (!(userData is NormalBoardTile))
 				{
-					Transform transform3 = tilePool.Spawn(TilePrefab[0], vector3_3, Quaternion.identity).transform;
-					transform3.localScale = vector3_1;
-					Vector3 positionInScene2 = userData.PositionInScene;
-					float x3 = positionInScene2.x;
-					positionInScene2 = userData.PositionInScene;
-					double y = positionInScene2.y;
-					vector3_3 = new Vector3(x3, (float)y, 20f);
-					transform3.localPosition = vector3_3;
-					userData.TileSceneObject = transform3;
-					transform3.GetComponent<BorderTileRender>().RenderBorder(userData, list);
+					Transform tileObject = tilePool.Spawn(TilePrefab[0], tilePosition, Quaternion.identity).transform;
+					tileObject.localScale = tileScale;
+					tilePosition = new Vector3(userData.PositionInScene.x, userData.PositionInScene.y, 20f);
+					tileObject.localPosition = tilePosition;
+					userData.TileSceneObject = tileObject;
+					tileObject.GetComponent<BorderTileRender>().RenderBorder(userData, surroundingTiles);
 					// Non-normal tiles are drawn fully transparent but still get borders.
-					transform3.GetComponent<SpriteRenderer>().color = new Color(0.0f, 0.0f, 0.0f, 0.0f);
+					tileObject.GetComponent<SpriteRenderer>().color = new Color(0.0f, 0.0f, 0.0f, 0.0f);
 				}
 				else
 				{
-					Transform transform3 = tilePool.Spawn(TilePrefab[0], vector3_3, Quaternion.identity).transform;
-					transform3.localScale = vector3_1;
-					Vector3 positionInScene2 = userData.PositionInScene;
-					float x3 = positionInScene2.x;
-					positionInScene2 = userData.PositionInScene;
-					double y = positionInScene2.y;
-					vector3_3 = new Vector3(x3, (float)y, 20f);
-					transform3.localPosition = vector3_3;
-					userData.TileSceneObject = transform3;
-					transform3.GetComponent<BorderTileRender>().RenderBorder(userData, list);
+					Transform tileObject = tilePool.Spawn(TilePrefab[0], tilePosition, Quaternion.identity).transform;
+					tileObject.localScale = tileScale;
+					tilePosition = new Vector3(userData.PositionInScene.x, userData.PositionInScene.y, 20f);
+					tileObject.localPosition = tilePosition;
+					userData.TileSceneObject = tileObject;
+					tileObject.GetComponent<BorderTileRender>().RenderBorder(userData, surroundingTiles);
 
 					if ((userData.PositionInBoard.x + (double)userData.PositionInBoard.y) % 2.0 == 0.0)
-						transform3.GetComponent<SpriteRenderer>().color = new Color(0.0f, 0.0f, 0.0f, 0.5f);
+						tileObject.GetComponent<SpriteRenderer>().color = new Color(0.0f, 0.0f, 0.0f, 0.5f);
 					else
-						transform3.GetComponent<SpriteRenderer>().color = new Color(0.0f, 0.0f, 0.0f, 0.7f);
+						tileObject.GetComponent<SpriteRenderer>().color = new Color(0.0f, 0.0f, 0.0f, 0.7f);
 				}
 
 				if (userData.PortalData != null)
 				{
-					Vector3 positionInScene2 = userData.PositionInScene;
-					var x3 = positionInScene2.x;
-					positionInScene2 = userData.PositionInScene;
-					double y = positionInScene2.y;
-					vector3_3 = new Vector3(x3, (float)y, -55f);
+					tilePosition = new Vector3(userData.PositionInScene.x, userData.PositionInScene.y, -55f);
 					// PortalIn uses PortalPrefab[0]. Every other portal uses PortalPrefab[1].
-					Transform transform3 = !(userData.PortalData is PortalIn) ? tilePool.Spawn(PortalPrefab[1], vector3_3, Quaternion.identity).transform : tilePool.Spawn(PortalPrefab[0], vector3_3, Quaternion.identity).transform;
-					transform3.localScale = vector3_1;
-					transform3.localPosition = vector3_3;
-					userData.PortalData.SceneObject = transform3;
+					Transform tileObject = !(userData.PortalData is PortalIn) ? tilePool.Spawn(PortalPrefab[1], tilePosition, Quaternion.identity).transform : tilePool.Spawn(PortalPrefab[0], tilePosition, Quaternion.identity).transform;
+					tileObject.localScale = tileScale;
+					tileObject.localPosition = tilePosition;
+					userData.PortalData.SceneObject = tileObject;
 				}
 			}
 
 			// Centering must run after the loop, once every boundary has been scanned.
 			CenterBoard(topBoundary, bottomBoundary, leftBoundary, rightBoundary);
 			isInitTile = true;
-			transform1.localScale = new Vector3(shareScale, shareScale, 1f);
-			transform1.localPosition = new Vector3(offsetX, offsetY, 20f);
-			transform1.position = new Vector3(transform1.position.x, transform1.position.y, boardTileZPos);
+			boardTileLayer.localScale = new Vector3(shareScale, shareScale, 1f);
+			boardTileLayer.localPosition = new Vector3(offsetX, offsetY, 20f);
+			boardTileLayer.position = new Vector3(boardTileLayer.position.x, boardTileLayer.position.y, boardTileZPos);
 		}
 
 		private bool hasPortalOut(NormalBoardTile tile)
@@ -412,17 +390,17 @@ namespace GameScenes.Utils.Board
 		{
 			Debug.Log("GenerateAllCubeTranformInScene");
 			UnityEngine.Random.seed = DateTime.Now.Second;
-			Transform transform1 = UnityEngine.GameObject.Find("3_Cubes").transform;
-			Transform transform2 = UnityEngine.GameObject.Find("4_Bombs").transform;
-			Transform transform3 = UnityEngine.GameObject.Find("6_Consequence").transform;
+			Transform cubeLayer = UnityEngine.GameObject.Find("3_Cubes").transform;
+			Transform bombLayer = UnityEngine.GameObject.Find("4_Bombs").transform;
+			Transform consequenceLayer = UnityEngine.GameObject.Find("6_Consequence").transform;
 			isInitCube = true;
-			transform2.localScale = new Vector3(shareScale, shareScale, 1f);
-			transform1.localScale = new Vector3(shareScale, shareScale, 1f);
-			transform1.localPosition = new Vector3(offsetX, offsetY, 20f);
-			transform1.position = new Vector3(transform1.position.x, transform1.position.y, cubeZPos);
-			transform3.localScale = new Vector3(shareScale, shareScale, 1f);
-			transform3.localPosition = new Vector3(offsetX, offsetY, -10f);
-			transform3.position = new Vector3(transform3.position.x, transform3.position.y, consequenceZPos);
+			bombLayer.localScale = new Vector3(shareScale, shareScale, 1f);
+			cubeLayer.localScale = new Vector3(shareScale, shareScale, 1f);
+			cubeLayer.localPosition = new Vector3(offsetX, offsetY, 20f);
+			cubeLayer.position = new Vector3(cubeLayer.position.x, cubeLayer.position.y, cubeZPos);
+			consequenceLayer.localScale = new Vector3(shareScale, shareScale, 1f);
+			consequenceLayer.localPosition = new Vector3(offsetX, offsetY, -10f);
+			consequenceLayer.position = new Vector3(consequenceLayer.position.x, consequenceLayer.position.y, consequenceZPos);
 		}
 
 		private IEnumerator ReachButtomObject(GenericCube cube, string typeName)
@@ -451,7 +429,7 @@ namespace GameScenes.Utils.Board
 			{
 				// Normal and beacon cubes map to a target by name. Enum.Parse throws if
 				// TARGET_TYPE has no member with the same name.
-				TALRORALevelData.TARGET_TYPE target = (TALRORALevelData.TARGET_TYPE)(int)Enum.Parse(typeof(TALRORALevelData.TARGET_TYPE), type.ToString());
+				TALRORALevelData.TARGET_TYPE target = (TALRORALevelData.TARGET_TYPE)Enum.Parse(typeof(TALRORALevelData.TARGET_TYPE), type.ToString());
 				return ProcessTargetCube(target, value);
 			}
 
@@ -598,50 +576,50 @@ namespace GameScenes.Utils.Board
 		/// </summary>
 		private bool handlePortalWarpInMessage(MessageData message)
 		{
-			var position1 = (Vector2)message.Data[0];
+			var exitPosition = (Vector2)message.Data[0];
 			var portalId = Convert.ToInt32(message.Data[2]);
-			var x = (int)position1.x;
-			var y = (int)position1.y;
-			var baseBoardTile = (NormalBoardTile)boardData.TileList[y][x];
-			var cubeData = baseBoardTile.GetCubeData(TileLayer.Mid);
+			var x = (int)exitPosition.x;
+			var y = (int)exitPosition.y;
+			var exitTile = (NormalBoardTile)boardData.TileList[y][x];
+			var cubeData = exitTile.GetCubeData(TileLayer.Mid);
 
 			if (cubeData != null || !PortalManager.GetPortalInPosition(portalId).HasValue)
 				return true;
 
-			Vector2 position2 = PortalManager.GetPortalInPosition(portalId).Value;
-			var normalBoardTile = (NormalBoardTile)boardData.TileList[(int)position2.y][(int)position2.x];
-			GenericCube cubeData1 = normalBoardTile.GetCubeData(TileLayer.Mid);
+			Vector2 entryPosition = PortalManager.GetPortalInPosition(portalId).Value;
+			var entryTile = (NormalBoardTile)boardData.TileList[(int)entryPosition.y][(int)entryPosition.x];
+			GenericCube entryCube = entryTile.GetCubeData(TileLayer.Mid);
 
-			if (cubeData1 == null)
+			if (entryCube == null)
 				return true;
 
-			if (cubeData1.JustTriggeredAnimationTransition)
+			if (entryCube.JustTriggeredAnimationTransition)
 				return false;
 
-		    Animator animator = cubeData1.animator;
+		    Animator animator = entryCube.animator;
 
 			// The warp waits while the entry cube is animating. Only normal cubes and
 			// BlastBlockers in idle or reset state may pass, and so may cubes with no animator.
-			if (animator != null && !((cubeData1.IsNormalCube() || cubeData1.Type == CubeType.BlastBlocker) && (cubeData1.IsInIdleState() || cubeData1.IsInResetState())))
+			if (animator != null && !((entryCube.IsNormalCube() || entryCube.Type == CubeType.BlastBlocker) && (entryCube.IsInIdleState() || entryCube.IsInResetState())))
 				return false;
 
 			var timeCount = -1;
 
-			((PortalOut)baseBoardTile.PortalData).PlayExitAnimation();
+			((PortalOut)exitTile.PortalData).PlayExitAnimation();
 			// A time bomb's countdown is read before despawning and put back on the spawned cube,
 			// so warping keeps its remaining count.
-			if (CubeManager.IsTimeBomb(cubeData1.Type))
-				timeCount = CubeManager.inst.GetTimeBombCountDown(cubeData1);
+			if (CubeManager.IsTimeBomb(entryCube.Type))
+				timeCount = CubeManager.inst.GetTimeBombCountDown(entryCube);
 
 			var type = (CubeType)(int)message.Data[1];
-			CubeManager.inst.DeSpawnCube(cubeData1);
+			CubeManager.inst.DeSpawnCube(entryCube);
 			// The entry tile is cleared before spawning at the exit, so the cube never exists on
 			// both tiles at once.
-			normalBoardTile.SetCubeData(TileLayer.Mid, null);
-			SpawnCubeAtPortalOut(type, baseBoardTile, x, y);
+			entryTile.SetCubeData(TileLayer.Mid, null);
+			SpawnCubeAtPortalOut(type, exitTile, x, y);
 
 			if (timeCount != -1)
-				CubeManager.inst.SetTimeBomb(baseBoardTile.GetCubeData(TileLayer.Mid), timeCount);
+				CubeManager.inst.SetTimeBomb(exitTile.GetCubeData(TileLayer.Mid), timeCount);
 
 			return true;
 		}
@@ -654,7 +632,7 @@ namespace GameScenes.Utils.Board
 			// Finished messages are collected here and removed after the loop, because removing
 			// from boardMessageData while iterating it would throw. EventType 0 messages spawn a
 			// cube but stay in the list.
-			var num = new List<MessageData>();
+			var finished = new List<MessageData>();
 
 			foreach (MessageData boardMessageDatum in boardMessageData)
 			{
@@ -664,11 +642,11 @@ namespace GameScenes.Utils.Board
 					CubeManager.inst.SpawnCubeInTile((CubeType)(int)boardMessageDatum.Data[1], tile);
 				}
 
-				if (boardMessageDatum.From == MINIMUM_MUD_TOSHOW_GOALREMINDER && boardMessageDatum.EventType == 1 && handlePortalWarpInMessage(boardMessageDatum))
-					num.Add(boardMessageDatum);
+				if (boardMessageDatum.From == MessageDefinition.PORTAL_MANAGER && boardMessageDatum.EventType == (int)GenericPortal.PortalEventType.WarpIn && handlePortalWarpInMessage(boardMessageDatum))
+					finished.Add(boardMessageDatum);
 			}
 
-			foreach (MessageData messageData in num)
+			foreach (MessageData messageData in finished)
 				boardMessageData.Remove(messageData);
 		}
 
@@ -727,10 +705,10 @@ namespace GameScenes.Utils.Board
 
 				// Tile coordinates are drawn within the board's columns and rows. A tile qualifies
 				// only if it is a normal tile with a Mid cube, no Top cube, no TileBomb, a Mid type not
-				// above 6, and it was not already picked in this run, so no tile gets two bombs.
+				// above Topaz, and it was not already picked in this run, so no tile gets two bombs.
 				var tryingCount = 0;
 				while (!(boardData.TileList[posY][posX] is NormalBoardTile) || boardData.TileList[posY][posX].GetCubeData(TileLayer.Mid) == null ||
-				       boardData.TileList[posY][posX].GetCubeData(TileLayer.Top) != null || ((int)boardData.TileList[posY][posX].GetCubeData(TileLayer.Mid).Type > 6 ||
+				       boardData.TileList[posY][posX].GetCubeData(TileLayer.Top) != null || (boardData.TileList[posY][posX].GetCubeData(TileLayer.Mid).Type > CubeType.Topaz ||
 				                                                                             boardData.TileList[posY][posX].GetCubeData(TileLayer.TileBomb) != null ||
 				                                                                             spawnPosTargetInBoard.Exists(pos => pos.x == posX && pos.y == posY)))
 				{
