@@ -45,8 +45,7 @@ public class BoosterManager : MonoBehaviour
     {
         get
         {
-            var lastUnlock = latestUnlockInGameBoosterType;
-            return lastUnlock;
+            return latestUnlockInGameBoosterType;
         }
         set { latestUnlockInGameBoosterType = value; }
     }

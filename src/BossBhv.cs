@@ -297,7 +297,7 @@ public class BossBhv : MonoBehaviour
             return AttackFrequency;
         }
         // AttackFrequency must be non-zero, or the modulo throws.
-        int step = (int)(currentTurn % AttackFrequency);
+        int step = currentTurn % AttackFrequency;
         if (step == 0)
         {
             return 0;

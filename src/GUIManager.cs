@@ -688,7 +688,7 @@ public class GUIManager : MonoBehaviour
 			{
 				float barpercent = 0;
 
-				barpercent = (float)GameScenes.GameSceneManager.GameConstraint / (float)selectedLevelData.objConfig;
+				barpercent = GameScenes.GameSceneManager.GameConstraint / (float)selectedLevelData.objConfig;
 
 				if(selectedLevelData.constraint == TALRORALevelData.CONSTRAINT.TimeAttack && GameScenes.GameSceneManager.GameConstraint != 0)
 				{

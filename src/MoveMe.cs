@@ -80,7 +80,7 @@ public class MoveMe : Element
             LoginPanel.gameObject.SetActive(true);
 			slider.enabled = false;
 
-			FriendSlot slot = ((Transform)Instantiate(FriendSlotPrefab, Vector3.zero, Quaternion.identity)).GetComponent<FriendSlot>() as FriendSlot;
+			FriendSlot slot = ((Transform)Instantiate(FriendSlotPrefab, Vector3.zero, Quaternion.identity)).GetComponent<FriendSlot>();
 			slot.transform.parent = spwanTransform;
 			slot.transform.localScale = Vector3.one;
 			slot.transform.localPosition = new Vector3(90, 0, -5);

@@ -75,12 +75,10 @@ public class SnackFlow : ItemWithConfirmPopupFlow{
     {
         base.OnConfirmCallback();
         Vector3 movesWorldPos = GUIManager.inst.GetMoveTextWorldPos();
-        var sfxObject = SFXManager.inst.PlayStuffFX( (STUFF_FX_TYPE)item.SfxId, movesWorldPos.x, movesWorldPos.y, 0f ) as Transform;
-        // This dereferences the result of the "as Transform" cast, so PlayStuffFX must return a
-        // Transform here.
+        var sfxObject = SFXManager.inst.PlayStuffFX( (STUFF_FX_TYPE)item.SfxId, movesWorldPos.x, movesWorldPos.y, 0f );
         sfxObject.localScale = new Vector3(1.5f, 1.5f, 1f);
 
-        SFXManager.inst.RegisterStuffFXTileData( sfxObject as Transform, (STUFF_FX_TYPE)item.SfxId, (Vector2)Vector3.zero, CubeType.None);
+        SFXManager.inst.RegisterStuffFXTileData( sfxObject, (STUFF_FX_TYPE)item.SfxId, (Vector2)Vector3.zero, CubeType.None);
         SFXManager.inst.SetupOnStuffFxStrikeCallBack(new SFXManager.StuffFxObjectIsDestroyDelegate( onSfxStrikeCallback ) );
     }
 

@@ -154,7 +154,7 @@ public class SummaryFailPopup : SnapCenterPopup {
 
 		CollectiveManager.SendEventMessage(
 			CollectiveEventDefinition.EventDataType.LevelFail,
-			(levelData as TALRORALevelData).objective.ToString());
+			levelData.objective.ToString());
 
 		// Only the first equipped rechargeable item is recorded.
 		foreach(Inventory.Item item in InventoryManager.Instance.PlayerInventory.RechargableItems())

@@ -66,7 +66,7 @@ namespace GameScenes.Utils.Board
 		{
 			foreach (GenericCube cube in cubePlayingList)
 			{
-				UnityEngine.GameObject spriteGameObject = (UnityEngine.GameObject)cube.SceneObject.FindChild("Sprite").gameObject;
+				UnityEngine.GameObject spriteGameObject = cube.SceneObject.FindChild("Sprite").gameObject;
 				// A cube whose sprite animation is still playing stays in the list and is checked
 				// again on the next call.
 				if (spriteGameObject == null || spriteGameObject.animation == null || spriteGameObject.animation.isPlaying)

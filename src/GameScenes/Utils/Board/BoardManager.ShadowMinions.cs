@@ -144,7 +144,7 @@ namespace GameScenes.Utils.Board
                 // Moved toward the camera so it draws above the cube it jumps onto.
                 cubeData.SceneObject.position = cubeData.SceneObject.position + new UnityEngine.Vector3(0f, 0f, -10f);
 
-                GenericCube cubeData2 = cubeTile.GetCubeData(TileLayer.Mid);
+                GenericCube eatenCube = cubeTile.GetCubeData(TileLayer.Mid);
 
                 var objTransition = cubeData.transition;
                 var positionForTargetTile = cubeTile.PositionInScene;
@@ -153,11 +153,10 @@ namespace GameScenes.Utils.Board
 
                 StartCoroutine(MoveEaterMinion(eaterMinion, objTransition, positionForTargetTile));
                 flyingShadowMinionList.Add(cubeData, cubeTile);
-                StartCoroutine(DelayDestroyCubeByEaterMinion(eaterMinion, cubeData2));
+                StartCoroutine(DelayDestroyCubeByEaterMinion(eaterMinion, eatenCube));
                 // The data swap happens right away, while the movement and the despawn of the
                 // eaten cube finish later in coroutines.
-                cubeData2 = null;
-                boardTile.SetCubeData(TileLayer.Mid, cubeData2);
+                boardTile.SetCubeData(TileLayer.Mid, null);
                 cubeTile.SetCubeData(TileLayer.Mid, cubeData);
             }
             isProcessEaterShadowMinion =  true;

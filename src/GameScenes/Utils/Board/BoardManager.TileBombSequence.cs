@@ -52,7 +52,7 @@ namespace GameScenes.Utils.Board
 
                             // The origin is recorded as blasted before its neighbours are
                             // collected.
-                            AllBlastListForCheck.Add(tile as GameScenes.Data.Board.GenericBoardTileData);
+                            AllBlastListForCheck.Add(tile);
 
                             List<GameScenes.Data.Board.GenericBoardTileData> surroundTile = new List<GameScenes.Data.Board.GenericBoardTileData>();
                             foreach (GameTile<GameScenes.Data.Board.GenericBoardTileData> tileInfo in
@@ -141,7 +141,7 @@ namespace GameScenes.Utils.Board
                             List<GameScenes.Data.Board.GenericBoardTileData> tileRightList = new List<GameScenes.Data.Board.GenericBoardTileData>();
                             List<GameScenes.Data.Board.GenericBoardTileData> tileLeftList = new List<GameScenes.Data.Board.GenericBoardTileData>();
 
-                            AllBlastListForCheck.Add(tile as GameScenes.Data.Board.GenericBoardTileData);
+                            AllBlastListForCheck.Add(tile);
 
                             foreach (GameTile<GameScenes.Data.Board.GenericBoardTileData> tileInfo in
                                 gameBoard.TilesToRight((int)tile.PositionInBoard.x, (int)tile.PositionInBoard.y))
@@ -182,7 +182,7 @@ namespace GameScenes.Utils.Board
                             {
                                 if (i < tileLeftList.Count)
                                 {
-                                    bombSequence.TileList.Add(tileLeftList[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tileLeftList[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tileLeftList[i] as GameScenes.Data.Board.NormalBoardTile));
                                     Vector2 posLeft = tileLeftList[i].PositionInBoard;
                                     //wall
@@ -206,7 +206,7 @@ namespace GameScenes.Utils.Board
                                 }
                                 if (i < tileRightList.Count)
                                 {
-                                    bombSequence.TileList.Add(tileRightList[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tileRightList[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tileRightList[i] as GameScenes.Data.Board.NormalBoardTile));
                                     ///wall
                                     Vector2 posRight = tileRightList[i].PositionInBoard;
@@ -241,7 +241,7 @@ namespace GameScenes.Utils.Board
                             List<GameScenes.Data.Board.GenericBoardTileData> tileTopList = new List<GameScenes.Data.Board.GenericBoardTileData>();
                             List<GameScenes.Data.Board.GenericBoardTileData> tileBottomList = new List<GameScenes.Data.Board.GenericBoardTileData>();
 
-                            AllBlastListForCheck.Add(tile as GameScenes.Data.Board.GenericBoardTileData);
+                            AllBlastListForCheck.Add(tile);
 
                             foreach (GameTile<GameScenes.Data.Board.GenericBoardTileData> tileInfo in
                                 gameBoard.TilesBelow((int)tile.PositionInBoard.x, (int)tile.PositionInBoard.y))
@@ -276,7 +276,7 @@ namespace GameScenes.Utils.Board
                             {
                                 if (i < tileTopList.Count)
                                 {
-                                    bombSequence.TileList.Add(tileTopList[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tileTopList[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tileTopList[i] as GameScenes.Data.Board.NormalBoardTile));
                                     Vector2 pos = tileTopList[i].PositionInBoard;
                                     List<GenericWall> wallInTheWay = new List<GenericWall>();
@@ -293,7 +293,7 @@ namespace GameScenes.Utils.Board
                                 }
                                 if (i < tileBottomList.Count)
                                 {
-                                    bombSequence.TileList.Add(tileBottomList[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tileBottomList[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tileBottomList[i] as GameScenes.Data.Board.NormalBoardTile));
                                     Vector2 pos = tileBottomList[i].PositionInBoard;
                                     List<GenericWall> wallInTheWay = new List<GenericWall>();
@@ -322,7 +322,7 @@ namespace GameScenes.Utils.Board
                             bombSequence.OriginateTile = tile;
                             bombSequence.Type = tileBombCube.Type;
                             bombSequence.IsDelayForOriginalTile = true;
-                            AllBlastListForCheck.Add(tile as GameScenes.Data.Board.GenericBoardTileData);
+                            AllBlastListForCheck.Add(tile);
                             List<GameScenes.Data.Board.GenericBoardTileData> allTilesInColor = new List<GameScenes.Data.Board.GenericBoardTileData>();
                             // check tile of same color
 
@@ -372,9 +372,8 @@ namespace GameScenes.Utils.Board
                                 }
 
                                 {
-                                    foreach (GameScenes.Data.Board.GenericBoardTileData allTileInColor in allTilesInColor)
+                                    foreach (GameScenes.Data.Board.GenericBoardTileData explodingTile in allTilesInColor)
                                     {
-                                        GameScenes.Data.Board.GenericBoardTileData explodingTile = allTileInColor as GameScenes.Data.Board.GenericBoardTileData;
 
                                         //Check if tile ext is exist
                                         if (TempBombSequencePool != null)
@@ -449,7 +448,7 @@ namespace GameScenes.Utils.Board
                             List<GameScenes.Data.Board.GenericBoardTileData> tilesOutBottom = new List<GameScenes.Data.Board.GenericBoardTileData>();
                             List<GameScenes.Data.Board.GenericBoardTileData> tilesOutAbove = new List<GameScenes.Data.Board.GenericBoardTileData>();
 
-                            AllBlastListForCheck.Add(tile as GameScenes.Data.Board.GenericBoardTileData);
+                            AllBlastListForCheck.Add(tile);
 
                             foreach (GameTile<GameScenes.Data.Board.GenericBoardTileData> tileInfo in gameBoard.TilesToRight((int)tile.PositionInBoard.x, (int)tile.PositionInBoard.y))
                             {
@@ -490,7 +489,7 @@ namespace GameScenes.Utils.Board
                             {
                                 if (i < tilesOutLeft.Count)
                                 {
-                                    bombSequence.TileList.Add(tilesOutLeft[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tilesOutLeft[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tilesOutLeft[i] as GameScenes.Data.Board.NormalBoardTile));
                                     Vector2 pos = tilesOutLeft[i].PositionInBoard;
                                     List<GenericWall> wall2EdgeHorizontal = new List<GenericWall>();
@@ -509,7 +508,7 @@ namespace GameScenes.Utils.Board
 
                                 if (i < tilesOutRight.Count)
                                 {
-                                    bombSequence.TileList.Add(tilesOutRight[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tilesOutRight[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tilesOutRight[i] as GameScenes.Data.Board.NormalBoardTile));
                                     Vector2 pos = tilesOutRight[i].PositionInBoard;
                                     List<GenericWall> wall2EdgeHorizontal = new List<GenericWall>();
@@ -529,7 +528,7 @@ namespace GameScenes.Utils.Board
 
                                 if (i < tilesOutAbove.Count)
                                 {
-                                    bombSequence.TileList.Add(tilesOutAbove[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tilesOutAbove[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tilesOutAbove[i] as GameScenes.Data.Board.NormalBoardTile));
                                     Vector2 pos = tilesOutAbove[i].PositionInBoard;
                                     List<GenericWall> wallInTheWay = new List<GenericWall>();
@@ -549,7 +548,7 @@ namespace GameScenes.Utils.Board
 
                                 if (i < tilesOutBottom.Count)
                                 {
-                                    bombSequence.TileList.Add(tilesOutBottom[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tilesOutBottom[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tilesOutBottom[i] as GameScenes.Data.Board.NormalBoardTile));
                                     Vector2 pos = tilesOutBottom[i].PositionInBoard;
                                     List<GenericWall> wallInTheWay = new List<GenericWall>();
@@ -590,7 +589,7 @@ namespace GameScenes.Utils.Board
                             bombSequence.Type = CubeType.ChargeSurroundTileBomb;
                             bombSequence.IsDelayForOriginalTile = true;
 
-                            AllBlastListForCheck.Add(tile as GameScenes.Data.Board.GenericBoardTileData);
+                            AllBlastListForCheck.Add(tile);
 
                             List<GameScenes.Data.Board.GenericBoardTileData> surroundTile = new List<GameScenes.Data.Board.GenericBoardTileData>();
 
@@ -669,7 +668,7 @@ namespace GameScenes.Utils.Board
                             List<GameScenes.Data.Board.GenericBoardTileData> tileRadiusRightList = new List<GameScenes.Data.Board.GenericBoardTileData>();
                             List<GameScenes.Data.Board.GenericBoardTileData> tileRadiusLeftList = new List<GameScenes.Data.Board.GenericBoardTileData>();
 
-                            AllBlastListForCheck.Add(tile as GameScenes.Data.Board.GenericBoardTileData);
+                            AllBlastListForCheck.Add(tile);
                             int XOriginH = (int)tile.PositionInBoard.x;
                             int YOriginH = (int)tile.PositionInBoard.y;
 
@@ -748,7 +747,7 @@ namespace GameScenes.Utils.Board
                             {
                                 if (i < tileRadiusLeftList.Count)
                                 {
-                                    bombSequence.TileList.Add(tileRadiusLeftList[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tileRadiusLeftList[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tileRadiusLeftList[i] as GameScenes.Data.Board.NormalBoardTile));
                                     Vector2 posLeft = tileRadiusLeftList[i].PositionInBoard;
                                     //wall
@@ -767,7 +766,7 @@ namespace GameScenes.Utils.Board
                                 }
                                 if (i < tileRadiusRightList.Count)
                                 {
-                                    bombSequence.TileList.Add(tileRadiusRightList[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tileRadiusRightList[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tileRadiusRightList[i] as GameScenes.Data.Board.NormalBoardTile));
                                     ///wall
                                     Vector2 posRight = tileRadiusRightList[i].PositionInBoard;
@@ -811,7 +810,7 @@ namespace GameScenes.Utils.Board
                             List<GameScenes.Data.Board.GenericBoardTileData> tileRadiustopList = new List<GameScenes.Data.Board.GenericBoardTileData>();
                             List<GameScenes.Data.Board.GenericBoardTileData> tileRadiusbottomList = new List<GameScenes.Data.Board.GenericBoardTileData>();
 
-                            AllBlastListForCheck.Add(tile as GameScenes.Data.Board.GenericBoardTileData);
+                            AllBlastListForCheck.Add(tile);
                             int XOriginV = (int)tile.PositionInBoard.x;
                             int YOriginV = (int)tile.PositionInBoard.y;
 
@@ -887,7 +886,7 @@ namespace GameScenes.Utils.Board
                             {
                                 if (i < tileRadiustopList.Count)
                                 {
-                                    bombSequence.TileList.Add(tileRadiustopList[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tileRadiustopList[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tileRadiustopList[i] as GameScenes.Data.Board.NormalBoardTile));
                                     Vector2 pos = tileRadiustopList[i].PositionInBoard;
                                     List<GenericWall> wallInTheWay = new List<GenericWall>();
@@ -904,7 +903,7 @@ namespace GameScenes.Utils.Board
                                 }
                                 if (i < tileRadiusbottomList.Count)
                                 {
-                                    bombSequence.TileList.Add(tileRadiusbottomList[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tileRadiusbottomList[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tileRadiusbottomList[i] as GameScenes.Data.Board.NormalBoardTile));
                                     Vector2 pos = tileRadiusbottomList[i].PositionInBoard;
                                     List<GenericWall> wallInTheWay = new List<GenericWall>();
@@ -937,7 +936,7 @@ namespace GameScenes.Utils.Board
                             bombSequence.Type = CubeType.ChargeSuperTileBomb;
                             bombSequence.IsDelayForOriginalTile = true;
 
-                            AllBlastListForCheck.Add(tile as GameScenes.Data.Board.GenericBoardTileData);
+                            AllBlastListForCheck.Add(tile);
 
                             List<GameScenes.Data.Board.GenericBoardTileData> allTilesInColorGrided = new List<GameScenes.Data.Board.GenericBoardTileData>();
                             List<GameScenes.Data.Board.GenericBoardTileData> allTilesInColorSeq = new List<GameScenes.Data.Board.GenericBoardTileData>();
@@ -990,9 +989,8 @@ namespace GameScenes.Utils.Board
                                     // Only the tiles that ExplodeTile took are put in the
                                     // sequence. Every tile whose colour was changed is put back
                                     // either way.
-                                    foreach (GameScenes.Data.Board.GenericBoardTileData allTileInColor in allTilesInColorSeq)
+                                    foreach (GameScenes.Data.Board.GenericBoardTileData explodingTile in allTilesInColorSeq)
                                     {
-                                        GameScenes.Data.Board.GenericBoardTileData explodingTile = allTileInColor as GameScenes.Data.Board.GenericBoardTileData;
 
                                         //Check if tile ext is exist
                                         if (TempBombSequencePool != null)
@@ -1057,7 +1055,7 @@ namespace GameScenes.Utils.Board
                             List<GameScenes.Data.Board.GenericBoardTileData> tilesOutBottom = new List<GameScenes.Data.Board.GenericBoardTileData>();
                             List<GameScenes.Data.Board.GenericBoardTileData> tilesOutAbove = new List<GameScenes.Data.Board.GenericBoardTileData>();
 
-                            AllBlastListForCheck.Add(tile as GameScenes.Data.Board.GenericBoardTileData);
+                            AllBlastListForCheck.Add(tile);
                             int XOriginC = (int)tile.PositionInBoard.x;
                             int YOriginC = (int)tile.PositionInBoard.y;
 
@@ -1116,7 +1114,7 @@ namespace GameScenes.Utils.Board
                             {
                                 if (i < tilesOutLeft.Count)
                                 {
-                                    bombSequence.TileList.Add(tilesOutLeft[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tilesOutLeft[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tilesOutLeft[i] as GameScenes.Data.Board.NormalBoardTile));
 
                                     Vector2 pos = tilesOutLeft[i].PositionInBoard;
@@ -1140,7 +1138,7 @@ namespace GameScenes.Utils.Board
 
                                 if (i < tilesOutRight.Count)
                                 {
-                                    bombSequence.TileList.Add(tilesOutRight[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tilesOutRight[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tilesOutRight[i] as GameScenes.Data.Board.NormalBoardTile));
                                     Vector2 pos = tilesOutRight[i].PositionInBoard;
                                     List<GenericWall> wallInTheWay = new List<GenericWall>();
@@ -1160,7 +1158,7 @@ namespace GameScenes.Utils.Board
 
                                 if (i < tilesOutAbove.Count)
                                 {
-                                    bombSequence.TileList.Add(tilesOutAbove[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tilesOutAbove[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tilesOutAbove[i] as GameScenes.Data.Board.NormalBoardTile));
                                     Vector2 pos = tilesOutAbove[i].PositionInBoard;
                                     List<GenericWall> wallInTheWay = new List<GenericWall>();
@@ -1179,7 +1177,7 @@ namespace GameScenes.Utils.Board
 
                                 if (i < tilesOutBottom.Count)
                                 {
-                                    bombSequence.TileList.Add(tilesOutBottom[i] as GameScenes.Data.Board.GenericBoardTileData);
+                                    bombSequence.TileList.Add(tilesOutBottom[i]);
                                     bombSequence.TileRaduisList.Add(GetRadianceBlast(tilesOutBottom[i] as GameScenes.Data.Board.NormalBoardTile));
                                     Vector2 pos = tilesOutBottom[i].PositionInBoard;
                                     List<GenericWall> wallInTheWay = new List<GenericWall>();
@@ -1212,7 +1210,7 @@ namespace GameScenes.Utils.Board
                 bombSequence.Type = midCube.Type;
                 bombSequence.IsDelayForOriginalTile = true;
 
-                AllBlastListForCheck.Add(tile as GameScenes.Data.Board.GenericBoardTileData);
+                AllBlastListForCheck.Add(tile);
 
                 List<GameScenes.Data.Board.GenericBoardTileData> chargeBlastTiles = new List<GameScenes.Data.Board.GenericBoardTileData>();
                 int XOriginCharge = (int)tile.PositionInBoard.x;
