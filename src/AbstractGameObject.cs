@@ -61,10 +61,8 @@ public abstract class AbstractGameObject : BaseCube
     
     protected override Vector3 CalculateScenePosition()
     {
-        // Step is fixed at 80 here rather than TILE_WIDTH, so both must match for objects to line
-        // up with tiles.
-        float sceneX = (boardPosition.x * 80) + STARTLOCATION_X;
-		float sceneY = STARTLOCATION_Y - (boardPosition.y * 80);
+        float sceneX = (boardPosition.x * TILE_WIDTH) + STARTLOCATION_X;
+		float sceneY = STARTLOCATION_Y - (boardPosition.y * TILE_HEIGHT);
         Vector3 newVector = new Vector3(sceneX, sceneY, 0);
         var config = CubeManager.inst.cubeConfigList[Type];
         // Parse throws if the config layer name is not a TileLayer member.

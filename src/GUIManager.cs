@@ -219,7 +219,7 @@ public class GUIManager : MonoBehaviour
 		{
 			objectiveDisplay.gameObject.SetActive(false);
 		}
-		else if((int)selectedLevelData.objective == 0)
+		else if(selectedLevelData.objective == TALRORALevelData.OBJECTIVE.DestroyGel)
 		{
 			ob1.localPosition = new Vector3(this.Objective1Pos[0].x, this.Objective1Pos[0].y, olz);
 			sw = ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
@@ -376,7 +376,7 @@ public class GUIManager : MonoBehaviour
 		
 		// Constraint value 0 is treated as a move limit here and in Update, so the starting move
 		// count is objConfig.
-		if((int)selectedLevelData.constraint == 0)
+		if(selectedLevelData.constraint == TALRORALevelData.CONSTRAINT.MoveCount)
 		{
 			currentMove = selectedLevelData.objConfig;
 		}
@@ -715,7 +715,7 @@ public class GUIManager : MonoBehaviour
 						timeTick = true;
 					}
 				}
-				else if((int)selectedLevelData.constraint == 0)
+				else if(selectedLevelData.constraint == TALRORALevelData.CONSTRAINT.MoveCount)
 				{
 					int step = (int)GameScenes.GameSceneManager.GameConstraint;
 					
@@ -745,7 +745,7 @@ public class GUIManager : MonoBehaviour
 			
 			// Objective value 0 counts tiles remaining. The check mark is shown at zero and
 			// cleared if the count rises again.
-			if((int)selectedLevelData.objective == 0)
+			if(selectedLevelData.objective == TALRORALevelData.OBJECTIVE.DestroyGel)
 			{
 				int jellyCount = GameScenes.GameSceneManager.JellyCount;
 				targetText[0].Text = string.Empty + jellyCount;
@@ -800,7 +800,7 @@ public class GUIManager : MonoBehaviour
 						}
 						
 					}
-					else if((int)selectedLevelData.targetType[i] == 0 || 
+					else if(selectedLevelData.targetType[i] == TALRORALevelData.TARGET_TYPE.ObjectiveGem1 || 
 						selectedLevelData.targetType[i] == TALRORALevelData.TARGET_TYPE.ObjectiveGem2)
 					{
 						int cubeCount = selectedLevelData.targetNumber[i] - GameScenes.GameSceneManager.GameTarget[i];
@@ -877,7 +877,7 @@ public class GUIManager : MonoBehaviour
 	{
 		if(moveText != null)
 		{
-			if((int)selectedLevelData.constraint == 0)
+			if(selectedLevelData.constraint == TALRORALevelData.CONSTRAINT.MoveCount)
 			{
 				moveText.Text = Mathf.Ceil(GameScenes.GameSceneManager.GameConstraint).ToString();
 			}
@@ -1233,7 +1233,7 @@ public class GUIManager : MonoBehaviour
 		while(whiteBarpercent < percent)
 		{
 			whiteBarpercent += 0.03f;
-			if((int)selectedLevelData.constraint == 0)
+			if(selectedLevelData.constraint == TALRORALevelData.CONSTRAINT.MoveCount)
 			{
 				moveText.Text = Mathf.Floor(baseConstraint + (whiteBarpercent*(GameScenes.GameSceneManager.GameConstraint - baseConstraint))).ToString();
 				
@@ -1338,7 +1338,7 @@ public class GUIManager : MonoBehaviour
 				}
 			}
 		}
-		else if((int)selectedLevelData.objective == 0)
+		else if(selectedLevelData.objective == TALRORALevelData.OBJECTIVE.DestroyGel)
 		{
 			int jellyCount = GameScenes.GameSceneManager.JellyCount;
 			targetText[0].Text = string.Empty + jellyCount;

@@ -81,7 +81,7 @@ public class SummaryFailPopup : SnapCenterPopup {
 				break;
 			case TALRORALevelData.OBJECTIVE.ReachScore:
 				objectiveSprite.GetComponent<SpriteRenderer>().sprite = SpriteManager.GetSpriteByKey ("Objective_Score", SpriteManager.Category.Generic);
-				if((int)levelData.constraint == 0){ // MOVE = 0
+				if(levelData.constraint == TALRORALevelData.CONSTRAINT.MoveCount){
 					// isBoom and isQuit are set in Init, so Init has to run before Start for these
 					// texts and counters to be right.
 					if(isBoom){
