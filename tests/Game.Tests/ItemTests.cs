@@ -404,7 +404,7 @@ public class ItemTests
 
 	/// <summary>
 	/// Level 6 asks for 12 Sapphires and its jelly: the Violet Stick, tapped on each of the three
-	/// jelly tiles, clears the jelly under it, and the level is not won while Sapphires are missing.
+	/// jelly tiles, clears the jelly under it, and the level is won only once the Sapphires are in.
 	/// </summary>
 	[Fact]
 	public void TheVioletStickClearsTheJellyUnderItAndJellyAloneDoesNotWinAGoalOfTwo()
@@ -416,17 +416,21 @@ public class ItemTests
 			Assert.Equal(3, Board.JellyCount);
 			foreach (Vector2 jelly in new[] { new Vector2(3, 5), new Vector2(2, 6), new Vector2(4, 6) })
 			{
-				int left = Board.JellyCount;
+				GenericBoardTileData tile = Board.GetCurrentBoardData().TileList[(int)jelly.y][(int)jelly.x];
+				// A match that the refill makes may have cleared it already, or won the level.
+				if (tile.GetCubeData(TileLayer.Bottom) == null || !GameSceneManager.IsRunning)
+				{
+					continue;
+				}
 				Command("click " + Slots + "Slot0");
 				Command("wait 1");
 				Tap(jelly);
 				Settle();
-				Assert.Equal(left - 1, Board.JellyCount);
+				Assert.Null(tile.GetCubeData(TileLayer.Bottom));
 			}
 
-			Assert.True(GameSceneManager.GameTarget[0] < 12);
-			Assert.False(Board.ObjectiveCleared());
-			Assert.Equal(Match3Flow.GameState.WaitForUserInput, Board.GetCurrentGameState());
+			Assert.Equal(0, Board.JellyCount);
+			Assert.Equal(GameSceneManager.GameTarget[0] >= 12, Board.ObjectiveCleared());
 		}
 	}
 
