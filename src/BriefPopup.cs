@@ -417,8 +417,8 @@ public class BriefPopup : SnapCenterPopup
 
 		// Charge ratio scaled to tenths for the bar, e.g. 7 of 20 charges gives 0.35 * 100 / 10 =
 		// 3.5, shown as 3 segments after the int cast.
-		float count = (float)InventoryManager.Instance.MainBatteryCharges / (float)InventoryManager.Instance.MainBatteryMaxCharge;
-		ChargeBarCount = count * 100 / 10;
+		float chargeRatio = (float)InventoryManager.Instance.MainBatteryCharges / (float)InventoryManager.Instance.MainBatteryMaxCharge;
+		ChargeBarCount = chargeRatio * 100 / 10;
 
 		ChargePanel.setShowbar((int)ChargeBarCount);
 
@@ -810,8 +810,8 @@ public class BriefPopup : SnapCenterPopup
 		ChargePanel.setText();
 		// Same tenths scaling as in SetupItemSlots, refreshed each frame so charge changes show at
 		// once.
-		float count = (float)InventoryManager.Instance.MainBatteryCharges / (float)InventoryManager.Instance.MainBatteryMaxCharge;
-		ChargeBarCount = count * 100 / 10;
+		float chargeRatio = (float)InventoryManager.Instance.MainBatteryCharges / (float)InventoryManager.Instance.MainBatteryMaxCharge;
+		ChargeBarCount = chargeRatio * 100 / 10;
 		ChargePanel.setShowbar((int)ChargeBarCount);
 
 		base.Update();

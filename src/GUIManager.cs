@@ -108,10 +108,10 @@ public class GUIManager : MonoBehaviour
 
 	bool isDisableBoosterButton = false;
 
-	Transform ob1;
-	Transform ob2;
-	Transform ob3;
-	Transform ob4;
+	Transform objective1;
+	Transform objective2;
+	Transform objective3;
+	Transform objective4;
 
 	private int collectStateHash;
 
@@ -208,12 +208,12 @@ public class GUIManager : MonoBehaviour
 		moveTextLabel.Text = Localization.T("GameSceneMovesText");
 		scoreTextLabel.Text = Localization.T("GameSceneScoreText");
 		// Objective panel setting
-		float olz = topGUI.FindChild("MidPanel/ObjectiveDisplay").FindChild("Objective1").localPosition.z;
+		float objectiveZ = topGUI.FindChild("MidPanel/ObjectiveDisplay").FindChild("Objective1").localPosition.z;
 		Transform objectiveDisplay = topGUI.FindChild("MidPanel/ObjectiveDisplay");
-		ob1 = objectiveDisplay.FindChild("Objective1");
-		ob2 = objectiveDisplay.FindChild("Objective2");
-		ob3 = objectiveDisplay.FindChild("Objective3");
-		ob4 = objectiveDisplay.FindChild("Objective4");
+		objective1 = objectiveDisplay.FindChild("Objective1");
+		objective2 = objectiveDisplay.FindChild("Objective2");
+		objective3 = objectiveDisplay.FindChild("Objective3");
+		objective4 = objectiveDisplay.FindChild("Objective4");
 		SwitchSprite sw;
 		if(selectedLevelData.objective == TALRORALevelData.OBJECTIVE.ReachScore)
 		{
@@ -221,49 +221,49 @@ public class GUIManager : MonoBehaviour
 		}
 		else if(selectedLevelData.objective == TALRORALevelData.OBJECTIVE.DestroyGel)
 		{
-			ob1.localPosition = new Vector3(this.Objective1Pos[0].x, this.Objective1Pos[0].y, olz);
-			sw = ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+			objective1.localPosition = new Vector3(this.Objective1Pos[0].x, this.Objective1Pos[0].y, objectiveZ);
+			sw = objective1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 			sw.ChangeSprite("Mud");
-			targetText.Add(ob1.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
-			objAnimator.Add(ob1.FindChild("Anim").GetComponent<Animator>());
-			objParticle.Add(ob1.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
-			_goalObjectiveSpriteList.Add(ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
+			targetText.Add(objective1.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
+			objAnimator.Add(objective1.FindChild("Anim").GetComponent<Animator>());
+			objParticle.Add(objective1.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
+			_goalObjectiveSpriteList.Add(objective1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
 		}
 		else if(selectedLevelData.objective == TALRORALevelData.OBJECTIVE.DropToBottom)
 		{
-			SwitchSprite sprite = ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+			SwitchSprite sprite = objective1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 			if(selectedLevelData.targetNumber.Count == 1)
 			{
-				ob1.localPosition = new Vector3(this.Objective1Pos[0].x, this.Objective1Pos[0].y, olz);
-				sprite = ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+				objective1.localPosition = new Vector3(this.Objective1Pos[0].x, this.Objective1Pos[0].y, objectiveZ);
+				sprite = objective1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[0]));
-				_goalObjectiveSpriteList.Add(ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
-				targetText.Add(ob1.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
-				objAnimator.Add(ob1.FindChild("Anim").GetComponent<Animator>());
-				objParticle.Add(ob1.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
+				_goalObjectiveSpriteList.Add(objective1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
+				targetText.Add(objective1.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
+				objAnimator.Add(objective1.FindChild("Anim").GetComponent<Animator>());
+				objParticle.Add(objective1.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
 			}
 			else if(selectedLevelData.targetNumber.Count == 2)
 			{
-				// With two drop targets, ob1 shows the sprite of targetType[0] and ob2 the sprite
-				// of targetType[1]. The text, animator and particle lists are still added in ob1,
-				// ob2 order.
-				ob1.localPosition = new Vector3(this.Objective2Pos[0].x, this.Objective2Pos[0].y, olz);
-				ob2.localPosition = new Vector3(this.Objective2Pos[1].x, this.Objective2Pos[1].y, olz);
-				sprite = ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+				// With two drop targets, objective1 shows the sprite of targetType[0] and objective2 the sprite
+				// of targetType[1]. The text, animator and particle lists are still added in objective1,
+				// objective2 order.
+				objective1.localPosition = new Vector3(this.Objective2Pos[0].x, this.Objective2Pos[0].y, objectiveZ);
+				objective2.localPosition = new Vector3(this.Objective2Pos[1].x, this.Objective2Pos[1].y, objectiveZ);
+				sprite = objective1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[0]));
-				sprite = ob2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+				sprite = objective2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[1]));
-				targetText.Add(ob1.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
-				targetText.Add(ob2.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
+				targetText.Add(objective1.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
+				targetText.Add(objective2.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
 				
-				objAnimator.Add(ob1.FindChild("Anim").GetComponent<Animator>());
-				objAnimator.Add(ob2.FindChild("Anim").GetComponent<Animator>());
+				objAnimator.Add(objective1.FindChild("Anim").GetComponent<Animator>());
+				objAnimator.Add(objective2.FindChild("Anim").GetComponent<Animator>());
 
-				objParticle.Add(ob1.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
-				objParticle.Add(ob2.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
+				objParticle.Add(objective1.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
+				objParticle.Add(objective2.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
 
-				 _goalObjectiveSpriteList.Add(ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
-				 _goalObjectiveSpriteList.Add(ob2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
+				 _goalObjectiveSpriteList.Add(objective1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
+				 _goalObjectiveSpriteList.Add(objective2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
 			}
 		}
 		else if((selectedLevelData.objective == TALRORALevelData.OBJECTIVE.DestroyCube || selectedLevelData.objective == TALRORALevelData.OBJECTIVE.DefeatBoss || selectedLevelData.objective == TALRORALevelData.OBJECTIVE.Multiple))
@@ -271,96 +271,96 @@ public class GUIManager : MonoBehaviour
 			SwitchSprite sprite;
 			if(selectedLevelData.targetNumber.Count == 1)
 			{
-				ob1.localPosition = new Vector3(this.Objective1Pos[0].x, this.Objective1Pos[0].y, olz);
-				sprite = ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+				objective1.localPosition = new Vector3(this.Objective1Pos[0].x, this.Objective1Pos[0].y, objectiveZ);
+				sprite = objective1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[0]));
-				_goalObjectiveSpriteList.Add(ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
-				ob2.gameObject.SetActive(false);
-				ob3.gameObject.SetActive(false);
-				ob4.gameObject.SetActive(false);
+				_goalObjectiveSpriteList.Add(objective1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
+				objective2.gameObject.SetActive(false);
+				objective3.gameObject.SetActive(false);
+				objective4.gameObject.SetActive(false);
 				
-				targetText.Add(ob1.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
-				objAnimator.Add(ob1.FindChild("Anim").GetComponent<Animator>());
-				objParticle.Add(ob1.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
+				targetText.Add(objective1.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
+				objAnimator.Add(objective1.FindChild("Anim").GetComponent<Animator>());
+				objParticle.Add(objective1.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
 			}
 			else if(selectedLevelData.targetNumber.Count == 2)
 			{
-				ob1.localPosition = new Vector3(this.Objective2Pos[0].x, this.Objective2Pos[0].y,olz);
-				ob2.localPosition = new Vector3(this.Objective2Pos[1].x, this.Objective2Pos[1].y, olz);
-				sprite = ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+				objective1.localPosition = new Vector3(this.Objective2Pos[0].x, this.Objective2Pos[0].y,objectiveZ);
+				objective2.localPosition = new Vector3(this.Objective2Pos[1].x, this.Objective2Pos[1].y, objectiveZ);
+				sprite = objective1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[0]));
-				sprite = ob2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+				sprite = objective2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[1]));
-				targetText.Add(ob1.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
-				targetText.Add(ob2.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
-				objAnimator.Add(ob1.FindChild("Anim").GetComponent<Animator>());
-				objAnimator.Add(ob2.FindChild("Anim").GetComponent<Animator>());
+				targetText.Add(objective1.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
+				targetText.Add(objective2.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
+				objAnimator.Add(objective1.FindChild("Anim").GetComponent<Animator>());
+				objAnimator.Add(objective2.FindChild("Anim").GetComponent<Animator>());
 
-				objParticle.Add(ob1.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());	
-				objParticle.Add(ob2.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
-				 _goalObjectiveSpriteList.Add(ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
-				 _goalObjectiveSpriteList.Add(ob2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
+				objParticle.Add(objective1.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());	
+				objParticle.Add(objective2.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
+				 _goalObjectiveSpriteList.Add(objective1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
+				 _goalObjectiveSpriteList.Add(objective2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
 			}
 			else if(selectedLevelData.targetNumber.Count == 3)
 			{
-				ob1.localPosition = new Vector3(this.Objective3Pos[0].x, this.Objective3Pos[0].y, olz);
-				ob2.localPosition = new Vector3(this.Objective3Pos[1].x, this.Objective3Pos[1].y, olz);
-				ob3.localPosition = new Vector3(this.Objective3Pos[2].x, this.Objective3Pos[2].y, olz);
-				sprite = ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+				objective1.localPosition = new Vector3(this.Objective3Pos[0].x, this.Objective3Pos[0].y, objectiveZ);
+				objective2.localPosition = new Vector3(this.Objective3Pos[1].x, this.Objective3Pos[1].y, objectiveZ);
+				objective3.localPosition = new Vector3(this.Objective3Pos[2].x, this.Objective3Pos[2].y, objectiveZ);
+				sprite = objective1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[0]));
-				sprite = ob2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+				sprite = objective2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[1]));
-				sprite = ob3.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+				sprite = objective3.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[2]));
-				targetText.Add(ob1.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
-				targetText.Add(ob2.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
-				targetText.Add(ob3.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
-				objAnimator.Add(ob1.FindChild("Anim").GetComponent<Animator>());
-				objAnimator.Add(ob2.FindChild("Anim").GetComponent<Animator>());
-				objAnimator.Add(ob3.FindChild("Anim").GetComponent<Animator>());
-				objParticle.Add(ob1.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());	
-				objParticle.Add(ob2.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
-				objParticle.Add(ob3.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
-				 _goalObjectiveSpriteList.Add(ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
-				 _goalObjectiveSpriteList.Add(ob2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
-				 _goalObjectiveSpriteList.Add(ob3.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
+				targetText.Add(objective1.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
+				targetText.Add(objective2.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
+				targetText.Add(objective3.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
+				objAnimator.Add(objective1.FindChild("Anim").GetComponent<Animator>());
+				objAnimator.Add(objective2.FindChild("Anim").GetComponent<Animator>());
+				objAnimator.Add(objective3.FindChild("Anim").GetComponent<Animator>());
+				objParticle.Add(objective1.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());	
+				objParticle.Add(objective2.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
+				objParticle.Add(objective3.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
+				 _goalObjectiveSpriteList.Add(objective1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
+				 _goalObjectiveSpriteList.Add(objective2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
+				 _goalObjectiveSpriteList.Add(objective3.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
 			}
 			else if(selectedLevelData.targetNumber.Count == 4)
 			{
-				ob1.localPosition = new Vector3(this.Objective4Pos[0].x, this.Objective4Pos[0].y, olz);
-				ob2.localPosition = new Vector3(this.Objective4Pos[1].x, this.Objective4Pos[1].y, olz);
-				ob3.localPosition = new Vector3(this.Objective4Pos[2].x, this.Objective4Pos[2].y, olz);
-				ob4.localPosition = new Vector3(this.Objective4Pos[3].x, this.Objective4Pos[3].y, olz);
-				sprite = ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+				objective1.localPosition = new Vector3(this.Objective4Pos[0].x, this.Objective4Pos[0].y, objectiveZ);
+				objective2.localPosition = new Vector3(this.Objective4Pos[1].x, this.Objective4Pos[1].y, objectiveZ);
+				objective3.localPosition = new Vector3(this.Objective4Pos[2].x, this.Objective4Pos[2].y, objectiveZ);
+				objective4.localPosition = new Vector3(this.Objective4Pos[3].x, this.Objective4Pos[3].y, objectiveZ);
+				sprite = objective1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[0]));
-				sprite = ob2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+				sprite = objective2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[1]));
-				sprite = ob3.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+				sprite = objective3.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[2]));
-				sprite = ob4.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
+				sprite = objective4.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>();
 				sprite.ChangeSprite(getSpriteFromTargetType(selectedLevelData.targetType[3]));
-				targetText.Add(ob1.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
-				targetText.Add(ob2.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
-				targetText.Add(ob3.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
-				targetText.Add(ob4.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
-				objAnimator.Add(ob1.FindChild("Anim").GetComponent<Animator>());
-				objAnimator.Add(ob2.FindChild("Anim").GetComponent<Animator>());
-				objAnimator.Add(ob3.FindChild("Anim").GetComponent<Animator>());
-				objAnimator.Add(ob4.FindChild("Anim").GetComponent<Animator>());
-				objParticle.Add(ob1.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());	
-				objParticle.Add(ob2.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
-				objParticle.Add(ob3.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
-				objParticle.Add(ob4.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
-				 _goalObjectiveSpriteList.Add(ob1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
-				 _goalObjectiveSpriteList.Add(ob2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
-				 _goalObjectiveSpriteList.Add(ob3.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
-				 _goalObjectiveSpriteList.Add(ob4.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
+				targetText.Add(objective1.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
+				targetText.Add(objective2.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
+				targetText.Add(objective3.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
+				targetText.Add(objective4.FindChild("Anim").FindChild("Text").GetComponent<TextCtrl>());
+				objAnimator.Add(objective1.FindChild("Anim").GetComponent<Animator>());
+				objAnimator.Add(objective2.FindChild("Anim").GetComponent<Animator>());
+				objAnimator.Add(objective3.FindChild("Anim").GetComponent<Animator>());
+				objAnimator.Add(objective4.FindChild("Anim").GetComponent<Animator>());
+				objParticle.Add(objective1.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());	
+				objParticle.Add(objective2.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
+				objParticle.Add(objective3.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
+				objParticle.Add(objective4.FindChild("Anim").FindChild("Particle_Firework").GetComponent<ParticleSystem>());
+				 _goalObjectiveSpriteList.Add(objective1.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
+				 _goalObjectiveSpriteList.Add(objective2.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
+				 _goalObjectiveSpriteList.Add(objective3.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
+				 _goalObjectiveSpriteList.Add(objective4.FindChild("Anim").FindChild("Sprite").GetComponent<SwitchSprite>());
 			}
 			// All goal panels start hidden. ShowObjective reveals them one at a time by index.
-			ob1.gameObject.SetActive(false);
-			ob2.gameObject.SetActive(false);
-			ob3.gameObject.SetActive(false);
-			ob4.gameObject.SetActive(false);
+			objective1.gameObject.SetActive(false);
+			objective2.gameObject.SetActive(false);
+			objective3.gameObject.SetActive(false);
+			objective4.gameObject.SetActive(false);
 
 			// Boss goals show only the icon. The count text and its background are hidden, and the
 			// sprite drops to y = -33 to fill the space.
@@ -1860,29 +1860,29 @@ public class GUIManager : MonoBehaviour
 		switch (index) {
 				
 		case 0:
-			ob1.gameObject.SetActive(true);
+			objective1.gameObject.SetActive(true);
 			break;
 			
 		case 1:
-			ob2.gameObject.SetActive(true);
+			objective2.gameObject.SetActive(true);
 			break;
 			
 		case 2:
-			ob3.gameObject.SetActive(true);
+			objective3.gameObject.SetActive(true);
 			break;
 			
 		case 3:
-			ob4.gameObject.SetActive(true);
+			objective4.gameObject.SetActive(true);
 			break;
 		}	
 	}
 	
 	public void HideAllObjective()
 	{
-		ob1.gameObject.SetActive(false);
-		ob2.gameObject.SetActive(false);
-		ob3.gameObject.SetActive(false);
-		ob4.gameObject.SetActive(false);
+		objective1.gameObject.SetActive(false);
+		objective2.gameObject.SetActive(false);
+		objective3.gameObject.SetActive(false);
+		objective4.gameObject.SetActive(false);
 	}
 
 	public void PlayLowMoveReminder(bool play = true)

@@ -240,10 +240,10 @@ public class LevelSelect : BaseScene
                     int levelId = userDataController.GetLastUnlockedNodeId();
                     if (UserProgress.IsGateLevel(levelId))
                     {
-                        ButtonWithStar crntLv = findNodeButton(levelId);
-                        if (crntLv != null)
+                        ButtonWithStar levelButton = findNodeButton(levelId);
+                        if (levelButton != null)
                         {
-                            OnClickLevelNode(crntLv);
+                            OnClickLevelNode(levelButton);
                         }
                     }
                     else
@@ -779,10 +779,10 @@ public class LevelSelect : BaseScene
     {
         // The popup opens 0.2 seconds after the avatar's walk time, so it appears once the avatar
         // has arrived.
-        float waktu = alterEgo.MoveAlterEgo(level.name, true);
+        float walkTime = alterEgo.MoveAlterEgo(level.name, true);
 
         clickBtn = level;
-        Invoke("InvokePopup", waktu + 0.2f);
+        Invoke("InvokePopup", walkTime + 0.2f);
     }
 
     private void InvokePopup()//When trying to move camera, adding delay before opening the next popup
@@ -1468,14 +1468,14 @@ public class LevelSelect : BaseScene
             if (isExpanded)
             {
                 int counter = 0;
-                int yScale = 90;
+                int baseY = 90;
                 
                 Vector3 tmp = Vector3.zero;
                 foreach (Transition item in FriendIndList)
                 {
                     // Expanded: each indicator sits 50 units above the previous one, from y 90, so
                     // the y values are 90, 140, 190.
-                    tmp = new Vector3(0f, yScale + (gap * counter), (float)counter);
+                    tmp = new Vector3(0f, baseY + (gap * counter), (float)counter);
                     AnimationDriver.SetupMovingSprite(item, tmp, 0.3f);
                     counter++;
                 }

@@ -35,9 +35,9 @@ public class PinkStickFlow : ItemFlowSelectOneTile
         // would give a null mid cube.
         if (cube != null && cube.Type == CubeType.ShadowMinionBlocker)
         {
-            ShadowMinionBehaviour   mSBhv = cube.SceneObject.GetComponent<ShadowMinionBehaviour>();
+            ShadowMinionBehaviour   shadowMinion = cube.SceneObject.GetComponent<ShadowMinionBehaviour>();
             // The die animation starts at the moment of resolution, before the effect lands.
-            mSBhv.PlayDieAnimation();
+            shadowMinion.PlayDieAnimation();
         }
     }
 

@@ -802,8 +802,8 @@ namespace GameScenes.Utils.Board
 
         private bool CanUseStickOrStuff()
         {
-            // Items are only usable with no active booster or item in the WindForecast or Match3
-            // state.
+            // Items are only usable with no active booster or item in the DragAndSlide or
+            // WaitForUserInput state.
             return BoosterManager.inst.CurrentActiveIngameBooster == null
                    && (this.gameFlow.CurrentState.Id == (int)Match3Flow.GameState.DragAndSlide
                        || this.gameFlow.CurrentState.Id == (int)Match3Flow.GameState.WaitForUserInput)
