@@ -133,7 +133,7 @@ public class ItemTests
 			Enter(9);
 			Assert.Equal(15f, GameSceneManager.GameConstraint);
 
-			Assert.False(GUIManager.inst.transform.Find("BottomGUI/Anim/ItemGrp/Slot1/Anim/Sprite/Locked").gameObject.activeSelf);
+			Assert.False(GameObject.Find(Slots + "Slot1").transform.Find("Anim/Sprite/Locked").gameObject.activeSelf);
 			Command("click " + Slots + "Slot1");
 			Command("wait 1");
 			Command("click " + ConsumeConfirmation + "ConfirmButton/Button");
