@@ -88,11 +88,6 @@ public class TALRORALevelData : LevelData
         AvailableBoosters = new List<BoosterTypeDef>();
         // Sets objConfig to 99 for every level unless the XML overrides it.
         objConfig = 99;
-
-        // Always true for a new instance, because the field initializer runs first, so the default
-        // config starts at 1.
-        if (moveLimitation == LIMITATION_CONSTRAINT.TimeLimitation)
-            moveLimitationConfig = DEFAULT_TIME_LIMITATION;
     }
 
     public bool IsHasDropTargetObject()

@@ -19,8 +19,7 @@ public class TALRORALevelDataLoaderDelegate
             {
                 foreach (TALRORALevelData talroraLevelData in talroraLevelDatas)
                 {
-                    // Only values left at -1 are changed. TimeLimitation levels already got 1 from
-                    // the constructor, so only tile and area types need a default here.
+                    // Only values left at -1 are changed.
                     if (talroraLevelData.moveLimitationConfig == -1)
                     {
                         if (talroraLevelData.moveLimitation == TALRORALevelData.LIMITATION_CONSTRAINT.TileLimitation)
@@ -30,6 +29,10 @@ public class TALRORALevelDataLoaderDelegate
                         else if (talroraLevelData.moveLimitation == TALRORALevelData.LIMITATION_CONSTRAINT.AreaLimitation)
                         {
                             talroraLevelData.moveLimitationConfig = TALRORALevelData.DEFAULT_AREA_LIMITATION;
+                        }
+                        else if (talroraLevelData.moveLimitation == TALRORALevelData.LIMITATION_CONSTRAINT.TimeLimitation)
+                        {
+                            talroraLevelData.moveLimitationConfig = TALRORALevelData.DEFAULT_TIME_LIMITATION;
                         }
                     }
                 }

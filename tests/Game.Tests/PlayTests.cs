@@ -221,7 +221,8 @@ public class PlayTests
 
 	/// <summary>
 	/// A drag given by its two ends, as the README shows it, on a level that limits a drag's area and one
-	/// that limits its tiles; held on, the swipe carries the cube on to (1, 3).
+	/// that limits its tiles; held on, the swipe carries the cube on to (1, 3). Level 5 leaves its limit out,
+	/// as older level files do, and gets the area's default of two tiles.
 	/// </summary>
 	[Theory]
 	[InlineData(5)]
@@ -231,6 +232,7 @@ public class PlayTests
 		using (TestGame game = TestGame.Boot())
 		{
 			Enter(level);
+			Assert.Equal(2, Board.GetCurrentMoveLimitation());
 			Drag(new Vector2(1, 1), new Vector2(1, 2));
 			Assert.Equal(24f, GameSceneManager.GameConstraint);
 		}
