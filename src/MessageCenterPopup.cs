@@ -161,6 +161,18 @@ public class MessageCenterPopup : SnapCenterPopup
             return;
         }
 
+        foreach (var request in requestList)
+        {
+            Transform bar = (Transform)Instantiate(MessageBarPerfab, Vector3.zero, Quaternion.identity);
+            bar.parent = Slider.transform;
+            bar.localScale = Vector3.one;
+            // Bars stack down from the top of the slider's area, one every 135 units.
+            bar.localPosition = new Vector3(250f, -67.5f - messageList.Count * 135, 0f);
+            Button2DMessageBar messageBar = bar.GetComponent<Button2DMessageBar>();
+            messageBar.SetupMessage(request);
+            messageList.Add(messageBar);
+        }
+
         // Each bar takes 135 units; the slider scrolls only above 405, which is three bars.
         int totalVerticalDistance = messageList.Count * 135;
         if (totalVerticalDistance > 405)

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static TestBoard;
@@ -509,6 +511,16 @@ public class MapTests
 			MessageCenterPopup messages = Shown<MessageCenterPopup>();
 			Assert.NotNull(messages);
 			Assert.Empty(messages.GetComponentsInChildren<TALLANOR.Button2DMessageBar>());
+
+			// The inbox is empty here; two requests as a server answers them become two bars.
+			List<Request> requests = new List<Request>
+			{
+				new Request { fromSocialId = "friend-1", actionType = Request.RequestActionType.Send, itemType = Request.ItemType.Heart },
+				new Request { fromSocialId = "friend-2", actionType = Request.RequestActionType.Ask, itemType = Request.ItemType.Heart }
+			};
+			typeof(MessageCenterPopup).GetMethod("setupMessage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(messages, new object[] { requests });
+			Assert.Equal(requests, messages.GetComponentsInChildren<TALLANOR.Button2DMessageBar>().Select(bar => bar.Request));
+			Assert.False(messages.NoMessageText.gameObject.activeSelf);
 		}
 	}
 
