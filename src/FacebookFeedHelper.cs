@@ -256,14 +256,16 @@ public class FacebookFeedHelper
 	}
 
 	/// <summary>
-	/// Sends a blocking HEAD request on the calling thread, so each story post waits on the network
-	/// before posting. Any exception, including a 404 or a timeout, counts as missing.
+	/// Sends a blocking HEAD request on the calling thread, so each story post waits on the network,
+	/// for 3 seconds at most, before posting. Any exception, including a 404 or a timeout, counts as
+	/// missing.
 	/// </summary>
 	private static bool webFileExists(string uri) 
 	{ 
 		long tmpLength = -1; 
 		System.Net.WebRequest tmpRequest = System.Net.WebRequest.Create(uri); 
 		tmpRequest.Method = "HEAD"; 
+		tmpRequest.Timeout = 3000;
 		System.Net.WebResponse tmpResponse = null; 
 		try 
 		{ 

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -521,6 +524,26 @@ public class MapTests
 			typeof(MessageCenterPopup).GetMethod("setupMessage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(messages, new object[] { requests });
 			Assert.Equal(requests, messages.GetComponentsInChildren<TALLANOR.Button2DMessageBar>().Select(bar => bar.Request));
 			Assert.False(messages.NoMessageText.gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void AStoryWaitsOnlyAFewSecondsForAnImageHostThatDoesNotAnswer()
+	{
+		// The host takes the connection and never answers.
+		TcpListener host = new TcpListener(IPAddress.Loopback, 0);
+		host.Start();
+		try
+		{
+			string image = "http://127.0.0.1:" + ((IPEndPoint)host.LocalEndpoint).Port + "/Default.png";
+			Stopwatch clock = Stopwatch.StartNew();
+			object exists = typeof(FacebookFeedHelper).GetMethod("webFileExists", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { image });
+			Assert.False((bool)exists);
+			Assert.InRange(clock.Elapsed.TotalSeconds, 0, 10);
+		}
+		finally
+		{
+			host.Stop();
 		}
 	}
 
